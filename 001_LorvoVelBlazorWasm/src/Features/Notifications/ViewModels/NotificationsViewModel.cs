@@ -1,0 +1,9 @@
+using LorvoVel.Shared.Dtos.NotificationDtos;
+
+namespace LorvoVel.BlazorWasm.Features.Notifications.ViewModels
+{
+    public class NotificationsViewModel
+    {
+        
+    }
+}

@@ -1,0 +1,29 @@
+using System.Threading.Tasks;
+using LorvoVel.BlazorWasm.Features.Reports.ViewModels;
+using LorvoVel.BlazorWasm.Shared;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components;
+
+namespace LorvoVel.BlazorWasm.Features.Reports
+{
+    [Authorize(Policy = "CydeNexUser")]
+    public partial class GrainSaleSummaryReportSelectionCriteria
+    {
+        [Inject]
+        GrainSaleSummaryReportSelectionCriteriaViewModel ViewModel { get; set; }
+
+        protected override async Task OnInitializedAsync()
+        {
+            await ViewModel.InitializeAsync();
+
+            ViewModel.PropertyChanged += (_, _) => StateHasChanged();
+
+            await base.OnInitializedAsync();
+        }
+
+        private void OnDepartmentDropDownChange(object valueId)
+        {
+            DropDownDisableHelper.OnDropDownChange(ViewModel, valueId, nameof(ViewModel.DepartmentId), nameof(ViewModel.Departments));
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using LorvoVel.BlazorWasm.Api;
+using LorvoVel.BlazorWasm.Shared;
+using LorvoVel.Shared.Dtos;
+using LorvoVel.Shared.Dtos.InterestedPartyDtos;
+using LorvoVel.Shared.Queries;
+
+namespace LorvoVel.BlazorWasm.Services;
+
+public class InterestedPartyService : EntityFeatureService<InterestedPartyOutDto, InterestedPartyCreateDto, InterestedPartyInDto>
+{
+    public InterestedPartyService(HttpClient httpClient, IErrorHandlerAccessor errorHandlerAccessor) : base(httpClient, "interestedparty", errorHandlerAccessor) {}
+
+    public Task<ListResultDto<InterestedPartyOutDto>> SearchAsync(SearchRequest request, int accountId)
+    {
+        request = new SearchRequest(filters: new List<QueryFilter>{new QueryFilter("Account.Id", "eq", accountId)});
+        return SearchAsync(request);
+    }
+}

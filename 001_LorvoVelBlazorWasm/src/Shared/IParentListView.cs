@@ -1,0 +1,11 @@
+namespace LorvoVel.BlazorWasm.Shared
+{
+    public interface IParentListView : IView
+    {
+        void GridRebind();
+
+        void ClearAllFilters();
+
+        public void SetCurrentPage(int page) { }
+    }
+}

@@ -1,0 +1,14 @@
+namespace LorvoVel.BlazorWasm.Shared
+{
+    public class LoaderAccessor : ILoaderAccessor
+    {
+        public Loader Loader { get; set; }
+
+        public async Task WrapAsync(Func<Task> func)
+        {
+            Loader.Show("");
+            await func();
+            Loader.Hide();
+        }
+    }
+}

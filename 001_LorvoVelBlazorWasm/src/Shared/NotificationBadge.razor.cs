@@ -1,0 +1,27 @@
+/*
+ * Bell icon with the unread count from StateContainer. It re-renders whenever StateContainer
+ * raises OnChange.
+ */
+using LorvoVel.BlazorWasm.Services.State;
+using Microsoft.AspNetCore.Components;
+
+namespace LorvoVel.BlazorWasm.Shared
+{
+    public partial class NotificationBadge : IDisposable
+    {
+        [Inject] private StateContainer StateContainer { get; set; } = null!;
+        public string notificationsUrl = "/notifications";
+
+        protected override Task OnInitializedAsync()
+        {
+            StateContainer.OnChange += StateHasChanged;
+            return base.OnInitializedAsync();
+        }
+
+        public void Dispose()
+        {
+            // Unsubscribes so the container stops calling a disposed component.
+            StateContainer.OnChange -= StateHasChanged;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace LorvoVel.BlazorWasm.Utilities;
+
+using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
+
+public class CustomUserAccount : RemoteUserAccount
+{
+}

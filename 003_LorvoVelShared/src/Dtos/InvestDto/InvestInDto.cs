@@ -1,0 +1,5 @@
+namespace LorvoVel.Shared.Dtos.InvestDto;
+
+public class InvestInDto : InvestBaseDto
+{
+}

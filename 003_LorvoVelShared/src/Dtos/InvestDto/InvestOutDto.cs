@@ -1,0 +1,7 @@
+namespace LorvoVel.Shared.Dtos.InvestDto;
+
+public class InvestOutDto : InvestBaseDto
+{
+    public decimal TotalAcres { get; set; }
+    public decimal TotalValue { get; set; }
+}

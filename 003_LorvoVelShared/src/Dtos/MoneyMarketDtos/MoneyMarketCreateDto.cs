@@ -1,0 +1,5 @@
+namespace LorvoVel.Shared.Dtos.MoneyMarketDtos;
+
+public class MoneyMarketCreateDto : MoneyMarketBaseDto
+{
+}

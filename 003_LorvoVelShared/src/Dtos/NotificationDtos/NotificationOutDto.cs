@@ -1,0 +1,5 @@
+namespace LorvoVel.Shared.Dtos.NotificationDtos;
+
+public class NotificationOutDto : NotificationBaseDto
+{
+}

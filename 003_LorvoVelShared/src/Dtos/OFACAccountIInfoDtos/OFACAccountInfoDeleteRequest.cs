@@ -1,0 +1,6 @@
+namespace LorvoVel.Shared.Dtos.OFACAccountIInfoDtos;
+
+public class OFACAccountInfoDeleteRequest
+{
+    public int Key { get; set; }
+}

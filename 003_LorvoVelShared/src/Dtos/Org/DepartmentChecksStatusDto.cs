@@ -1,0 +1,6 @@
+namespace LorvoVel.Shared.Dtos.Org;
+
+public class DepartmentChecksStatusDto
+{
+    public bool HasUnprintedChecks { get; init; }
+}

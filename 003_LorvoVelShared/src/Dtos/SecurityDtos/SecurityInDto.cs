@@ -1,0 +1,5 @@
+namespace LorvoVel.Shared.Dtos.SecurityDtos;
+
+public class SecurityInDto : SecurityBaseDto
+{
+}

@@ -1,0 +1,5 @@
+namespace LorvoVel.Shared.Dtos.TaxBill;
+
+public class TaxBillUpdateDto : TaxBillBaseDto
+{
+}

@@ -1,0 +1,5 @@
+namespace LorvoVel.Shared.Dtos.TaxableAcreageDtos;
+
+public class TaxableAcreageCreateDto : TaxableAcreageDtoBase<PartyCreateDto>
+{
+}

@@ -1,0 +1,6 @@
+namespace LorvoVel.Shared.Dtos.Tickler;
+
+public class TicklerUpdateDto : TicklerCreateDto
+{
+    public int Id { get; set; }
+}

@@ -1,0 +1,13 @@
+using FluentValidation;
+using LorvoVel.Shared.Dtos.Department;
+
+namespace LorvoVel.Shared.Validation
+{
+    public class DepartmentCreateDtoValidator : DepartmentDtoValidator<DepartmentCreateDto>
+    {
+        public DepartmentCreateDtoValidator()
+        {
+            
+        }
+    }
+}
