@@ -1,0 +1,6 @@
+namespace LorvoVel.Shared.Api;
+
+public static class ApiResponseCode
+{
+    public const int Success = 1;
+}

@@ -1,0 +1,9 @@
+/*
+ * Update shape of a department, with its id.
+ */
+namespace LorvoVel.Shared.Dtos.Department;
+
+public class DepartmentUpdateDto : DepartmentCreateDto
+{
+    public int Id { get; set; }
+}

@@ -1,0 +1,7 @@
+/*
+ * Posting code lookup with its posting type and description.
+ */
+namespace LorvoVel.Shared.Dtos;
+
+public record PostingCodeDto(int Id, string Name, string Code, bool Enabled, int PostingTypeId, string Description)
+    : LookupWithEnableDto(Id, Name, Code, Enabled);

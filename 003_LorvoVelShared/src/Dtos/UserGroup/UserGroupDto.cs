@@ -1,0 +1,11 @@
+/*
+ * A user group and its permissions.
+ */
+namespace LorvoVel.Shared.Dtos.UserGroup;
+
+public class UserGroupDto
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public List<LookupDto> PermissionDtos { get; set; } = new();
+}
