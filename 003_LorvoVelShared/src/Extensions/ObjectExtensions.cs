@@ -17,16 +17,6 @@ public static class ObjectExtensions
     }
 
     /// <summary>
-    /// Adds the primitive properties of an owned part under "Part.Property" names.
-    /// </summary>
-    public static void JoinOwnedTypeDetails(this IDictionary<string, object> details, string name, object owned)
-    {
-        if (owned == null) return;
-        foreach (var (key, value) in owned.GetPrimitiveProperties())
-            details[$"{name}.{key}"] = value;
-    }
-
-    /// <summary>
     /// The value itself, or an InvalidOperationException where it has none.
     /// </summary>
     public static T? Required<T>(this T? value) where T : struct =>

@@ -79,7 +79,7 @@ namespace LorvoVel.Domain.Entities.Base
             // InvalidCastException.
             var clone = (EntityBase)MemberwiseClone();
             clone.Id = 0;
-            return (T)clone;
+            return (T)(object)clone;
         }
     }
 }

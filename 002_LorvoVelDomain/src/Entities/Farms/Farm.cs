@@ -1,4 +1,3 @@
-using LorvoVel.Domain.Common.Constants.Exceptions;
 using LorvoVel.Domain.Entities.Assets;
 using LorvoVel.Domain.Entities.Accounts;
 using LorvoVel.Domain.Entities.Base;

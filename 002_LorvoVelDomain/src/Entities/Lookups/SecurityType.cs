@@ -7,7 +7,6 @@
  */
 using LorvoVel.Domain.Entities.Base;
 using LorvoVel.Domain.Entities.Securities;
-using LorvoVel.Shared.Abstractions;
 
 using System.Diagnostics;
 

@@ -171,7 +171,7 @@ public class Transaction : DepartmentEntityBase, IHasAccountEntity, IHasFarmEnti
 	/// </summary>
 	public Transaction ReverseTransaction(DateOnly postDate)
 	{
-		var result = (Transaction)Clone(recursive: true);
+		var result = (Transaction)Clone(suppressId: true);
 		result.SetReversedTransactionType();
 		result.PostDate = postDate.ToDateTime();
 
