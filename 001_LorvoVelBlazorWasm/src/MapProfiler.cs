@@ -5,7 +5,6 @@ using LorvoVel.BlazorWasm.Features.Securities.ViewModels;
 using LorvoVel.Shared.Dtos;
 using LorvoVel.Shared.Dtos.GLAccountDtos;
 using LorvoVel.Shared.Dtos.GLBalanceDtos;
-using LorvoVel.Shared.Dtos.HedgingSummary;
 using LorvoVel.Shared.Dtos.TransactionDtos;
 using LorvoVel.Shared.Dtos.User;    
 using LorvoVel.Shared.Extensions;

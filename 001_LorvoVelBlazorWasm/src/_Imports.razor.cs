@@ -7,7 +7,7 @@ using System.Net.Http;
 
 namespace LorvoVel.BlazorWasm
 {
-    public partial class _Imports : ComponentBase
+    public partial class _Imports
     {
 
     }

@@ -179,9 +179,9 @@ public class AccountReviewFactory
         };
     }
 
-    private EntityReview GetTicklersReview(ICollection<Shared.Dtos.Tickler.TicklerOutDto> ticklers)
+    private EntityReview GetTicklersReview(ICollection<LorvoVel.Shared.Dtos.Tickler.TicklerOutDto> ticklers)
     {
-        var fields = new Dictionary<string, Func<Shared.Dtos.Tickler.TicklerOutDto, object?>>
+        var fields = new Dictionary<string, Func<LorvoVel.Shared.Dtos.Tickler.TicklerOutDto, object?>>
         {
             {"Recipient", dto => dto.Recipients?.Count > 0 ? string.Join(", ", dto.Recipients.Select(r => r.Name)) : string.Empty.ToEmpty("—")},
             {"RecipientGroups", dto => dto.RecipientGroups?.Count > 0 ? string.Join(", ", dto.RecipientGroups.Select(r => r.Name)) : string.Empty.ToEmpty("—")},

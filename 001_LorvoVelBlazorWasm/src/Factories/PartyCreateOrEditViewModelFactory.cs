@@ -4,6 +4,7 @@ using LorvoVel.BlazorWasm.Utilities;
 using LorvoVel.BlazorWasm.Features.Components.OFAC.ViewModels;
 using LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.FarmOperators;
 using LorvoVel.BlazorWasm.Shared;
+using LorvoVel.Shared.Dtos;
 
 namespace LorvoVel.BlazorWasm.Factories;
 

@@ -6,7 +6,6 @@ using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.Shared.Api;
 using LorvoVel.Shared.Dtos;
 using LorvoVel.Shared.Dtos.NotificationDtos;
-using LorvoVel.Shared.Dtos.SecuritytDtos;
 using LorvoVel.Shared.Queries;
 using LorvoVel.Shared.Services.Report;
 

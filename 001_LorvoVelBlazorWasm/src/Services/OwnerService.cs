@@ -5,7 +5,6 @@ using LorvoVel.BlazorWasm.Api;
 using AutoMapper;
 using LorvoVel.Shared.Dtos.OwnerDtos;
 using System.Net.Http.Json;
-using LorvoVel.Domain.Models;
 using LorvoVel.Shared.Api;
 
 namespace LorvoVel.BlazorWasm.Services;

@@ -1,7 +1,6 @@
 /*
  * Holds one HttpClient, passed in at construction and never replaced, as the service's only state.
  */
-using LorvoVel.Shared.Models;
 
 namespace LorvoVel.BlazorWasm.Utilities
 {

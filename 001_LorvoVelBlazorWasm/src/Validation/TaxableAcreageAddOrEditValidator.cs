@@ -1,7 +1,6 @@
 using FluentValidation;
 using LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.ViewModels.TaxableAcreages;
 using LorvoVel.BlazorWasm.Services;
-using LorvoVel.Shared.Dtos.Property.TaxableAcreage;
 using LorvoVel.Shared.Validation;
 
 namespace LorvoVel.BlazorWasm.Validation;

@@ -1,7 +1,6 @@
 using LorvoVel.BlazorWasm.Features.Checks.ViewModels;
 using LorvoVel.BlazorWasm.Features.Components.OFAC;
 using LorvoVel.BlazorWasm.Features.Components.OFAC.ViewModels;
-using LorvoVel.BlazorWasm.Features.Components.SearchPaneComponent.Interfaces;
 using LorvoVel.Shared.Dtos.CheckDtos;
 using LorvoVel.Shared.Dtos.VendorDtos;
 using Microsoft.AspNetCore.Components;

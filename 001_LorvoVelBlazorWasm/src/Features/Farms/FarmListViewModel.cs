@@ -116,7 +116,7 @@ public class FarmListViewModel
             SelectedOfficer = _currentUser.Id;
     }
 
-    private void AppendGlobalFilters(Shared.Queries.SearchRequest request)
+    private void AppendGlobalFilters(LorvoVel.Shared.Queries.SearchRequest request)
     {
         if (request is null)
             throw new ArgumentNullException(nameof(request));

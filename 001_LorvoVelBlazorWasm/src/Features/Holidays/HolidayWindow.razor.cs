@@ -11,7 +11,6 @@ using AutoMapper;
 using LorvoVel.BlazorWasm.Features.Holidays.ViewModels;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared.Components.Dialogs;
-using LorvoVel.Shared.Def;
 using LorvoVel.Shared.Dtos;
 using LorvoVel.Shared.Dtos.Holidays;
 using LorvoVel.Shared.Dtos.SecurityDtos;

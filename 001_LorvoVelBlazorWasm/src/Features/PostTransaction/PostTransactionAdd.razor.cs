@@ -5,7 +5,6 @@
  */
 using LorvoVel.BlazorWasm.Features.PostTransaction.ViewModels;
 using LorvoVel.BlazorWasm.Services;
-using LorvoVel.Domain.StaticData;
 using Microsoft.AspNetCore.Components;
 
 namespace LorvoVel.BlazorWasm.Features.PostTransaction;

@@ -1,3 +1,4 @@
+using LorvoVel.BlazorWasm.Authorization;
 using LorvoVel.BlazorWasm.Features.Reports.ViewModels;
 using LorvoVel.BlazorWasm.Shared;
 using Microsoft.AspNetCore.Authorization;
@@ -5,7 +6,7 @@ using Microsoft.AspNetCore.Components;
 
 namespace LorvoVel.BlazorWasm.Features.Reports;
 
-[Authorize(Policy = PolicyNames.CydeNexUser)]
+[Authorize(Policy = Policies.CydeNexUser)]
 public partial class TaxWorksheetReportSelectionCriteria
 {
     [Inject] private TaxWorksheetReportSelectionCriteriaViewModel ViewModel { get; set; }

@@ -7,5 +7,5 @@ public class UserGroupDto
 {
     public int Id { get; set; }
     public string Name { get; set; }
-    public List<LookupDto> PermissionDtos { get; set; } = new();
+    public List<PermissionDto> PermissionDtos { get; set; } = new();
 }

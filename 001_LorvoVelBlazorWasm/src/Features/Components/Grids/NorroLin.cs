@@ -14,7 +14,7 @@ using Telerik.DataSource;
 
 namespace LorvoVel.BlazorWasm.Features.Components.Grids
 {
-    public class NorroLin<TGridItemViewModel> : BaseGridComponent<TGridItemViewModel>
+    public class NorroLin<TItem> : BaseGridComponent<TItem>
     {
         protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
         {
@@ -33,7 +33,7 @@ namespace LorvoVel.BlazorWasm.Features.Components.Grids
                 __builder.CloseElement();
                 __builder.CloseElement();
             }
-            __builder.OpenComponent<Telerik.Blazor.Components.TelerikGrid<TGridItemViewModel>>(10);
+            __builder.OpenComponent<Telerik.Blazor.Components.TelerikGrid<TItem>>(10);
             __builder.AddAttribute(11, "Height", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Height));
             __builder.AddAttribute(12, "Width", "100%");
             __builder.AddAttribute(13, "FilterMode", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Telerik.Blazor.GridFilterMode>(FilterMode));
@@ -47,8 +47,8 @@ namespace LorvoVel.BlazorWasm.Features.Components.Grids
             __builder.AddAttribute(21, "PageSizeChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<int>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Int32>(this, OnPageSizeChanged)));
             __builder.AddAttribute(22, "Resizable", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
             __builder.AddAttribute(23, "OnRowRender", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Action<Telerik.Blazor.Components.GridRowRenderEventArgs>>(OnRowRenderHandler));
-            __builder.AddAttribute(24, "SelectedItems", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Collections.Generic.IEnumerable<TGridItemViewModel>>(SelectedItems));
-            __builder.AddAttribute(25, "SelectedItemsChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<System.Collections.Generic.IEnumerable<TGridItemViewModel>>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Collections.Generic.IEnumerable<TGridItemViewModel>>(this, SelectedItemsChanged)));
+            __builder.AddAttribute(24, "SelectedItems", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Collections.Generic.IEnumerable<TItem>>(SelectedItems));
+            __builder.AddAttribute(25, "SelectedItemsChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<System.Collections.Generic.IEnumerable<TItem>>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Collections.Generic.IEnumerable<TItem>>(this, SelectedItemsChanged)));
             __builder.AddAttribute(26, "OnUpdate", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Telerik.Blazor.Components.GridCommandEventArgs>(this, OnUpdate));
             __builder.AddAttribute(27, "EditMode", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Telerik.Blazor.GridEditMode>(EditMode));
             __builder.AddAttribute(28, "Class", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Enabled ? "" : "k-state-disabled"));
@@ -102,7 +102,7 @@ namespace LorvoVel.BlazorWasm.Features.Components.Grids
             }
             ));
             __builder.AddComponentReferenceCapture(61, (__value) => {
-                Grid = (Telerik.Blazor.Components.TelerikGrid<TGridItemViewModel>)__value;
+                Grid = (Telerik.Blazor.Components.TelerikGrid<TItem>)__value;
             }
             );
             __builder.CloseComponent();

@@ -17,13 +17,11 @@ using LorvoVel.BlazorWasm.Features.CustomerPortal.ViewModels;
 using LorvoVel.BlazorWasm.Features.Reports.ViewModels;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
-using LorvoVel.Shared.AccessSurface.Common;
 using LorvoVel.Shared.Dtos.AccountDtos;
 using LorvoVel.Shared.Dtos.User;
 using LorvoVel.Shared.Services.Report;
 using Microsoft.AspNetCore.Components.Forms;
 using BlazorDownloadFile;
-using LorvoVel.Shared.Services.Account;
 using Telerik.DataSource.Extensions;
 
 namespace LorvoVel.BlazorWasm.Features.CustomerPortal.AssetStatement;
@@ -143,7 +141,7 @@ public class CustomerPortalAssetStatementSelectionCriteriaViewModel : ReportSele
         }
     }
 
-    protected override async Task<(bool Success, string FileName, byte[] Data)> GenerateReport(string format)
+    protected override async Task<(bool, string, byte[])> GenerateReport(string format)
     {
         // The end date is the processing date's Previous value at midnight, fetched again on every
         // generation, so it follows the processing date at download time rather than when the

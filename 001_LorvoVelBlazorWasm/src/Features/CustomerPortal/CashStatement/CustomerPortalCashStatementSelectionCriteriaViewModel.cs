@@ -18,7 +18,6 @@ using LorvoVel.BlazorWasm.Features.CustomerPortal.ViewModels;
 using LorvoVel.BlazorWasm.Features.Reports.ViewModels;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
-using LorvoVel.Shared.AccessSurface.Common;
 using LorvoVel.Shared.Domain;
 using LorvoVel.Shared.Dtos.AccountDtos;
 using LorvoVel.Shared.Dtos.User;
@@ -26,7 +25,6 @@ using LorvoVel.Shared.Extensions;
 using LorvoVel.Shared.Services.Report;
 using Microsoft.AspNetCore.Components.Forms;
 using BlazorDownloadFile;
-using LorvoVel.Shared.Services.Account;
 using Telerik.DataSource.Extensions;
 
 namespace LorvoVel.BlazorWasm.Features.CustomerPortal.CashStatement;
@@ -168,7 +166,7 @@ public class CustomerPortalCashStatementSelectionCriteriaViewModel : ReportSelec
         }
     }
 
-    protected override async Task<(bool Success, string FileName, byte[] Data)> GenerateReport(string format)
+    protected override async Task<(bool, string, byte[])> GenerateReport(string format)
     {
         // Uses the current AccountId and EndDate with the caller's format and passes back the
         // service's success flag, file name and bytes as they are.

@@ -153,7 +153,7 @@ namespace LorvoVel.BlazorWasm.Features.CustomerPortal.GrainInventory
             }
         }
 
-        protected override async Task<(bool wasSuccessful, string reportName, byte[] data)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             // Only the account and crop year are set on the condition; the other slots are passed
             // as null, and CropYear is null when no year was picked.

@@ -139,7 +139,7 @@ public class CustomerPortalTaxWorksheetSelectionCriteriaViewModel : ReportSelect
 		}
 	}
 
-	protected override async Task<(bool result, string reportName, byte[]? data)> GenerateReport(string format)
+	protected override async Task<(bool, string, byte[]?)> GenerateReport(string format)
 	{
 		DateTime? endDatetime = null;
 		if (!AccountOutDto.TaxYearEndMonth.HasValue)

@@ -12,7 +12,6 @@ using LorvoVel.BlazorWasm.Features.CustomerPortal.ViewModels;
 using LorvoVel.BlazorWasm.Features.Reports.ViewModels;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
-using LorvoVel.BlazorWasm.Wrappers;
 using LorvoVel.Shared.Domain;
 using LorvoVel.Shared.Dtos.AccountDtos;
 using LorvoVel.Shared.Extensions;
@@ -162,7 +161,7 @@ namespace LorvoVel.BlazorWasm.Features.CustomerPortal.TransactionDetail
             }
         }
 
-        protected override async Task<(bool Success, string Message, byte[] File)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             // DepartmentId falls back to 0 when no account details have been loaded yet.
             var condition = new AccountTransactionReportCondition(this.AccountOutDto?.DepartmentId ?? 0, AccountId, null, StartDate, EndDate);

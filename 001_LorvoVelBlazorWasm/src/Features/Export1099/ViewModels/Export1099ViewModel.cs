@@ -1,4 +1,3 @@
-using LorvoVel.BlazorWasm.Features.Components.Forms;
 using LorvoVel.BlazorWasm.Features.Components.Grids;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.Domain.Extensions;

@@ -11,7 +11,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Collections.ObjectModel;
 using LorvoVel.BlazorWasm.Shared;
-using LorvoVel.Domain.Models;
 using LorvoVel.Shared.Dtos;
 using LorvoVel.Shared.Dtos.User;
 using LorvoVel.BlazorWasm.Services;

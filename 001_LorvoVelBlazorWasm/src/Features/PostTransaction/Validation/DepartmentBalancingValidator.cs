@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using FluentValidation;
-using LorvoVel.Domain.Enums;
 using LorvoVel.Shared.Dtos.DepartmentBalancing;
-using LorvoVel.Shared.Enums;
-using LorvoVel.Shared.Exceptions;
 
 namespace LorvoVel.BlazorWasm.Features.PostTransaction.Validation;
 

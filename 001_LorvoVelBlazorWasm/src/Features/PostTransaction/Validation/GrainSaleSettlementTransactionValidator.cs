@@ -1,8 +1,4 @@
 using FluentValidation;
-using LorvoVel.Domain.Enums;
-using LorvoVel.Shared.Dtos.CommodityDtos;
-using LorvoVel.Shared.Filtering;
-using LorvoVel.Shared.TransactionCodes;
 using LorvoVel.Shared.Validation;
 using GrainSaleSettlementTransactionViewModel = LorvoVel.BlazorWasm.Features.PostTransaction.ViewModels.GrainSaleSettlementTransactionViewModel;
 

@@ -4,12 +4,8 @@ using LorvoVel.Shared.Validation;
 using LorvoVel.BlazorWasm.Features.PostTransaction.ViewModels;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
-using LorvoVel.Domain.Enums;
-using LorvoVel.Shared.Dtos.CommodityResourceDtos;
 using LorvoVel.Shared.Dtos.DepartmentBalancing;
 using LorvoVel.Shared.Dtos.MoneyMarketDtos;
-using LorvoVel.Shared.Filtering;
-using LorvoVel.Shared.Models;
 
 namespace LorvoVel.BlazorWasm.Features.PostTransaction.Validation;
 

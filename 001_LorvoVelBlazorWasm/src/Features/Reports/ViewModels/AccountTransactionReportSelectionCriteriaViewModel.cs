@@ -1,17 +1,12 @@
 using BlazorDownloadFile;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
-using LorvoVel.Domain.Accounts;
-using LorvoVel.Domain.Reports;
-using LorvoVel.Shared.ApiErrorHandling;
 using LorvoVel.Shared.Dtos;
 using LorvoVel.Shared.Dtos.AccountDtos;
-using LorvoVel.Shared.Security;
 using LorvoVel.Shared.Services.Report;
 using Microsoft.AspNetCore.Components.Authorization;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using FarmDto = LorvoVel.Shared.Dtos.FarmDtos.FarmDto;
 using UserOutDto = LorvoVel.Shared.Dtos.User.UserOutDto;
 
 namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels;
@@ -147,7 +142,7 @@ public class AccountTransactionReportSelectionCriteriaViewModel : AccountBasedRe
     }
 
 
-    protected override async Task<(bool success, string fileName, byte[] report)> GenerateReport(string format)
+    protected override async Task<(bool, string, byte[])> GenerateReport(string format)
     {
         var departmentId = GetSelectedDepartments().FirstOrDefault()?.Id;
         var cond = new AccountTransactionReportCondition(

@@ -1,16 +1,11 @@
 using BlazorDownloadFile;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
-using LorvoVel.Domain.Reports;
-using LorvoVel.Shared.ApiErrorHandling;
 using LorvoVel.Shared.Dtos;
-using LorvoVel.Shared.Security;
 using LorvoVel.Shared.Services.Report;
 using Microsoft.AspNetCore.Components.Authorization;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using AccountDto = LorvoVel.Shared.Dtos.AccountDtos.AccountDto;
-using FarmDto = LorvoVel.Shared.Dtos.FarmDtos.FarmDto;
 using UserOutDto = LorvoVel.Shared.Dtos.User.UserOutDto;
 
 namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels;
@@ -172,8 +167,8 @@ public class AccountsFarmsReportSelectionCriteriaViewModel : AccountBasedReportS
     }
 
 
-    protected override async Task<(bool success,
-        string fileName, byte[] report)> GenerateReport(string format)
+    protected override async Task<(bool,
+        string, byte[])> GenerateReport(string format)
     {
         var cond = new AccountFarmReportCondition(
             GetSelectedDepartments().ToArray(),

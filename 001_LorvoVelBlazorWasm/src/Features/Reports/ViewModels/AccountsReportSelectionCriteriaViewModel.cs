@@ -116,7 +116,7 @@ public class AccountsReportSelectionCriteriaViewModel : ReportSelectionCriteriaV
         await ProcessAndDownloadReport(response, format);
     }
 
-    protected override async Task<(bool success, string fileName, byte[] reportContent)> GenerateReport(string format)
+    protected override async Task<(bool, string, byte[])> GenerateReport(string format)
     {
         // A missing EndDate falls back to CurrentProcessingDate, but a missing StartDate is passed
         // on as null, which matches the warning that all transactions will be printed.

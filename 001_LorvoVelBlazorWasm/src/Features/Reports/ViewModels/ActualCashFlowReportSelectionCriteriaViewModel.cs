@@ -2,16 +2,12 @@ using BlazorDownloadFile;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.Domain.Extensions;
-using LorvoVel.Domain.Reports;
-using LorvoVel.Shared.ApiErrorHandling;
 using LorvoVel.Shared.Dtos.FarmDtos;
-using LorvoVel.Shared.Security;
 using LorvoVel.Shared.Services.Report;
 using Microsoft.AspNetCore.Components.Authorization;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Net.Http.Json;
-using FarmDto = LorvoVel.Shared.Dtos.FarmDtos.FarmDto;
 using UserOutDto = LorvoVel.Shared.Dtos.User.UserOutDto;
 
 namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels;
@@ -114,7 +110,7 @@ public class ActualCashFlowReportSelectionCriteriaViewModel : AccountBasedReport
     }
 
 
-    protected override async Task<(bool success, string fileName, byte[] report)> GenerateReport(string format)
+    protected override async Task<(bool, string, byte[])> GenerateReport(string format)
     {
         var cond = new ActualCashFlowReportCondition(
             DepartmentId.GetValueOrDefault(),

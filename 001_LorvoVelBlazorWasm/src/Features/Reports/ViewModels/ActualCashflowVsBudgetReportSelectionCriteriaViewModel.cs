@@ -11,7 +11,6 @@ using LorvoVel.Shared.Dtos.AccountDtos;
 using LorvoVel.Shared.Dtos.User;
 using LorvoVel.Shared.Services.Report;
 using LorvoVel.Shared.Utilities;
-using LorvoVel.Shared.Validators;
 
 using Blazored.FluentValidation;
 

@@ -13,7 +13,6 @@ using LorvoVel.Shared.Dtos.AutocompleteDtos;
 using LorvoVel.Shared.Dtos.Org;
 using LorvoVel.Shared.Dtos.User;
 using LorvoVel.Shared.Services.Report;
-using LorvoVel.Shared.Validators;
 
 using Blazored.FluentValidation;
 

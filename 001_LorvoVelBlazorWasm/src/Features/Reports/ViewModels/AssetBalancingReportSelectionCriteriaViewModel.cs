@@ -9,7 +9,6 @@ using LorvoVel.BlazorWasm.Annotations;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.Shared.Services.Report;
-using LorvoVel.Shared.Services.Users;
 using Microsoft.AspNetCore.Components.Forms;
 using System;
 using System.ComponentModel;

@@ -6,7 +6,6 @@ using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.Domain.Extensions;
 using LorvoVel.Shared.Services.Report;
-using LorvoVel.Shared.Validators;
 
 using Blazored.FluentValidation;
 

@@ -158,7 +158,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        protected override async Task<(bool Success, string Error, byte[] Report)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             // All current selections are sent as they are, nulls included, together with the
             // processing date from the base class. The requested format travels in Options, and

@@ -335,7 +335,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        protected override async Task<(bool Success, string Error, byte[] Report)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             // This moves the end to the last tick of its day. If EndDate is a midnight value, the
             // range then runs to 23:59:59.9999999 of that day, so changes made on the end date are

@@ -89,7 +89,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        protected override async Task<(bool IsError, string ErrorMessage, byte[] FileContent)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             // A null DepartmentId is passed through unchanged, and the parent's processing date
             // and the requested output format are added to the user's choices.

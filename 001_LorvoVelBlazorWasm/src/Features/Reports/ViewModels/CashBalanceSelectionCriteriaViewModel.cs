@@ -19,7 +19,6 @@ using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.Shared.Services.Report;
 using Microsoft.AspNetCore.Components.Forms;
 using System.Runtime.CompilerServices;
-using LorvoVel.Shared.Constants;
 using LorvoVel.Shared.Dtos;
 using LorvoVel.Shared.Dtos.User;
 
@@ -132,7 +131,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             EditContext = new EditContext(this);
         }
 
-        protected override async Task<(bool IsError, string ErrorMessage, byte[] FileContent)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             var selectedDepartments = GetSelectedDepartments();
             // Any value other than exactly "By Officer", for example "By Bank", gives false.

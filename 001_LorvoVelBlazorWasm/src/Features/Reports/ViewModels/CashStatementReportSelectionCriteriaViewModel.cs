@@ -4,7 +4,6 @@ using BlazorDownloadFile;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.Shared.Dtos.User;
-using LorvoVel.Shared.Enums;
 using LorvoVel.Shared.Services.Report;
 using Microsoft.AspNetCore.Components.Forms;
 using System.Collections.ObjectModel;

@@ -14,7 +14,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using BlazorDownloadFile;
 using LorvoVel.BlazorWasm.Annotations;
-using LorvoVel.BlazorWasm.Helpers;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.Shared.Dtos;
@@ -95,7 +94,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        protected override async Task<(bool IsError, string ErrorMessage, byte[] FileContent)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             // DepartmentId may be null, in which case no department is passed in the condition.
             var reportCondition = new CashSweepTransactionDetailReportCondition(DepartmentId, PostingDate);

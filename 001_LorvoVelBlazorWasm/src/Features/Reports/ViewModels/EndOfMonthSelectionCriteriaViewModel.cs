@@ -117,7 +117,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        protected override async Task<(bool IsError, string ErrorMessage, byte[] FileContent)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             // GetValueOrDefault turns a missing id into 0 instead of throwing.
             var reportCondition = new EndOfMonthReportCondition(DepartmentId.GetValueOrDefault(), OfficerId.GetValueOrDefault());

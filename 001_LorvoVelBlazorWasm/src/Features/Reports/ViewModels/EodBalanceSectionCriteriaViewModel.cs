@@ -67,7 +67,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             EditContext = new EditContext(this);
         }
 
-        protected override async Task<(bool success, string error, byte[]? file)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[]?)> GenerateReport(string format)
         {
             // There is no date field on this form, so the system date is always the current
             // processing date.

@@ -127,7 +127,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             EstimatedSecurityItems.Add(new EstimatedSecurityItem());
         }
 
-        protected override async Task<(bool success, string error, byte[]? file)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[]?)> GenerateReport(string format)
         {
             var securities = BuildSecuritiesString();
 

@@ -87,7 +87,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        protected override async Task<(bool success, string error, byte[]? file)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[]?)> GenerateReport(string format)
         {
             // DepartmentId stays nullable here, unlike in the fees report, so an unselected
             // department is passed as null rather than 0.

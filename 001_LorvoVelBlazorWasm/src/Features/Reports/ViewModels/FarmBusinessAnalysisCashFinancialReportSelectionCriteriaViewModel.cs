@@ -6,8 +6,6 @@ using System.Threading.Tasks;
 using LorvoVel.BlazorWasm.Services;
 using BlazorDownloadFile;
 using Microsoft.AspNetCore.Components.Forms;
-using LorvoVel.Shared.Authorization;
-using LorvoVel.Shared.Dtos.Report;
 using System.Collections.Generic;
 using LorvoVel.Domain;
 using LorvoVel.Shared.Services.Report;
@@ -97,7 +95,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             _parent.Cancel();
         }
 
-        protected override async Task<(bool Success, string FileName, byte[] Data)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             var options = new FarmBusinessAnalysisCashFinancialReportCondition(DepartmentId, OfficerId, AccountId.ToNullable(), FarmId, StartDate, EndDate);
             var file = await _reportService.GetFarmBusinessAnalysisCashFinancialReport(new FarmBusinessAnalysisCashFinancialReport(options, CurrentProcessingDate, "MM/dd/yyyy") { Options = new ReportsOptions(format) });

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.Domain.Extensions;
-using LorvoVel.Shared.Authorization;
 using LorvoVel.Shared.Dtos.AccountDtos;
 using LorvoVel.Shared.Dtos.CommitmentDtos;
 using LorvoVel.Shared.Dtos.User;
@@ -97,7 +96,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             OnPropertyChanged("CanRun");
         }
 
-        protected override async Task<(bool Success, string FileName, byte[] Data)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             var options = new FarmInformationCondition(DepartmentId!.GetValueOrDefault(), OfficerId, AccountId.ToNullable());
             var file = await _reportService.GetFarmInformationReport(new FarmInformationReport(options, CurrentProcessingDate, "MM/dd/yyyy") { Options = new ReportsOptions(format) });

@@ -132,7 +132,7 @@ INotifyPropertyChanged
         PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
     }
 
-    protected override async Task<(bool IsSuccess, string fileName, byte[] byteArray)> GenerateReport(string format)
+    protected override async Task<(bool, string, byte[])> GenerateReport(string format)
     {
         // Department and farm are already nullable; the account is stored as a plain int, with 0
         // as its cleared value, and goes through ToNullable(true) before it reaches the condition.

@@ -90,7 +90,7 @@ public class FeeRatesByChartGlAccountSelectionCriteriaViewModel : ReportSelectio
         Reset();
     }
 
-    protected override async Task<(bool IsSuccess, string fileName, byte[] byteArray)> GenerateReport(string format)
+    protected override async Task<(bool, string, byte[])> GenerateReport(string format)
     {
         // The null-forgiving operator only silences the compiler: .Value throws
         // InvalidOperationException when no account is selected. The selected departments from the

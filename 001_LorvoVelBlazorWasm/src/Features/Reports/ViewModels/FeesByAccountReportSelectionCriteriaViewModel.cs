@@ -128,7 +128,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        protected override async Task<(bool ReportAvailable, string FinalReportName, byte[]? ReportData)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[]?)> GenerateReport(string format)
         {
             var condition = new FeesByAccountCondition(DepartmentId, OfficerId, StartDate, EndDate);
             // The processing date and the "MM/dd/yyyy" pattern go into the request together, and

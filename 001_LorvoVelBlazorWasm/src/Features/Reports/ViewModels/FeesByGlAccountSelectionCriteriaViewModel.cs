@@ -113,7 +113,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             Reset();
         }
 
-        protected override async Task<(bool Success, string FileName, byte[] FileBytes)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             var end = EndDate.AddDays(1).AddTicks(-1);
             var con = new FeesByGlAccountCondition(

@@ -3,7 +3,6 @@ using FluentValidation;
 using LorvoVel.BlazorWasm.Features.Components.Grids;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
-using LorvoVel.BlazorWasm.Shared.Validators.FluentValidation;
 using LorvoVel.Domain;
 using LorvoVel.Shared.Dtos.CommitmentDtos;
 using LorvoVel.Shared.Dtos.SecurityDtos;
@@ -179,7 +178,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             _parent.Cancel();
         }
 
-        protected override Task<(bool success, string fileName, byte[] data)> GenerateReport(string format)
+        protected override Task<(bool, string, byte[])> GenerateReport(string format)
         {
             return Task.FromResult<(bool success, string fileName, byte[] data)>((false, null, null));
         }

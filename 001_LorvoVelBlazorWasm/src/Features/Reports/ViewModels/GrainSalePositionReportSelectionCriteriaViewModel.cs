@@ -4,7 +4,6 @@ using LorvoVel.BlazorWasm.Services;
 using LorvoVel.Shared.Services.Report;
 using Microsoft.AspNetCore.Components.Forms;
 using LorvoVel.BlazorWasm.Shared;
-using LorvoVel.BlazorWasm.Shared.Validators.FluentValidation;
 using FluentValidation;
 
 namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
@@ -86,7 +85,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             }
         }
 
-        protected override async Task<(bool success, string fileName, byte[] data)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             var condition = new GrainSalePositionCondition(DepartmentId, AccountId, _farmId, null, null, CurrentProcessingDate);
             var result = await _reportService.GetGrainSalePositionReport(

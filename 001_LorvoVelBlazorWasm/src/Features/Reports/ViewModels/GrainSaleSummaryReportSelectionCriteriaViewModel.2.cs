@@ -26,7 +26,7 @@ using Microsoft.AspNetCore.Components.Forms;
 
 namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
 {
-    public class GrainSaleSummaryReportSelectionCriteriaViewModel : ReportSelectionCriteriaViewModelBase, IHaveOfficers, INotifyPropertyChanged
+    public partial class GrainSaleSummaryReportSelectionCriteriaViewModel : ReportSelectionCriteriaViewModelBase, IHaveOfficers, INotifyPropertyChanged
     {
         private readonly IReportService _reportService;
         private readonly IReportingDashboardViewModel _parent;
@@ -169,7 +169,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        protected override async Task<(bool success, string fileExt, byte[] fileData)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             var condition = new GrainSaleSummaryReportCondition
             {

@@ -130,7 +130,7 @@ public class GrainSettlementReportSelectionCriteriaViewModel : AccountBasedRepor
         OnPropertyChanged(nameof(CanRun));
     }
 
-    protected override async Task<(bool IsSuccess, string reason, byte[] report)> GenerateReport(string format)
+    protected override async Task<(bool, string, byte[])> GenerateReport(string format)
     {
         var criteria = new GrainSettlementCondition(
             CommitmentListGrid.SelectedItems.Select(x => x.Id).Concatenate(", ", true),

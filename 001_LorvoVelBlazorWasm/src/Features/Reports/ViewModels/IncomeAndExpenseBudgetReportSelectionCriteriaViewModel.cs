@@ -95,7 +95,7 @@ public class IncomeAndExpenseBudgetReportSelectionCriteriaViewModel : AccountBas
         _parent.Cancel();
     }
 
-    protected override async Task<(bool IsSuccess, string reason, byte[] report)> GenerateReport(string format)
+    protected override async Task<(bool, string, byte[])> GenerateReport(string format)
     {
         var criteria = new FarmIncomeExpenseBudgetReportCondition(DepartmentId.GetValueOrDefault(), OfficerId, AccountSpecified ? AccountId : null, FarmId, BudgetYear);
 

@@ -14,7 +14,6 @@ using LorvoVel.Shared.Dtos.AccountDtos;
 using LorvoVel.Shared.Dtos.FarmDtos;
 using LorvoVel.Shared.Dtos.User;
 using LorvoVel.Shared.Services.Report;
-using LorvoVel.Shared.Utils;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -144,7 +143,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        protected override async Task<(bool, string NameFormat, byte[])> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             // The condition copies the property values at call time, so edits made after a run has
             // started do not change that request.

@@ -148,7 +148,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             _parent.Cancel();
         }
 
-        protected override async Task<(bool wasSuccessful, string reportName, byte[]? reportBuffer)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[]?)> GenerateReport(string format)
         {
             InvestmentReturnAnalysisReport invReport = new()
             {

@@ -14,7 +14,6 @@ using System.Text;
 using System.Threading.Tasks;
 using BlazorDownloadFile;
 using LorvoVel.BlazorWasm.Annotations;
-using LorvoVel.BlazorWasm.Features.Home;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.Shared.Dtos.AccountDtos;

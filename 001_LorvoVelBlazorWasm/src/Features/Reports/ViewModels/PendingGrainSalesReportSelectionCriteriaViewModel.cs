@@ -19,7 +19,6 @@ using LorvoVel.BlazorWasm.Models;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.Domain;
-using LorvoVel.Shared.Dtos.Query.Models;
 using LorvoVel.Shared.Dtos.User;
 using LorvoVel.Shared.Services.Report;
 
@@ -120,7 +119,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             _parent.Cancel();
         }
 
-        protected override async Task<(bool success, string errorMessage, byte[] rendering)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             var condition = new PendingGrainSalesReportCondition(DepartmentId, OfficerId);
             return await _reportService.GetPendingGrainSalesReport(new PendingGrainSalesReport(condition, CurrentProcessingDate, "MM/dd/yyyy")

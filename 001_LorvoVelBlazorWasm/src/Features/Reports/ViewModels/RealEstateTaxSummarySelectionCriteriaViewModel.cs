@@ -22,9 +22,7 @@ using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.Domain;
 using LorvoVel.Shared.Dtos;
 using LorvoVel.Shared.Dtos.FarmDtos;
-using LorvoVel.Shared.Dtos.Query.Models;
 using LorvoVel.Shared.Dtos.User;
-using LorvoVel.Shared.Services.Farm.Commands;
 using LorvoVel.Shared.Services.Report;
 
 namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
@@ -159,7 +157,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
         }
 
-        protected override async Task<(bool success, string errorMessage, byte[] rendering)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             if (Type == ReportSelectionCriteriaType.RealEstateTaxSummary)
             {

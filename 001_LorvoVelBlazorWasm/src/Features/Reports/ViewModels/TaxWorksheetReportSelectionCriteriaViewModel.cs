@@ -18,7 +18,6 @@ using System.ComponentModel;
 using BlazorDownloadFile;
 using LorvoVel.Shared.Dtos.AccountDtos;
 using LorvoVel.Shared.Dtos.User;
-using LorvoVel.Shared.ServiceResponses;
 using Microsoft.AspNetCore.Components.Forms;
 
 namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
@@ -221,7 +220,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             return nameSb.ToString();
         }
 
-        protected override async Task<(bool downloadReady, string fileName, byte[] content)> GenerateReport(string format)
+        protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             // The format string is wrapped in ReportsOptions, and the service's tuple of ready
             // flag, file name and content is returned unchanged.

@@ -1,8 +1,4 @@
-using LorvoVel.BlazorWasm.Components;
-using LorvoVel.BlazorWasm.Features.Securities.Mappers;
-using LorvoVel.BlazorWasm.Features.Securities.Models;
 using LorvoVel.BlazorWasm.Features.Securities.ViewModels;
-using LorvoVel.BlazorWasm.Shared.Services;
 using LorvoVel.BlazorWasm.Utilities;
 using LorvoVel.Shared.Dtos;
 using Microsoft.AspNetCore.Components;

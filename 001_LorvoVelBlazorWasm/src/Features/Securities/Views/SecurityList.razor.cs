@@ -10,7 +10,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using AutoMapper;
 using LorvoVel.BlazorWasm.Features.Components.Grids;
-using LorvoVel.BlazorWasm.Features.HttpRepository.Contracts;
 using LorvoVel.BlazorWasm.Features.Securities.Components;
 using LorvoVel.BlazorWasm.Features.Securities.ViewModels;
 using LorvoVel.BlazorWasm.Shared;

@@ -1,5 +1,4 @@
 using LorvoVel.BlazorWasm.Features.Components.Grids;
-using LorvoVel.BlazorWasm.Features.TaxableAcreages.Actions;
 using LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.ViewModels.TaxableAcreages;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared.Components.Dialogs;

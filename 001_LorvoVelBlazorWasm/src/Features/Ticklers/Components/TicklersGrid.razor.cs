@@ -6,7 +6,6 @@
  * methods.
  */
 using LorvoVel.BlazorWasm.Features.Components.Grids;
-using LorvoVel.BlazorWasm.Features.Service.Contracts;
 using LorvoVel.BlazorWasm.Features.Ticklers.ViewModels;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;

@@ -1,5 +1,4 @@
 using LorvoVel.BlazorWasm.Features.Ticklers.Services;
-using LorvoVel.BlazorWasm.Features.Ticklers.Validators;
 using LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.FarmOperators;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;

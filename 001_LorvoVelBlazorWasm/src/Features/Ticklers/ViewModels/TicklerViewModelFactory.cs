@@ -134,9 +134,9 @@ namespace LorvoVel.BlazorWasm.Features.Ticklers.ViewModels
             return vm;
         }
         
-        public async Task<TicklersViewModel> CreateListViewModelAsync(IParentListView view, int? accountId)
+        public async Task<TicklersViewModel> CreateListViewModelAsync(IParentListView parentListView, int? accountId = null)
         {
-            return await Task.FromResult(new TicklersViewModel(view, this, _ticklersService, accountId, _usersService, _orgService));
+            return await Task.FromResult(new TicklersViewModel(parentListView, this, _ticklersService, accountId, _usersService, _orgService));
         }
         
     }

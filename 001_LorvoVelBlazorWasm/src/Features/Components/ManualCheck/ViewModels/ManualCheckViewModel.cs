@@ -12,7 +12,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using LorvoVel.BlazorWasm.Features.Components.OFAC.ViewModels;
 using LorvoVel.BlazorWasm.Services;
-using LorvoVel.Domain.Reports;
 using LorvoVel.Shared.Dtos;
 using LorvoVel.Shared.Dtos.AutocompleteDtos;
 using LorvoVel.Shared.Dtos.CheckDtos;

@@ -1,5 +1,4 @@
 using LorvoVel.BlazorWasm.Shared;
-using LorvoVel.BlazorWasm.ViewModels.FarmOperators;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Telerik.Blazor.Components;

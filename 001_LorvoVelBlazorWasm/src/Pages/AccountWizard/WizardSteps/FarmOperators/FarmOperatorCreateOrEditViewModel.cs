@@ -10,7 +10,6 @@ using LorvoVel.BlazorWasm.Factories;
 
 using LorvoVel.BlazorWasm.Shared;
 
-using LorvoVel.BlazorWasm.Shared.Dtos.QueryBuilders;
 
 using LorvoVel.BlazorWasm.ViewModels.Parties;
 

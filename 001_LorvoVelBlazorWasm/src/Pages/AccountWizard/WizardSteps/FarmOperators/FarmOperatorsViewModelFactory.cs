@@ -1,6 +1,5 @@
 using LorvoVel.BlazorWasm.Factories;
 using LorvoVel.BlazorWasm.Features.Components.OFAC.ViewModels;
-using LorvoVel.BlazorWasm.Features.Components.Party.ViewModels;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.BlazorWasm.Utilities;

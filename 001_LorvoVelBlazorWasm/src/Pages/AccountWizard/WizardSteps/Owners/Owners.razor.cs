@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using LorvoVel.BlazorWasm.Factories;
 using LorvoVel.BlazorWasm.Features.Components.OFAC;
 using LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.ViewModels.Owners;
+using LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.ViewModels;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.BlazorWasm.Shared.Components.Dialogs;

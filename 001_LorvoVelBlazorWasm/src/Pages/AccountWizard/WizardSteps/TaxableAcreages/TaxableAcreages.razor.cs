@@ -1,5 +1,4 @@
 using LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.ViewModels.TaxableAcreages;
-using LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.ViewModels.Enumerations;
 using Microsoft.AspNetCore.Components;
 using Telerik.Blazor.Components;
 using LorvoVel.BlazorWasm.Features.Components.Grids;

@@ -1,4 +1,3 @@
-using LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.ViewModels.Parcels;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared.Components.Dialogs;
 using LorvoVel.BlazorWasm.Utilities;

@@ -1,0 +1,14 @@
+/*
+ * A view model with an officer list and a chosen officer, filled by OfficerListHelper.
+ */
+using System.Collections.ObjectModel;
+using LorvoVel.Shared.Dtos.User;
+
+namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels;
+
+public interface IHaveOfficers
+{
+    ObservableCollection<UserOutDto> Officers { get; }
+
+    int? OfficerId { get; set; }
+}

@@ -1,0 +1,15 @@
+/*
+ * One entry of the audit log: who changed which record how and when.
+ */
+namespace LorvoVel.Shared.Dtos.Admin;
+
+public class AuditLogDto
+{
+    public int Id { get; set; }
+    public DateTime AuditDate { get; set; }
+    public string UserEmail { get; set; }
+    public string Operation { get; set; }
+    public string ObjectType { get; set; }
+    public string EntityName { get; set; }
+    public string EntityIdString { get; set; }
+}

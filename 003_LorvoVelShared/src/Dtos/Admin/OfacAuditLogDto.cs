@@ -1,0 +1,17 @@
+/*
+ * One entry of the OFAC check log: the named party checked, pass or fail, who and when.
+ */
+namespace LorvoVel.Shared.Dtos.Admin;
+
+public class OfacAuditLogDto
+{
+    public int Id { get; set; }
+    public DateTime AuditDate { get; set; }
+    public string UserEmail { get; set; }
+    public string Operation { get; set; }
+    public string ObjectType { get; set; }
+    public string EntityName { get; set; }
+    public string EntityIdString { get; set; }
+    public string NamedPartyShortName { get; set; }
+    public string PassFail { get; set; }
+}

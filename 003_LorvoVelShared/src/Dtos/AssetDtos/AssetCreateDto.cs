@@ -1,0 +1,8 @@
+/*
+ * Creation variant of an asset.
+ */
+namespace LorvoVel.Shared.Dtos.AssetDtos;
+
+public class AssetCreateDto : AssetBaseDto
+{
+}

@@ -1,0 +1,8 @@
+/*
+ * The printed checks of a print run.
+ */
+namespace LorvoVel.Shared.Dtos.CheckDtos;
+
+public class PrintChecksOutDto
+{
+}

@@ -1,0 +1,8 @@
+/*
+ * Creation variant of a farm operator.
+ */
+namespace LorvoVel.Shared.Dtos.FarmOperator;
+
+public class FarmOperatorCreateDto
+{
+}

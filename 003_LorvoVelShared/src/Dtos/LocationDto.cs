@@ -1,0 +1,10 @@
+/*
+ * A grain delivery location.
+ */
+namespace LorvoVel.Shared.Dtos;
+
+public class LocationDto
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+}

@@ -1,0 +1,8 @@
+/*
+ * One owner's line of an owner distributions transaction.
+ */
+namespace LorvoVel.Shared.Dtos.TransactionDtos;
+
+public class OwnerDistributionDto
+{
+}
