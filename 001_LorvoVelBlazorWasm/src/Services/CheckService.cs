@@ -29,7 +29,7 @@ namespace LorvoVel.BlazorWasm.Services
             var response = await HttpClient.GetAsync(baseUri);
             var apiResponse = await response.Content.ReadFromJsonAsync<ApiResponse<IList<CheckOutDto>>>();
 
-            if (apiResponse.Code != ApiResponseCodes.OK)
+            if (apiResponse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiResponse);
             }
@@ -50,7 +50,7 @@ namespace LorvoVel.BlazorWasm.Services
             }
             var apiResponse = await response.Content.ReadFromJsonAsync<ApiResponse<PrintChecksOutDto>>();
 
-            if (!response.IsSuccessStatusCode || apiResponse.Code != ApiResponseCodes.OK)
+            if (!response.IsSuccessStatusCode || apiResponse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiResponse);
             }
@@ -65,7 +65,7 @@ namespace LorvoVel.BlazorWasm.Services
             var response = await HttpClient.PostAsJsonAsync(searchApiPath, request);
 
             var apiResponse = await response.Content.ReadFromJsonAsync<ApiResponse<ListResultDto<CheckRegisterBaseDto>>>();
-            if (apiResponse != null && apiResponse.Code != ApiResponseCodes.OK)
+            if (apiResponse != null && apiResponse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiResponse);
             }
@@ -80,7 +80,7 @@ namespace LorvoVel.BlazorWasm.Services
             var response = await HttpClient.PostAsJsonAsync(searchApiPath, request);
 
             var apiResponse = await response.Content.ReadFromJsonAsync<ApiResponse<int>>();
-            if (apiResponse != null && apiResponse.Code != ApiResponseCodes.OK)
+            if (apiResponse != null && apiResponse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiResponse);
             }
@@ -109,7 +109,7 @@ namespace LorvoVel.BlazorWasm.Services
         {
             var httpResponse = await HttpClient.PutAsJsonAsync($"{ApiPathPrefix}/{EntityEndpoint}/{checkNumber}/clearCheck", dateCleared);
             var apiResponse = await httpResponse.Content.ReadFromJsonAsync<ApiResponse<CheckRegisterBaseDto>>();
-            if(apiResponse != null && apiResponse.Code != ApiResponseCodes.OK)
+            if(apiResponse != null && apiResponse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiResponse);
             }
@@ -121,7 +121,7 @@ namespace LorvoVel.BlazorWasm.Services
         {
             var httpResponse = await HttpClient.PutAsJsonAsync($"/api/v1/{EntityEndpoint}/stopPayCheck", dto);
             var apiResponse = await httpResponse.Content.ReadFromJsonAsync<ApiResponse<CheckRegisterBaseDto>>();
-            if (apiResponse != null && apiResponse.Code != ApiResponseCodes.OK)
+            if (apiResponse != null && apiResponse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiResponse);
             }
@@ -133,7 +133,7 @@ namespace LorvoVel.BlazorWasm.Services
         {
             var httpResponse = await HttpClient.PutAsJsonAsync($"/api/v1/{EntityEndpoint}/removeClearedStatusAndDate", dto);
             var apiResponse = await httpResponse.Content.ReadFromJsonAsync<ApiResponse<CheckRegisterBaseDto>>();
-            if (apiResponse != null && apiResponse.Code != ApiResponseCodes.OK)
+            if (apiResponse != null && apiResponse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiResponse);
             }
@@ -146,7 +146,7 @@ namespace LorvoVel.BlazorWasm.Services
             var httpResponse = await HttpClient.PutAsJsonAsync($"/api/v1/{EntityEndpoint}/reprintCheck", checkNumber);
             var apiResponse = await httpResponse.Content.ReadFromJsonAsync<ApiResponse<PrintChecksOutDto>>();
 
-            if (apiResponse != null && apiResponse.Code != ApiResponseCodes.OK)
+            if (apiResponse != null && apiResponse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiResponse);
             }
@@ -158,7 +158,7 @@ namespace LorvoVel.BlazorWasm.Services
         {
             var httpResponse = await HttpClient.PostAsJsonAsync($"/api/v1/{EntityEndpoint}/summary", request);
             var apiResponse = await httpResponse.Content.ReadFromJsonAsync<ApiResponse<SummaryModelDto>>();
-            if (apiResponse != null && apiResponse.Code != ApiResponseCodes.OK)
+            if (apiResponse != null && apiResponse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiResponse);
             }
@@ -170,7 +170,7 @@ namespace LorvoVel.BlazorWasm.Services
         {
             var response = await HttpClient.GetAsync($"/api/v1/{EntityEndpoint}/updateOutstandingStatus");
             var apiResponse = await response.Content.ReadFromJsonAsync<ApiResponse<CheckRegisterBaseDto>>();
-            if (apiResponse != null && apiResponse.Code != ApiResponseCodes.OK)
+            if (apiResponse != null && apiResponse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiResponse);
             }

@@ -24,7 +24,7 @@ namespace LorvoVel.BlazorWasm.Services
             var response = await HttpClient.GetAsync(baseUri);
             var apiRepsonse = await response.Content.ReadFromJsonAsync<ApiResponse<IList<FarmWithYieldDto>>>();
 
-            if (apiRepsonse.Code != ApiResponseCodes.OK)
+            if (apiRepsonse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiRepsonse);
             }
@@ -38,7 +38,7 @@ namespace LorvoVel.BlazorWasm.Services
 
             var response = await HttpClient.GetAsync(baseUri);
             var apiRepsonse = await response.Content.ReadFromJsonAsync<ApiResponse<IList<CommitmentOutDto>>>();
-            if (apiRepsonse.Code != ApiResponseCodes.OK)
+            if (apiRepsonse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiRepsonse);
             }
@@ -52,7 +52,7 @@ namespace LorvoVel.BlazorWasm.Services
 
             var response = await HttpClient.GetAsync(baseUri);
             var apiRepsonse = await response.Content.ReadFromJsonAsync<ApiResponse<IList<CommitmentOutDto>>>();
-            if (apiRepsonse.Code != ApiResponseCodes.OK)
+            if (apiRepsonse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiRepsonse);
             }
@@ -74,7 +74,7 @@ namespace LorvoVel.BlazorWasm.Services
 
             var response = await HttpClient.GetAsync(baseUri);
             var apiRepsonse = await response.Content.ReadFromJsonAsync<ApiResponse<IList<CommitmentOutDto>>>();
-            if (apiRepsonse.Code != ApiResponseCodes.OK)
+            if (apiRepsonse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiRepsonse);
             }
@@ -86,7 +86,7 @@ namespace LorvoVel.BlazorWasm.Services
         {
             var httpResponse = await HttpClient.PostAsJsonAsync("/api/v1/" + EntityEndpoint, entity);
             var apiResponse = await httpResponse.Content.ReadFromJsonAsync<ApiResponse<IList<CommitmentOutDto>>>();
-            if (!httpResponse.IsSuccessStatusCode || apiResponse.Code != ApiResponseCodes.OK)
+            if (!httpResponse.IsSuccessStatusCode || apiResponse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiResponse);
             }

@@ -25,7 +25,7 @@ namespace LorvoVel.BlazorWasm.Services
             var response = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/{departmentId}/today-balancing");
             var apiRepsonse = await response.Content.ReadFromJsonAsync<ApiResponse<DepartmentBalancingDto>>();
 
-            if (apiRepsonse.Code != ApiResponseCodes.OK)
+            if (apiRepsonse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiRepsonse);
             }
@@ -66,7 +66,7 @@ namespace LorvoVel.BlazorWasm.Services
             var response = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/{departmentId}/checks-status");
             var apiRepsonse = await response.Content.ReadFromJsonAsync<ApiResponse<DepartmentChecksStatusDto>>();
 
-            if (apiRepsonse.Code != ApiResponseCodes.OK)
+            if (apiRepsonse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiRepsonse);
             }
@@ -78,7 +78,7 @@ namespace LorvoVel.BlazorWasm.Services
         {
             var apiPath = $"/api/v1/{EntityEndpoint}/balancing-status";
             var response = await HttpClient.GetFromJsonAsync<ApiResponse<IEnumerable<DepartmentBalancingStatusDto>>>(apiPath);
-            if (response != null && response.Code != ApiResponseCodes.OK)
+            if (response != null && response.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(response);
             }

@@ -28,7 +28,7 @@ namespace LorvoVel.BlazorWasm.Shared
             }
         }
 
-        public static void OnDropDownChange<T>(T viewModel, object valueId, string valuePropertyPath, string lookupName)
+        public static void OnDropDownChange<T>(this T viewModel, object valueId, string valuePropertyPath, string lookupName)
         {
             if (viewModel == null || valueId == null)
             {

@@ -46,14 +46,14 @@ namespace LorvoVel.BlazorWasm.Shared
                 if (officerId == 0)
                 {
                     var account = await _accountService.GetAsync(accountId);
-                    officerId = account.AccountOfficerId;
+                    officerId = account.AccountOfficerId ?? 0;
                 }
                 foreach (var recipient in recipients.Distinct())
                 {
                     var report =
                         await _reportService.GetGrainSaleNoticeReport(new GrainSaleNoticeReport(new GrainSaleNoticeCondition(commitmentIds, recipient.partyId, officerId, accountId, farmId)));
                     await _blazorDownloadFileService.DownloadFile(
-                        $"Grain Sale Notice[{recipient.partyName.GetNonEmptyOrDefault(recipient.partyId.ToString())}].pdf", report.Content,
+                        $"Grain Sale Notice[{recipient.partyName.GetNonEmptyOrDefault(recipient.partyId.ToString())}].pdf", report.Item3,
                         CancellationToken.None, "application/octet-stream");
                 }
             }

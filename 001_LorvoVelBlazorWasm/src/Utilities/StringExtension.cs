@@ -40,5 +40,15 @@ namespace LorvoVel.BlazorWasm.Utilities
             }
             return value.Value.ToString(format);
         }
+
+        public static string ToFarmDateFormat(this DateTime value)
+        {
+            return value.ToString("MM/dd/yyyy");
+        }
+
+        public static string GetUrlWithoutQueryString(this string url)
+        {
+            return url.Split('?')[0];
+        }
     }
 }

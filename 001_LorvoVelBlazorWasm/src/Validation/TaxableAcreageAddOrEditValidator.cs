@@ -24,7 +24,7 @@ public class TaxableAcreageAddOrEditValidator : AbstractValidator<TaxableAcreage
 
         RuleFor(x => x.NumberOfAcres)
             .InclusiveBetween(0, 999999999).WithMessage(ValidationMessages.InclusiveBetweenMessage("No. of Acres", 0, 999999999))
-            .ScalePrecision(3, 9).WithMessage(ValidationMessages.DecimalPrecisionMessage("No. of Acres", 3, 9));
+            .PrecisionScale(9, 3, false).WithMessage(ValidationMessages.DecimalPrecisionMessage("No. of Acres", 3, 9));
 
         RuleFor(x => x.StateId)
             .NotEmpty().WithMessage(ValidationMessages.RequiredFieldMessage("State"));

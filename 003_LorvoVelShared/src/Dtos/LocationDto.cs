@@ -7,4 +7,5 @@ public class LocationDto
 {
     public int Id { get; set; }
     public string Name { get; set; }
+    public int NamedPartyId { get; set; }
 }

@@ -3,4 +3,7 @@
  */
 namespace LorvoVel.Shared.Dtos;
 
-public record ManagementCapacityDto(int Id, string Name, string Code, bool Enabled) : LookupWithEnableDto(Id, Name, Code, Enabled);
+public record ManagementCapacityDto(int Id, string Name, string Code, bool Enabled) : LookupWithEnableDto(Id, Name, Code, Enabled)
+{
+    public bool ExcludeFromDiscIrs { get; init; }
+}

@@ -1,5 +1,5 @@
 /*
- * A type a named party can have.
+ * A type a named party can have; it shows as its name.
  */
 namespace LorvoVel.Shared.Dtos;
 
@@ -7,4 +7,6 @@ public class NamedPartyTypeDto
 {
     public int Id { get; set; }
     public string Name { get; set; }
+
+    public override string ToString() => Name;
 }

@@ -29,4 +29,5 @@ public abstract class PartyDtoBase
     public string Notes { get; set; }
     public ICollection<int> ProjectIds { get; set; } = new List<int>();
     public ICollection<int> VendorTypeIds { get; set; } = new List<int>();
+    public string DisplayName { get; set; }
 }

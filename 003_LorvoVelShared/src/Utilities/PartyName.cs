@@ -41,5 +41,21 @@ public class PartyName
         : NameWithComma.Length == 0 ? OrgName
         : $"{OrgName} ({NameWithComma})";
 
+    /// <summary>
+    /// "First Last", or the one of the two that is given.
+    /// </summary>
+    public string Name => string.Join(" ", new[] { FirstName, LastName }.Where(n => !string.IsNullOrEmpty(n)));
+
+    /// <summary>
+    /// The organisation where there is one, else "First Last".
+    /// </summary>
+    public string OrganizationOrName => string.IsNullOrEmpty(OrgName) ? Name : OrgName;
+
+    /// <summary>
+    /// "Organisation (First Last)" where both are given, else the one that is.
+    /// </summary>
+    public string OrganizationAndNameInParentheses =>
+        string.IsNullOrEmpty(OrgName) ? Name : Name.Length == 0 ? OrgName : $"{OrgName} ({Name})";
+
     public override string ToString() => OrganizationAndNameWithCommaInParentheses;
 }

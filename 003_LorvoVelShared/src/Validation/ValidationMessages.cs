@@ -25,4 +25,6 @@ public static class ValidationMessages
 
     public static string DayBeforeSetDayMessage(string fieldName, DateTime day) =>
         $"{fieldName} must be before {day:MM/dd/yyyy}.";
+
+    public const string GLAccountsMustBeDifferent = "The debit and credit GL accounts must be different.";
 }

@@ -2,7 +2,6 @@ using LorvoVel.BlazorWasm.Features.Checks.ViewModels;
 using LorvoVel.BlazorWasm.Features.Components.OFAC;
 using LorvoVel.BlazorWasm.Features.Components.OFAC.ViewModels;
 using LorvoVel.Shared.Dtos.CheckDtos;
-using LorvoVel.Shared.Dtos.VendorDtos;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Routing;

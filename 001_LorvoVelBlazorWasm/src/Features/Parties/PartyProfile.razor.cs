@@ -7,11 +7,9 @@
  * model from the loaded Dto. After a successful save, the view model is reloaded before the window
  * closes.
  */
-using LorvoVel.BlazorWasm.Extensions;
 using LorvoVel.BlazorWasm.Factories;
 using LorvoVel.BlazorWasm.Features.Parties.ViewModels;
 using LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.FarmOperators;
-using LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.InterestedParties;
 using LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.ViewModels.InterestedParties;
 using LorvoVel.BlazorWasm.Pages.Parties;
 using LorvoVel.BlazorWasm.Services;

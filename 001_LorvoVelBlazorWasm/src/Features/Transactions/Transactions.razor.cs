@@ -4,7 +4,6 @@ using LorvoVel.BlazorWasm.Features.Transactions.Components;
 using LorvoVel.BlazorWasm.Features.Transactions.ViewModels;
 using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.BlazorWasm.Shared.Components.Dialogs;
-using LorvoVel.BlazorWasm.Shared.Components.Grid;
 using LorvoVel.Shared.Dtos;
 using LorvoVel.Shared.Dtos.User;
 using LorvoVel.Shared.Utilities;

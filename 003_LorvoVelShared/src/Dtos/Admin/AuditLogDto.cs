@@ -12,4 +12,8 @@ public class AuditLogDto
     public string ObjectType { get; set; }
     public string EntityName { get; set; }
     public string EntityIdString { get; set; }
+    public string AuditType { get; set; }
+    public AuditLogAccountDto Account { get; set; }
+    public AuditLogFarmDto Farm { get; set; }
+    public List<LogDetailsItem> Details { get; set; } = new();
 }

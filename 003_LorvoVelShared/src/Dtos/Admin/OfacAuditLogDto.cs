@@ -14,4 +14,6 @@ public class OfacAuditLogDto
     public string EntityIdString { get; set; }
     public string NamedPartyShortName { get; set; }
     public string PassFail { get; set; }
+    public string AuditType { get; set; }
+    public List<LogDetailsItem> Details { get; set; } = new();
 }

@@ -12,4 +12,5 @@ public class AutocompleteItemDto
     public int? GlAccountNumber { get; set; }
     public int? GlAccountTypeId { get; set; }
     public int? GlAccountNonFarmLevel { get; set; }
+    public string DisplayValue { get; set; }
 }

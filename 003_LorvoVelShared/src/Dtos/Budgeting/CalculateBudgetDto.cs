@@ -5,4 +5,8 @@ namespace LorvoVel.Shared.Dtos.Budgeting;
 
 public class CalculateBudgetDto
 {
+    public int DepartmentId { get; set; }
+    public int? OfficerId { get; set; }
+    public int BudgetYear { get; set; }
+    public bool Recalc { get; set; }
 }

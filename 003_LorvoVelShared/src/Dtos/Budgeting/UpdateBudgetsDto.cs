@@ -8,4 +8,5 @@ public class UpdateBudgetsDto
     public int AccountId { get; set; }
     public int BudgetYear { get; set; }
     public List<CreateBudgetDto> CreateBudgets { get; set; }
+    public Dictionary<int, decimal> BudgetAmountUpdates { get; set; }
 }

@@ -15,4 +15,7 @@ public class CheckRegisterBaseDto
     public string IssuerFirstName { get; set; }
     public string IssuerLastName { get; set; }
     public string IssuerDisplayName { get; set; }
+    public decimal Amount { get; set; }
+    public LookupDto CheckStatus { get; set; }
+    public bool? RealEstate { get; set; }
 }

@@ -6,4 +6,5 @@ namespace LorvoVel.Shared.Dtos.DepartmentBalancing;
 public class DepartmentBalancingStatusDto
 {
     public int DepartmentId { get; set; }
+    public bool IsSubmitted { get; set; }
 }

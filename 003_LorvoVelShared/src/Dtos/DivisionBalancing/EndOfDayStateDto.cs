@@ -5,6 +5,6 @@ namespace LorvoVel.Shared.Dtos.DivisionBalancing;
 
 public class EndOfDayStateDto
 {
-    public string Status { get; set; }
+    public WorkflowStatus Status { get; set; }
     public string LastExecutedStepName { get; set; }
 }

@@ -8,4 +8,7 @@ public class FarmWithYieldDto
     public int FarmId { get; set; }
     public bool IsProjected { get; set; }
     public decimal Unpriced { get; set; }
+    public string FarmName { get; set; }
+    public decimal Current { get; set; }
+    public decimal Commited { get; set; }
 }

@@ -1,19 +1,9 @@
 /*
- * A farm operator as it is saved: the farm, the operating party, the arrangement and the lease.
+ * A farm operator as it is saved: the created fields with its id.
  */
 namespace LorvoVel.Shared.Dtos.FarmOperator;
 
-public class FarmOperatorUpdateDto
+public class FarmOperatorUpdateDto : FarmOperatorCreateDto
 {
     public int Id { get; set; }
-    public int FarmId { get; set; }
-    public int PartyId { get; set; }
-    public int ArrangementCodeId { get; set; }
-    public decimal OperatorPercent { get; set; }
-    public bool PrimaryOperator { get; set; }
-    public bool AutomaticRenewable { get; set; }
-    public DateTime DateLeaseSigned { get; set; }
-    public DateTime? LeaseRenewalDate { get; set; }
-    public DateTime? CycleDate { get; set; }
-    public string Notes { get; set; }
 }

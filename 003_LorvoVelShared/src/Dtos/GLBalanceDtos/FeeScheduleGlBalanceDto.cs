@@ -1,10 +1,24 @@
 /*
- * Which GL balances a fee schedule shows: an account's, or one farm's of it.
+ * Which GL balances a fee schedule shows: an account's (only its account-level balances where
+ * AccountLevel is set), or one farm's of it, optionally only those of some GL account numbers.
  */
 namespace LorvoVel.Shared.Dtos.GLBalanceDtos;
 
 public class FeeScheduleGlBalanceDto
 {
+    public FeeScheduleGlBalanceDto()
+    {
+    }
+
+    public FeeScheduleGlBalanceDto(int accountId, List<int> glAccountNumbers, bool accountLevel)
+    {
+        AccountId = accountId;
+        GlAccountNumbers = glAccountNumbers;
+        AccountLevel = accountLevel;
+    }
+
     public int AccountId { get; set; }
     public int? FarmId { get; set; }
+    public List<int> GlAccountNumbers { get; set; }
+    public bool AccountLevel { get; set; }
 }

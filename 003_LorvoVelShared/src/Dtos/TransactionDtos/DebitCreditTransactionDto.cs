@@ -4,7 +4,7 @@
  */
 namespace LorvoVel.Shared.Dtos.TransactionDtos;
 
-public class DebitCreditTransactionDto
+public class DebitCreditTransactionDto : TransactionBaseDto
 {
     public int DepartmentId { get; set; }
     public int AccountId { get; set; }
@@ -23,11 +23,11 @@ public class DebitCreditTransactionDto
     public int? ReversalFlagId { get; set; }
     public string Description { get; set; }
     public string InvoiceNumber { get; set; }
-    public int? CheckNumber { get; set; }
     public DateTime EffectiveDate { get; set; }
     public DateTime PostDate { get; set; }
-    public bool AutoCheck { get; set; }
     public bool BulkPost { get; set; }
     public bool NonCheckItem { get; set; }
     public bool SuppressFee { get; set; }
+    public int? DebitGLAccountType { get; set; }
+    public int? CreditGLAccountType { get; set; }
 }

@@ -8,4 +8,6 @@ public class MoneyMarketInterestTransactionDto
     public int SecurityId { get; set; }
     public decimal ActualAmount { get; set; }
     public int? ReversalFlagId { get; set; }
+    public List<MoneyMarketInterestTransactionItemDto> Items { get; set; } = new();
+    public MoneyMarketInterestTransactionMetadataDto Metadata { get; set; }
 }

@@ -5,4 +5,7 @@ namespace LorvoVel.Shared.Dtos.TransactionDtos;
 
 public class OwnerDistributionDto
 {
+    public int OwnerId { get; set; }
+    public decimal CheckAmount { get; set; }
+    public string Description { get; set; }
 }

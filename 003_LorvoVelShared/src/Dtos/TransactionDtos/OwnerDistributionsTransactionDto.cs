@@ -4,7 +4,7 @@
  */
 namespace LorvoVel.Shared.Dtos.TransactionDtos;
 
-public class OwnerDistributionsTransactionDto
+public class OwnerDistributionsTransactionDto : TransactionBaseDto
 {
     public int DepartmentId { get; set; }
     public int AccountId { get; set; }

@@ -4,7 +4,7 @@
  */
 namespace LorvoVel.Shared.Dtos.TransactionDtos;
 
-public class PatronageTransactionDto
+public class PatronageTransactionDto : TransactionBaseDto
 {
     public int DepartmentId { get; set; }
     public int AccountId { get; set; }

@@ -2,9 +2,11 @@
  * A tax bill payment transaction as it was saved, to edit it: the account, county, tax year and
  * the bills paid.
  */
+using LorvoVel.Shared.Dtos.TaxBill;
+
 namespace LorvoVel.Shared.Dtos.TransactionDtos;
 
-public class TaxBillTransactionDetailsDto
+public class TaxBillTransactionDetailsDto : TransactionBaseDto
 {
     public int DepartmentId { get; set; }
     public int AccountId { get; set; }
@@ -18,4 +20,5 @@ public class TaxBillTransactionDetailsDto
     public DateTime? PostDate { get; set; }
     public bool BulkPost { get; set; }
     public bool OneTransactionPerFarm { get; set; }
+    public List<TaxBillOutDto> TaxBills { get; set; } = new();
 }

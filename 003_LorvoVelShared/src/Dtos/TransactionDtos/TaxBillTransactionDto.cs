@@ -14,4 +14,5 @@ public class TaxBillTransactionDto
     public bool BulkPost { get; set; }
     public bool OneTransactionPerFarm { get; set; }
     public List<int> TaxBillIds { get; set; } = new();
+    public int Sequence { get; set; }
 }

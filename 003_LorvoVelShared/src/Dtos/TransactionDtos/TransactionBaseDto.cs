@@ -1,23 +1,12 @@
 /*
- * Fields a single transaction shares in every shape: department, account, farm, GL account,
- * amount, dates, posting code, status and check details.
+ * What every transaction shape carries: its sequence number, its check number, the check's status and
+ * whether the check is written automatically.
  */
 namespace LorvoVel.Shared.Dtos.TransactionDtos;
 
 public abstract class TransactionBaseDto
 {
-    public int DepartmentId { get; set; }
-    public int AccountId { get; set; }
-    public int? FarmId { get; set; }
-    public int GLAccountId { get; set; }
-    public decimal Amount { get; set; }
-    public string Description { get; set; }
-    public int? PostingCodeId { get; set; }
-    public int? VendorId { get; set; }
-    public int? TransactionStatusId { get; set; }
-    public int? ReversalFlagId { get; set; }
-    public DateTime EffectiveDate { get; set; }
-    public DateTime? PostDate { get; set; }
+    public int Sequence { get; set; }
     public int? CheckNumber { get; set; }
     public int? CheckStatusId { get; set; }
     public bool AutoCheck { get; set; }

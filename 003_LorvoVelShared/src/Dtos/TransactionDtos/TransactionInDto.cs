@@ -3,7 +3,7 @@
  */
 namespace LorvoVel.Shared.Dtos.TransactionDtos;
 
-public class TransactionInDto : TransactionBaseDto
+public class TransactionInDto : TransactionCreateDto
 {
     public int Id { get; set; }
 }

@@ -28,4 +28,13 @@ public class TransactionOutDto
     public LookupDto TransactionStatus { get; set; }
     public LookupDto ReversalFlag { get; set; }
     public bool? StatementFlag { get; set; }
+    public LookupDto Security { get; set; }
+    public LookupDto TransactionSubType { get; set; }
+    public int? PostingCodeId { get; set; }
+    public decimal? Units { get; set; }
+    public string InvoiceNumber { get; set; }
+    public bool AutoCheck { get; set; }
+    public bool BulkPost { get; set; }
+    public bool NonCheckItem { get; set; }
+    public bool SuppressFee { get; set; }
 }

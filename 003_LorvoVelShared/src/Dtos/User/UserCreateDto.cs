@@ -11,4 +11,9 @@ public class UserCreateDto
     public string Email { get; set; }
     public int? DepartmentId { get; set; }
     public int? UserGroupId { get; set; }
+    public string DisplayName { get; set; }
+    public string Phone { get; set; }
+    public string OrganizationName { get; set; }
+    public int? NamedPartyId { get; set; }
+    public bool IsEnabled { get; set; }
 }

@@ -10,4 +10,7 @@ public class UserOutDto : UserUpdateDto
     public string Name { get; set; }
     public BankDto Department { get; set; }
     public UserGroupDto UserGroup { get; set; }
+    public DateTime CreatedDate { get; set; }
+    public DateTime LastModifiedDate { get; set; }
+    public DateTime? LastActiveDate { get; set; }
 }

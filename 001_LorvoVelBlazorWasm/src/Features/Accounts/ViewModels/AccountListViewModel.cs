@@ -1,3 +1,4 @@
+using LorvoVel.Shared.Dtos.AccountDtos;
 using Microsoft.AspNetCore.Components;
 using System.Collections.ObjectModel;
 using LorvoVel.BlazorWasm.Features.Components.Grids;

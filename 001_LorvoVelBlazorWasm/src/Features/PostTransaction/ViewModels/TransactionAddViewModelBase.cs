@@ -6,7 +6,6 @@ using LorvoVel.Shared.Dtos.DepartmentBalancing;
 using LorvoVel.Shared.Dtos.TransactionDtos;
 using LorvoVel.Shared.Utilities;
 using Microsoft.AspNetCore.Components.Forms;
-using static LorvoVel.Shared.Constants;
 
 namespace LorvoVel.BlazorWasm.Features.PostTransaction.ViewModels;
 

@@ -4,7 +4,6 @@ using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.Shared.Dtos;
 using LorvoVel.Shared.Dtos.AutocompleteDtos;
-using LorvoVel.Shared.Dtos.CreditAgreements;
 using LorvoVel.Shared.Dtos.Tickler;
 using LorvoVel.Shared.Dtos.TransactionDtos;
 using LorvoVel.Shared.Dtos.User;

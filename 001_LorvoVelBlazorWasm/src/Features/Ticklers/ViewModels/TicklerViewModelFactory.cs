@@ -1,3 +1,4 @@
+using LorvoVel.Shared.Dtos.TransactionDtos;
 using LorvoVel.BlazorWasm.Features.Ticklers.Services;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;

@@ -17,7 +17,6 @@ using LorvoVel.Shared.Dtos.User;
 using System.Collections.ObjectModel;
 using Telerik.Blazor.Components;
 using Telerik.DataSource.Extensions;
-using LorvoVel.Shared.Dtos.Farms;
 using LorvoVel.BlazorWasm.Features.Components.Grids;
 using Microsoft.AspNetCore.Components;
 using System.ComponentModel;

@@ -3,6 +3,7 @@
  * farms (with their yield); for the chosen farm the entered sales are collected in a preview list
  * and committed together, after which the sale notices are generated.
  */
+using LorvoVel.Shared.Dtos.FarmDtos;
 using System.Collections.ObjectModel;
 using LorvoVel.BlazorWasm.Features.Components.ActualInventory;
 using LorvoVel.BlazorWasm.Features.Components.Grids;

@@ -7,7 +7,6 @@ using LorvoVel.BlazorWasm.Factories;
 using LorvoVel.BlazorWasm.Features.Components;
 using LorvoVel.BlazorWasm.Pages.Parties;
 using LorvoVel.BlazorWasm.ViewModels.Parties;
-using LorvoVel.Shared.Constants;
 using Microsoft.AspNetCore.Components.Web;
 using LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.ViewModels.TaxableAcreages;
 using Microsoft.AspNetCore.Components;

@@ -1,7 +1,6 @@
 using LorvoVel.BlazorWasm.Features.Components.OFAC.ViewModels;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.Shared.Dtos.AccountDtos;
-using LorvoVel.Shared.Mapping.AccountMapping;
 using LorvoVel.Shared.Queries;
 using System.Linq;
 using static LorvoVel.BlazorWasm.Features.Components.OFAC.ViewModels.OFACResultsViewModel;
