@@ -3,6 +3,7 @@
 // what was stored, in the project's ApiResponse envelope (Code 1 is success).
 using System.Text.Json.Nodes;
 using LorvoVel.Shared.Api;
+using LorvoVel.Shared.Dtos;
 using LorvoVel.Shared.Queries;
 
 namespace LorvoVel.Backend;

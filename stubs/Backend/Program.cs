@@ -5,10 +5,11 @@ using System.Text.Json.Nodes;
 using LorvoVel.Backend;
 
 var builder = WebApplication.CreateBuilder(args);
+builder.WebHost.UseStaticWebAssets(); // the built client, as `dotnet run` serves it in any environment
 builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNameCaseInsensitive = true);
 var app = builder.Build();
 
-var seedFile = Path.Combine(AppContext.BaseDirectory, "seed.json");
+var seedFile = Path.Combine(builder.Environment.ContentRootPath, "seed.json");
 var store = new EntityStore(seedFile);
 var lookups = JsonNode.Parse(File.ReadAllText(seedFile))!["lookups"]!.AsObject();
 var signIn = new SignIn();

@@ -183,4 +183,13 @@ namespace Telerik.DataSource.Extensions
         public static DataSourceResult ToDataSourceResult(this IQueryable source, DataSourceRequest request)
             => ((IEnumerable)source).ToDataSourceResult(request);
     }
+
+    public static class EnumerableExtensions
+    {
+        public static void AddRange<T>(this ICollection<T> source, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+                source.Add(item);
+        }
+    }
 }

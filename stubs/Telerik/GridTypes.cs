@@ -23,6 +23,7 @@ namespace Telerik.Blazor.Components
 {
     public class GridReadEventArgs : EventArgs
     {
+        public GridReadEventArgs() : this(new DataSourceRequest()) { }
         public GridReadEventArgs(DataSourceRequest request) => Request = request;
         public DataSourceRequest Request { get; }
         public IEnumerable Data { get; set; }

@@ -1,7 +1,8 @@
 /*
  * Bell icon with the unread count from StateContainer. It re-renders whenever StateContainer
- * raises OnChange.
+ * raises OnChange, and keeps NotificationScheduler polling the count while it is shown.
  */
+using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Services.State;
 using Microsoft.AspNetCore.Components;
 
@@ -10,18 +11,20 @@ namespace LorvoVel.BlazorWasm.Shared
     public partial class NotificationBadge : IDisposable
     {
         [Inject] private StateContainer StateContainer { get; set; } = null!;
+        [Inject] private NotificationScheduler NotificationScheduler { get; set; } = null!;
         public string notificationsUrl = "/notifications";
 
         protected override Task OnInitializedAsync()
         {
             StateContainer.OnChange += StateHasChanged;
-            return base.OnInitializedAsync();
+            return NotificationScheduler.Run();
         }
 
         public void Dispose()
         {
             // Unsubscribes so the container stops calling a disposed component.
             StateContainer.OnChange -= StateHasChanged;
+            NotificationScheduler.Dispose();
         }
     }
 }

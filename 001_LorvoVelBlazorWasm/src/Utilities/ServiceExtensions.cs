@@ -1,4 +1,11 @@
 using System.Net.Http.Json;
+using BlazorDownloadFile;
+using FluentValidation;
+using LorvoVel.BlazorWasm.Authorization;
+using LorvoVel.BlazorWasm.Settings;
+using LorvoVel.BlazorWasm.Shared;
+using LorvoVel.Shared.Services.Report;
+using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Settings = LorvoVel.BlazorWasm.Settings;
 using LorvoVel.Shared.Api;
 using LorvoVel.Shared.Settings;
@@ -7,6 +14,64 @@ namespace LorvoVel.BlazorWasm.Utilities;
 
 public static class ServiceExtensions
 {
+    /// <summary>
+    /// Options from configuration, the back end's HttpClient with the access token handler,
+    /// sign-in, authorization policies, and the services, view models, factories, validators and
+    /// accessors the components inject.
+    /// </summary>
+    public static void AddLorvoVelServices(this IServiceCollection services, IConfiguration configuration)
+    {
+        var appOptions = configuration.GetSection(AppOptions.ConfigKey).Get<AppOptions>();
+        var authOptions = configuration.GetSection(AuthOptions.ConfigKey).Get<AuthOptions>();
+        var reportOptions = configuration.GetSection(ReportOptions.ConfigKey).Get<ReportOptions>();
+        services.Configure<AppOptions>(configuration.GetSection(AppOptions.ConfigKey));
+        services.Configure<AuthOptions>(configuration.GetSection(AuthOptions.ConfigKey));
+        services.Configure<ReportOptions>(configuration.GetSection(ReportOptions.ConfigKey));
+
+        // Every call to the back end and the report server carries the signed-in user's access token.
+        services.AddScoped<CustomAuthorizationMessageHandler>();
+        services.AddHttpClient("HTTPClientBackendService", client => client.BaseAddress = new Uri(appOptions.ApiBaseUrl))
+            .AddHttpMessageHandler<CustomAuthorizationMessageHandler>();
+        services.AddScoped(sp => sp.GetRequiredService<IHttpClientFactory>().CreateClient("HTTPClientBackendService"));
+        services.AddHttpClient<IReportService, ReportService>(client => client.BaseAddress = new Uri(reportOptions.ApiBaseUrl))
+            .AddHttpMessageHandler<CustomAuthorizationMessageHandler>();
+
+        services.AddAuth0OidcAuthentication(options =>
+        {
+            options.ProviderOptions.Authority = authOptions.Authority;
+            options.ProviderOptions.ClientId = authOptions.ClientId;
+            options.ProviderOptions.ResponseType = "code";
+            options.ProviderOptions.AdditionalProviderParameters.Add("audience", authOptions.Audience);
+        }).AddAccountClaimsPrincipalFactory<RemoteAuthenticationState, CustomUserAccount, CustomAccountClaimsPrincipalFactory>();
+        services.AddAuthorizationCore(options =>
+        {
+            foreach (var policy in new[] { Policies.CydeNexUser, Policies.CustomerPortalUser, Policies.SuperAdminUser })
+                options.AddPolicy(policy, p => p.RequireClaim(policy));
+        });
+
+        services.AddSingleton<IErrorHandlerAccessor, ErrorHandlerAccessor>();
+        services.AddSingleton<ILoaderAccessor, LoaderAccessor>();
+        services.AddAutoMapper(_ => { }, typeof(MapProfiler));
+        services.AddBlazorDownloadFile();
+
+        // The app's services, view models, their factories and helpers by the names they end with, and
+        // every FluentValidation validator of the app and of the shared part for its model type (those
+        // built from the app's own services; the others are made by their callers).
+        string[] kinds = { "Service", "ViewModel", "Factory", "Mediator", "Helper", "Container", "Scheduler" };
+        foreach (var type in typeof(App).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition && t.IsPublic))
+        {
+            if (kinds.Any(kind => type.Name.EndsWith(kind)))
+                services.AddScoped(type);
+        }
+        foreach (var type in typeof(App).Assembly.GetTypes().Concat(typeof(ReportService).Assembly.GetTypes())
+                     .Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition && t.GetConstructors().Any(c => c.GetParameters()
+                         .All(p => p.ParameterType.Assembly == typeof(App).Assembly || p.ParameterType.Assembly == typeof(ReportService).Assembly))))
+        {
+            foreach (var validated in type.GetInterfaces().Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IValidator<>)))
+                services.AddScoped(validated, type);
+        }
+    }
+
     /// <summary>
     /// Gets client options from external location
     /// </summary>

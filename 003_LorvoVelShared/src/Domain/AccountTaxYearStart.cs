@@ -7,13 +7,13 @@ namespace LorvoVel.Shared.Domain;
 /// </summary>
 public class AccountTaxYearStart
 {
-    public AccountTaxYearStart(int? taxYearEndMonth, DateTime openDate, DateTime date)
+    public AccountTaxYearStart(int? taxYearEndMonth, DateTimeOffset openDate, DateTime date)
     {
         var startMonth = (taxYearEndMonth ?? 12) % 12 + 1;
         var start = new DateTime(date.Year, startMonth, 1);
         if (start > date.Date) start = start.AddYears(-1);
         EndDate = start.AddYears(1).AddDays(-1);
-        StartDate = openDate.Date > start ? openDate.Date : start;
+        StartDate = openDate.LocalDateTime.Date > start ? openDate.LocalDateTime.Date : start;
     }
 
     public DateTime StartDate { get; }

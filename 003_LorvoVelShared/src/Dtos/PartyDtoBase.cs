@@ -1,5 +1,5 @@
 /*
- * Named party record (a person or an organisation): names, contact data, tax details, status,
+ * Named party record (a person or an organisation): names, contact data, tax details, status, operator details,
  * projects and vendor types.
  */
 namespace LorvoVel.Shared.Dtos;
@@ -19,15 +19,15 @@ public abstract class PartyDtoBase
     public string MobilePhone { get; set; }
     public string FaxNumber { get; set; }
     public string Email { get; set; }
-    public DateTime? DateOfBirth { get; set; }
-    public DateTime? DateDeceased { get; set; }
+    public DateTimeOffset? DateOfBirth { get; set; }
+    public DateTimeOffset? DateDeceased { get; set; }
     public string TaxId { get; set; }
     public int? TaxFlagId { get; set; }
     public bool M1099 { get; set; }
-    public bool Operator { get; set; }
+    public OperatorDto Operator { get; set; }
     public int StatusId { get; set; }
     public string Notes { get; set; }
-    public ICollection<int> ProjectIds { get; set; } = new List<int>();
-    public ICollection<int> VendorTypeIds { get; set; } = new List<int>();
+    public List<int> ProjectIds { get; set; } = new();
+    public List<int> VendorTypeIds { get; set; } = new();
     public string DisplayName { get; set; }
 }

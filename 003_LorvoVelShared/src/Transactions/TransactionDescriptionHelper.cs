@@ -11,7 +11,7 @@ public static class TransactionDescriptionHelper
     /// <summary>
     /// The description as it was typed: the saved description without its leading GL account name.
     /// </summary>
-    public static string GetDescriptionWithoutGLName(string description)
+    public static string GetDescriptionWithoutGLName(this string description)
     {
         if (string.IsNullOrEmpty(description)) return description;
         var i = description.IndexOf(GLNameSeparator, StringComparison.Ordinal);

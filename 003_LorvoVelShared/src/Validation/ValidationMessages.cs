@@ -23,7 +23,7 @@ public static class ValidationMessages
     public static string IntPrecisionMessage(string fieldName, int precision) =>
         $"{fieldName} must have no more than {precision} digits.";
 
-    public static string DayBeforeSetDayMessage(string fieldName, DateTime day) =>
+    public static string DayBeforeSetDayMessage(string fieldName, DateOnly day) =>
         $"{fieldName} must be before {day:MM/dd/yyyy}.";
 
     public const string GLAccountsMustBeDifferent = "The debit and credit GL accounts must be different.";

@@ -137,7 +137,7 @@ public class BudgetList : ComponentBase
         __builder.AddAttribute(115, "b-c51po5azeq");
         __builder.OpenComponent<LorvoVel.BlazorWasm.Features.Components.Grids.NorroLin<Features.Budgeting.ViewModels.BudgetListGridItemViewModel>>(116);
         __builder.AddAttribute(117, "HasEmptyStateTemplate", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
-        __builder.AddAttribute(118, "OnReadItems", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Func<Telerik.DataSource.DataSourceRequest, System.Threading.Tasks.Task>>(ViewModel.ReadItemsAction));
+        __builder.AddAttribute(118, "OnReadItems", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Func<Telerik.Blazor.Components.GridReadEventArgs, System.Threading.Tasks.Task>>(ViewModel.ReadItemsAction));
         __builder.AddAttribute(119, "EditMode", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Telerik.Blazor.GridEditMode>(Telerik.Blazor.GridEditMode.Popup));
         __builder.AddAttribute(120, "OnUpdate", new System.Action<Telerik.Blazor.Components.GridCommandEventArgs>(ViewModel.OnItemEdit));
         __builder.AddAttribute(121, "ExportColumns", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Collections.Generic.IList<Telerik.Blazor.Common.Export.Excel.ExcelExportableColumn>>(this.ExportColumns));
@@ -207,9 +207,9 @@ public class BudgetList : ComponentBase
         __builder.CloseElement();
         __builder.CloseElement();
         __builder.AddMarkupContent(167, "\n\n");
-        __builder.OpenComponent<LorvoVel.BlazorWasm.Features.Budgeting.Components.ModifyBudgetCropIncomeWindow>(168);
+        __builder.OpenComponent<LorvoVel.BlazorWasm.Features.Budgeting.ModifyBudgetCropIncomeWindow>(168);
         __builder.AddComponentReferenceCapture(169, (__value) => {
-            _modifyBudgetCropIncomeWindow = (LorvoVel.BlazorWasm.Features.Budgeting.Components.ModifyBudgetCropIncomeWindow)__value;
+            _modifyBudgetCropIncomeWindow = (LorvoVel.BlazorWasm.Features.Budgeting.ModifyBudgetCropIncomeWindow)__value;
         }
         );
         __builder.CloseComponent();

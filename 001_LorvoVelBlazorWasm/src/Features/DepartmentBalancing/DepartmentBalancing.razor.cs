@@ -119,10 +119,10 @@ namespace LorvoVel.BlazorWasm.Features.DepartmentBalancing
 
         /// <summary>
         /// Forwards the selected value to DropDownDisableHelper together with the names of the view
-        /// model's DepartmentId and Departments properties.
+        /// model's ChosenDepartmentId and Departments properties.
         /// </summary>
         private void OnDepartmentDropDownChange(object valueId)
-            => DropDownDisableHelper.OnDropDownChange(ViewModel, valueId, nameof(ViewModel.DepartmentId), nameof(ViewModel.Departments));
+            => DropDownDisableHelper.OnDropDownChange(ViewModel, valueId, nameof(ViewModel.ChosenDepartmentId), nameof(ViewModel.Departments));
 
         /// <summary>
         /// With permission, emits the sheet from top to bottom: header, cash management, income,

@@ -11,6 +11,7 @@ using AutoMapper;
 using LorvoVel.BlazorWasm.Features.Holidays.ViewModels;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared.Components.Dialogs;
+using LorvoVel.Shared;
 using LorvoVel.Shared.Dtos;
 using LorvoVel.Shared.Dtos.Holidays;
 using LorvoVel.Shared.Dtos.SecurityDtos;
@@ -92,7 +93,7 @@ namespace LorvoVel.BlazorWasm.Features.Holidays
         {
             // First throws when no security type in the lookups has the money-market id, so
             // OpenAsync fails before any holidays load.
-            var moneyMarketType = types.First(t => t.Id == (int)SecurityTypes.MoneyMarket);
+            var moneyMarketType = types.First(t => t.Id == SharedConstants.SecurityTypes.MoneyMarketInstrument);
 
             var queryFilter = new QueryFilter("Type.Name", "eq", moneyMarketType.Name);
 
@@ -122,12 +123,12 @@ namespace LorvoVel.BlazorWasm.Features.Holidays
         {
             // A money-market row matches only once a security is chosen. With the type set but no
             // security, nothing is shown.
-            if (this._selectedTypeId == (int)HolidaysType.MoneyMarket && this._selectedSecurityId.HasValue)
+            if (this._selectedTypeId == SharedConstants.HolidayTypes.MoneyMarketHoliday && this._selectedSecurityId.HasValue)
             {
                 return holiday.TypeId == this._selectedTypeId && holiday.SecurityId == this._selectedSecurityId;
             }
 
-            if (this._selectedTypeId == (int)HolidaysType.Bank)
+            if (this._selectedTypeId == SharedConstants.HolidayTypes.BankHoliday)
             {
                 return holiday.TypeId == this._selectedTypeId;
             }
@@ -200,7 +201,7 @@ namespace LorvoVel.BlazorWasm.Features.Holidays
 
                 // Replaces rather than merges, so holidays removed on the server also disappear
                 // here.
-                this._holidays = this.Mapper.Map<List<HolidayViewModel>>(result?.Items ?? Array.Empty<HolidayDto>());
+                this._holidays = this.Mapper.Map<List<HolidayViewModel>>(result?.Items ?? new List<HolidayDto>());
             }
         }
 
@@ -210,13 +211,13 @@ namespace LorvoVel.BlazorWasm.Features.Holidays
             // one selection.
             var holidays = this._holidays.Concat(this._addedHolidays);
 
-            if (this._selectedTypeId == (int)HolidaysType.Bank)
+            if (this._selectedTypeId == SharedConstants.HolidayTypes.BankHoliday)
             {
                 // Only the day part is returned, so any time of day on a stored date is ignored.
-                return holidays.Where(h => h.TypeId == (int)HolidaysType.Bank).Select(h => h.Date.Date);
+                return holidays.Where(h => h.TypeId == SharedConstants.HolidayTypes.BankHoliday).Select(h => h.Date.Date);
             }
 
-            if (this._selectedTypeId == (int)HolidaysType.MoneyMarket && this._selectedSecurityId.HasValue)
+            if (this._selectedTypeId == SharedConstants.HolidayTypes.MoneyMarketHoliday && this._selectedSecurityId.HasValue)
             {
                 return holidays.Where(h => h.TypeId == this._selectedTypeId && h.SecurityId == this._selectedSecurityId).Select(h => h.Date.Date);
             }
@@ -226,14 +227,14 @@ namespace LorvoVel.BlazorWasm.Features.Holidays
 
         private string GetTableTitle()
         {
-            if (this._selectedTypeId == (int)HolidaysType.MoneyMarket && this._selectedSecurityId.HasValue)
+            if (this._selectedTypeId == SharedConstants.HolidayTypes.MoneyMarketHoliday && this._selectedSecurityId.HasValue)
             {
                 // First throws if the selected id is not among the loaded Securities.
                 var security = this.Securities.First(s => s.Id == this._selectedSecurityId.Value);
                 return $"Money Market Holiday - {security.DisplayName}";
             }
 
-            if (this._selectedTypeId == (int)HolidaysType.Bank)
+            if (this._selectedTypeId == SharedConstants.HolidayTypes.BankHoliday)
             {
                 return "Bank Holiday";
             }

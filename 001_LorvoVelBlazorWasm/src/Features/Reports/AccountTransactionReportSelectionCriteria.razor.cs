@@ -256,5 +256,5 @@ public class AccountTransactionReportSelectionCriteria : ComponentBase
     }
 
     private void OnDepartmentDropDownChange(object valueId) => 
-        DropDownDisableHelper.OnDropDownChange(ViewModel, valueId, configKey: "DepartmentId", dataKey: "Departments");
+        DropDownDisableHelper.OnDropDownChange(ViewModel, valueId, valuePropertyPath: "DepartmentId", lookupName: "Departments");
 }

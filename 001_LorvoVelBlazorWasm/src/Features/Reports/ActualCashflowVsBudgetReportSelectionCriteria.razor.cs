@@ -271,7 +271,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports
 
         private void OnDepartmentDropDownChange(object valueId)
         {
-            DropDownDisableHelper.OnDropDownChange(viewModel: ViewModel, valueId: valueId, valueField: nameof(ViewModel.DepartmentId), data: nameof(ViewModel.Departments));
+            DropDownDisableHelper.OnDropDownChange(viewModel: ViewModel, valueId: valueId, valuePropertyPath: nameof(ViewModel.DepartmentId), lookupName: nameof(ViewModel.Departments));
         }
     }
 }

@@ -15,6 +15,7 @@ using BlazorDownloadFile;
 using LorvoVel.BlazorWasm.Features.Reports.ViewModels;
 using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.Shared.Dtos;
+using LorvoVel.Shared.Dtos.Security;
 using LorvoVel.Shared.Dtos.User;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;

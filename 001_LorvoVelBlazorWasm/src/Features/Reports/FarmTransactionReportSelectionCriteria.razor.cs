@@ -1,3 +1,4 @@
+using LorvoVel.Shared.Dtos.AutocompleteDtos;
 using System.Linq.Expressions;
 using Blazored.FluentValidation;
 using LorvoVel.BlazorWasm.Features.Components;

@@ -217,11 +217,11 @@ public class GrainSettlementReportSelectionCriteria : ComponentBase
 
         BuildTemplateColumn(builder, 5, "Sale #", "50px", SpanTemplate(commitment => ViewModel.CommitmentItems.IndexOf(commitment) + 1), ColumnTextAlign.Right);
         BuildTemplateColumn(builder, 10, "Elevator", "200px", SpanTemplate(commitment => commitment.ElevatorName));
-        BuildTemplateColumn(builder, 15, "Sold Bushels", "100px", SpanTemplate(commitment => $"{((CommitmentDto)commitment).Bushels:#,##0.000}"));
-        BuildTemplateColumn(builder, 20, "Price", "100px", SpanTemplate(commitment => $"{((CommitmentDto)commitment).Price:c4}"));
-        BuildTemplateColumn(builder, 25, "Date Sold", "120px", SpanTemplate(commitment => ((CommitmentDto)commitment).SaleDate.ToString("MM/dd/yyyy")));
+        BuildTemplateColumn(builder, 15, "Sold Bushels", "100px", SpanTemplate(commitment => $"{commitment.Bushels:#,##0.000}"));
+        BuildTemplateColumn(builder, 20, "Price", "100px", SpanTemplate(commitment => $"{commitment.Price:c4}"));
+        BuildTemplateColumn(builder, 25, "Date Sold", "120px", SpanTemplate(commitment => commitment.SaleDate.ToString("MM/dd/yyyy")));
         BuildTemplateColumn(builder, 30, "Location", "200px", SpanTemplate(commitment => commitment.LocationName));
-        BuildTemplateColumn(builder, 35, "Delivery Month", "130px", SpanTemplate(commitment => ((CommitmentDto)commitment).DeliveryMonth.ToString("MMM yyyy")));
+        BuildTemplateColumn(builder, 35, "Delivery Month", "130px", SpanTemplate(commitment => commitment.DeliveryMonth.ToString("MMM yyyy")));
     }
 
     private static void BuildTemplateColumn(RenderTreeBuilder builder, int sequence, string title, string width, RenderFragment<object> template, ColumnTextAlign? textAlign = null)

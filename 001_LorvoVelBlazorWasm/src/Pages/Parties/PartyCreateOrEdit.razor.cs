@@ -131,28 +131,28 @@ namespace LorvoVel.BlazorWasm.Pages.Parties
                 return;
             }
             
-            if (args.FieldIdentifier.FieldName == nameof(PartyUpsertViewModel.OrgName))
+            if (args.FieldIdentifier.FieldName == nameof(PartyCreateOrEditViewModel.OrgName))
             {
-                _editContext.Properties[$"{nameof(PartyUpsertViewModel.FirstName)}_forced"] = true;
-                _editContext.Properties[$"{nameof(PartyUpsertViewModel.LastName)}_forced"] = true;
+                _editContext.Properties[$"{nameof(PartyCreateOrEditViewModel.FirstName)}_forced"] = true;
+                _editContext.Properties[$"{nameof(PartyCreateOrEditViewModel.LastName)}_forced"] = true;
 
-                _editContext.NotifyFieldChanged(_editContext.Field(nameof(PartyUpsertViewModel.FirstName)));
-                _editContext.NotifyFieldChanged(_editContext.Field(nameof(PartyUpsertViewModel.LastName)));
+                _editContext.NotifyFieldChanged(_editContext.Field(nameof(PartyCreateOrEditViewModel.FirstName)));
+                _editContext.NotifyFieldChanged(_editContext.Field(nameof(PartyCreateOrEditViewModel.LastName)));
             }
 
-            if (args.FieldIdentifier.FieldName == nameof(PartyUpsertViewModel.FirstName) ||
-                args.FieldIdentifier.FieldName == nameof(PartyUpsertViewModel.LastName))
+            if (args.FieldIdentifier.FieldName == nameof(PartyCreateOrEditViewModel.FirstName) ||
+                args.FieldIdentifier.FieldName == nameof(PartyCreateOrEditViewModel.LastName))
             {
-                _editContext.Properties[$"{nameof(PartyUpsertViewModel.OrgName)}_forced"] = true;
-                _editContext.NotifyFieldChanged(_editContext.Field(nameof(PartyUpsertViewModel.OrgName)));
+                _editContext.Properties[$"{nameof(PartyCreateOrEditViewModel.OrgName)}_forced"] = true;
+                _editContext.NotifyFieldChanged(_editContext.Field(nameof(PartyCreateOrEditViewModel.OrgName)));
             }
 
-            if (args.FieldIdentifier.FieldName == nameof(PartyUpsertViewModel.AssignAsVendor) &&
+            if (args.FieldIdentifier.FieldName == nameof(PartyCreateOrEditViewModel.AssignAsVendor) &&
                 _editContext.Model is PartyCreateOrEditViewModel { AssignAsVendor: false })
             {
                 // The second term of the bool statement is true as we are unchecking the check-box
                 // Fields can be forced to be validated by NotifyFieldChanged()
-                _editContext.NotifyFieldChanged(_editContext.Field(nameof(PartyUpsertViewModel.VendorTypeIds)));
+                _editContext.NotifyFieldChanged(_editContext.Field(nameof(PartyCreateOrEditViewModel.VendorTypeIds)));
             }
         }
 

@@ -74,7 +74,7 @@ public class PartyEditViewModel : PartyCreateOrEditViewModel
 
             if (ownerItems is not null && ownerItems.Items.Any())
             {
-                var convertedOwnerItems = ownerItems.Items.Select(x => new OFACResultsViewModel.PartyUsageItem(x.Account, x)).ToList();
+                var convertedOwnerItems = ownerItems.Items.Select(x => new OFACResultsViewModel.PartyUsageItem(x.Account, x, null)).ToList();
                 items.AddRange(convertedOwnerItems);
             }
 

@@ -30,4 +30,7 @@ public class AccountOutDto : AccountBaseDto
     public LookupDto AccountType { get; set; }
     public LookupDto InvestmentPower { get; set; }
     public LookupDto InvestmentStatementType { get; set; }
+    public decimal? FeeRate { get; set; }
+    public LookupDto OpenReason { get; set; }
+    public LookupDto CloseReason { get; set; }
 }

@@ -7,6 +7,8 @@ public class OfacAuditLogDto
 {
     public int Id { get; set; }
     public DateTime AuditDate { get; set; }
+    /// <summary>The audit date in local time as the grid shows it, for exports.</summary>
+    public string FormattedAuditDate => AuditDate.ToLocalTime().ToString("MM/dd/yyyy HH:mm:ss");
     public string UserEmail { get; set; }
     public string Operation { get; set; }
     public string ObjectType { get; set; }

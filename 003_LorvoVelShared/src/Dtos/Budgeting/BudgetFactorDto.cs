@@ -9,8 +9,8 @@ public class BudgetFactorDto
     public int DepartmentId { get; set; }
     public int? OfficerId { get; set; }
     public int BudgetYear { get; set; }
-    public decimal CropOperatingExpenses { get; set; }
-    public decimal OtherOperatingExpenses { get; set; }
-    public decimal GovernmentPayments { get; set; }
-    public decimal RealEstateTaxes { get; set; }
+    public double CropOperatingExpenses { get; set; }
+    public double OtherOperatingExpenses { get; set; }
+    public double GovernmentPayments { get; set; }
+    public double RealEstateTaxes { get; set; }
 }

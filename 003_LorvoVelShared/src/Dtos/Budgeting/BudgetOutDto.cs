@@ -8,10 +8,10 @@ public class BudgetOutDto
 {
     public int Id { get; set; }
     public int GlAccountId { get; set; }
-    public int? GlAccountNumber { get; set; }
+    public int GlAccountNumber { get; set; }
     public string GLAccountName { get; set; }
-    public string GlAccountType { get; set; }
-    public string StatementLine { get; set; }
+    public int GlAccountType { get; set; }
+    public int StatementLine { get; set; }
     public decimal BudgetAmount { get; set; }
     public decimal PriorYear1 { get; set; }
     public decimal PriorYear2 { get; set; }

@@ -5,7 +5,7 @@ namespace LorvoVel.Shared.Dtos.CheckDtos;
 
 public class CheckCreateDto
 {
-    public int DepartmentId { get; set; }
+    public int? DepartmentId { get; set; }
     public int? AccountId { get; set; }
     public string AccountName { get; set; }
     public int? FarmId { get; set; }

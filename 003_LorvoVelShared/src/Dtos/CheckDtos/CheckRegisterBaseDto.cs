@@ -5,7 +5,7 @@ namespace LorvoVel.Shared.Dtos.CheckDtos;
 
 public class CheckRegisterBaseDto
 {
-    public int CheckNumber { get; set; }
+    public int? CheckNumber { get; set; }
     public int CheckStatusId { get; set; }
     public DateTime? DateCleared { get; set; }
     public DateTime? PostWritten { get; set; }

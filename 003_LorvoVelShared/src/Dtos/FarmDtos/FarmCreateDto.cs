@@ -13,17 +13,17 @@ public class FarmCreateDto
     public int? StateId { get; set; }
     public decimal? TotalAcres { get; set; }
     public decimal? TillableAcres { get; set; }
-    public int? StatusId { get; set; }
+    public int StatusId { get; set; }
     public decimal? TotalValue { get; set; }
-    public DateTime? TotalValueDate { get; set; }
+    public DateTime TotalValueDate { get; set; }
     public decimal? EstimatedAnnualFee { get; set; }
     public string AscsNumber { get; set; }
     public int? FarmManagerId { get; set; }
     public int? FarmClassId { get; set; }
-    public ICollection<int> FarmFeatures { get; set; } = new List<int>();
+    public List<int> FarmFeatures { get; set; } = new List<int>();
     public DateTime? LeaseRenewalDate { get; set; }
     public DateTime? LeaseExpirationDate { get; set; }
-    public DateTime? DateOpened { get; set; }
+    public DateTime DateOpened { get; set; }
     public int? OpenReasonId { get; set; }
     public DateTime? DateClosed { get; set; }
     public int? CloseReasonId { get; set; }

@@ -18,12 +18,12 @@ public class FarmOutDto
     public FarmOperatorOutDto PrimaryOperator { get; set; }
     public string County { get; set; }
     public LookupDto State { get; set; }
-    public decimal? TotalAcres { get; set; }
-    public decimal? TillableAcres { get; set; }
+    public decimal TotalAcres { get; set; }
+    public decimal TillableAcres { get; set; }
     public decimal ValuePerAcre { get; set; }
     public LookupDto Status { get; set; }
-    public decimal? TotalValue { get; set; }
-    public DateTime? TotalValueDate { get; set; }
+    public decimal TotalValue { get; set; }
+    public DateTime TotalValueDate { get; set; }
     public decimal? EstimatedAnnualFee { get; set; }
     public string AscsNumber { get; set; }
     public UserOutDto FarmManager { get; set; }

@@ -10,10 +10,10 @@ public class FeeScheduleGlBalanceDto
     {
     }
 
-    public FeeScheduleGlBalanceDto(int accountId, List<int> glAccountNumbers, bool accountLevel)
+    public FeeScheduleGlBalanceDto(int accountId, IEnumerable<int> glAccountNumbers, bool accountLevel)
     {
         AccountId = accountId;
-        GlAccountNumbers = glAccountNumbers;
+        GlAccountNumbers = glAccountNumbers.ToList();
         AccountLevel = accountLevel;
     }
 

@@ -1,6 +1,7 @@
 /*
- * Output variant of a general-ledger balance.
+ * Output variant of a general-ledger balance, with its GL account and farm.
  */
+using LorvoVel.Shared.Dtos.FarmDtos;
 using LorvoVel.Shared.Dtos.GLAccountDtos;
 
 namespace LorvoVel.Shared.Dtos.GLBalanceDtos;
@@ -9,4 +10,5 @@ public class GLBalanceOutDto : GLBalanceBaseDto
 {
     public int Id { get; set; }
     public GLAccountOutDto GLAccount { get; set; }
+    public FarmOutDto Farm { get; set; }
 }

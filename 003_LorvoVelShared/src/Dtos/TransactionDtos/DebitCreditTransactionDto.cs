@@ -24,7 +24,7 @@ public class DebitCreditTransactionDto : TransactionBaseDto
     public string Description { get; set; }
     public string InvoiceNumber { get; set; }
     public DateTime EffectiveDate { get; set; }
-    public DateTime PostDate { get; set; }
+    public DateTime? PostDate { get; set; }
     public bool BulkPost { get; set; }
     public bool NonCheckItem { get; set; }
     public bool SuppressFee { get; set; }

@@ -11,7 +11,7 @@ public class TaxBillTransactionDetailsDto : TransactionBaseDto
     public int DepartmentId { get; set; }
     public int AccountId { get; set; }
     public int? CountyId { get; set; }
-    public int? TaxYear { get; set; }
+    public short? TaxYear { get; set; }
     public string Description { get; set; }
     public int? PostingCodeId { get; set; }
     public int? TransactionStatusId { get; set; }

@@ -22,12 +22,12 @@ public class TransactionOutDto
     public int? CheckNumber { get; set; }
     public DateTime EffectiveDate { get; set; }
     public DateTime? PostDate { get; set; }
-    public int? OperationTypeId { get; set; }
+    public int OperationTypeId { get; set; }
     public LookupDto OperationType { get; set; }
     public LookupDto TransactionType { get; set; }
     public LookupDto TransactionStatus { get; set; }
     public LookupDto ReversalFlag { get; set; }
-    public bool? StatementFlag { get; set; }
+    public bool StatementFlag { get; set; }
     public LookupDto Security { get; set; }
     public LookupDto TransactionSubType { get; set; }
     public int? PostingCodeId { get; set; }

@@ -9,7 +9,7 @@ public class UserCreateDto
     public string LastName { get; set; }
     public string Initials { get; set; }
     public string Email { get; set; }
-    public int? DepartmentId { get; set; }
+    public int DepartmentId { get; set; }
     public int? UserGroupId { get; set; }
     public string DisplayName { get; set; }
     public string Phone { get; set; }

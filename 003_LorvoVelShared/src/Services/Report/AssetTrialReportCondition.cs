@@ -11,4 +11,5 @@ public class AssetTrialReportCondition
     public int? AccountId { get; set; }
     public int? SecurityId { get; set; }
     public int? SecurityTypeId { get; set; }
+    public bool? IsActive { get; set; }
 }

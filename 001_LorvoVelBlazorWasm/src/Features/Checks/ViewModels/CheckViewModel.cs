@@ -1,9 +1,11 @@
 using LorvoVel.BlazorWasm.Features.Components.OFAC.ViewModels;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
+using LorvoVel.Shared;
 using LorvoVel.Shared.Dtos;
 using LorvoVel.Shared.Dtos.CheckDtos;
 using LorvoVel.Shared.Dtos.OFACAccountIInfoDtos;
+using LorvoVel.Shared.Extensions;
 using LorvoVel.Shared.Services.Report;
 using LorvoVel.Shared.Utilities;
 
@@ -94,7 +96,7 @@ public class CheckViewModel
                     }
                     await Task.WhenAll(list);
 
-                    await _checkService.SetStatusCheck(checkNumbers.CheckNumbers.ToArray(), (int)CheckStatus.Printed);
+                    await _checkService.SetStatusCheck(checkNumbers.CheckNumbers.ToArray(), SharedConstants.CheckStatusIds.Written);
 
                     await OnCheckPrinted.Invoke();
 

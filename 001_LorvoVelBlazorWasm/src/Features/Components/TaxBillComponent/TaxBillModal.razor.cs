@@ -384,7 +384,7 @@ namespace LorvoVel.BlazorWasm.Features.Components.TaxBillComponent
             if (await ViewModel.Save())
             {
                 _onSave?.Invoke();
-                ViewModel.Clear(toggleMode: false);
+                ViewModel.Clear(all: false);
                 await DateDueRef!.FocusAsync();
             }
         }

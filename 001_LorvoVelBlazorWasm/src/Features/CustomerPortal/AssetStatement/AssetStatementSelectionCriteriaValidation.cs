@@ -8,6 +8,6 @@ public class
 {
     public AssetStatementSelectionCriteriaValidation()
     {
-        RuleFor(x => x.AccountId).NotEmpty().WithMessage(ValidationMessages.RequiredFieldMessage(nameof(Shared.Entities.Account)));
+        RuleFor(x => x.AccountId).NotEmpty().WithMessage(ValidationMessages.RequiredFieldMessage(nameof(LorvoVel.Domain.Entities.Accounts.Account)));
     }
 }

@@ -149,7 +149,7 @@ namespace __Blazor.LorvoVel.BlazorWasm.Features.CustomerPortal.TaxWorksheet.TaxW
 {
     internal static class TypeInference
     {
-        public static void CreateTelerikDropDownList_0<TItem, TValue>(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Collections.Generic.List<TItem> __arg0, int __seq1, System.String __arg1, int __seq2, System.String __arg2, int __seq3, System.String __arg3, int __seq4, TValue __arg4, int __seq5, Microsoft.AspNetCore.Components.EventCallback<TValue> __arg5, int __seq6, System.Linq.Expressions.Expression<System.Func<TValue>> __arg6, int __seq7, Microsoft.AspNetCore.Components.RenderFragment __arg7)
+        public static void CreateTelerikDropDownList_0<TItem, TValue>(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Collections.Generic.IEnumerable<TItem> __arg0, int __seq1, System.String __arg1, int __seq2, System.String __arg2, int __seq3, System.String __arg3, int __seq4, TValue __arg4, int __seq5, Microsoft.AspNetCore.Components.EventCallback<TValue> __arg5, int __seq6, System.Linq.Expressions.Expression<System.Func<TValue>> __arg6, int __seq7, Microsoft.AspNetCore.Components.RenderFragment __arg7)
         {
         __builder.OpenComponent<Telerik.Blazor.Components.TelerikDropDownList<TItem, TValue>>(seq);
         __builder.AddAttribute(__seq0, "Data", __arg0);
@@ -168,7 +168,7 @@ namespace __Blazor.LorvoVel.BlazorWasm.Features.CustomerPortal.TaxWorksheet.TaxW
         __builder.AddAttribute(__seq0, "For", __arg0);
         __builder.CloseComponent();
         }
-        public static void CreateTelerikDropDownList_2<TItem, TValue>(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Collections.Generic.List<TItem> __arg0, int __seq1, System.String __arg1, int __seq2, System.String __arg2, int __seq3, System.String __arg3, int __seq4, TValue __arg4, int __seq5, Microsoft.AspNetCore.Components.EventCallback<TValue> __arg5, int __seq6, System.Linq.Expressions.Expression<System.Func<TValue>> __arg6, int __seq7, Microsoft.AspNetCore.Components.RenderFragment __arg7)
+        public static void CreateTelerikDropDownList_2<TItem, TValue>(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Collections.Generic.IEnumerable<TItem> __arg0, int __seq1, System.String __arg1, int __seq2, System.String __arg2, int __seq3, System.String __arg3, int __seq4, TValue __arg4, int __seq5, Microsoft.AspNetCore.Components.EventCallback<TValue> __arg5, int __seq6, System.Linq.Expressions.Expression<System.Func<TValue>> __arg6, int __seq7, Microsoft.AspNetCore.Components.RenderFragment __arg7)
         {
         __builder.OpenComponent<Telerik.Blazor.Components.TelerikDropDownList<TItem, TValue>>(seq);
         __builder.AddAttribute(__seq0, "Data", __arg0);

@@ -185,7 +185,7 @@ namespace LorvoVel.BlazorWasm.Features.CustomerPortal.TransactionDetail
             // the current clock time.
             var accountTaxYearStart = new AccountTaxYearStart(
                 (byte?) AccountOutDto.TaxYearEndMonth
-                , (DateTime) AccountOutDto.OpenDate
+                , (DateTimeOffset) AccountOutDto.OpenDate
                 , DateTime.Now);
 
             StartDate = accountTaxYearStart.StartDate;

@@ -388,7 +388,7 @@ public class DebitCreditTransactionAddViewModel : TransactionAddViewModelBase
         BulkPost = transaction.BulkPost;
         SuppressFee = transaction.SuppressFee;
         TransactionStatusId = transaction.TransactionStatusId;
-        ReversalFlagId = transaction.ReversalFlagId;
+        ReversalFlagId = transaction.ReversalFlagId ?? 0;
         TransactionSequenceNumber = transactionSequenceNumber;
         Mode = mode;
         _postingCodeId = transaction.PostingCodeId;

@@ -3,6 +3,7 @@ using LorvoVel.BlazorWasm.Features.Transactions.ViewModels;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.BlazorWasm.Utilities;
+using LorvoVel.Shared;
 using LorvoVel.Shared.Dtos.MoneyMarketDtos;
 using LorvoVel.Shared.Dtos.SecurityDtos;
 using LorvoVel.Shared.Dtos.TransactionDtos;
@@ -56,7 +57,7 @@ public class MoneyMarketInterestTransactionViewModel : TransactionAddViewModelBa
     public DateTime DateTo { get; set; }
     public decimal EstimatedInterest { get; set; }
 
-    public override int OperationTypeId => (int)OperationTypeEnum.MoneyMarketInterest;
+    public override int OperationTypeId => (int)OperationTypeCode.MoneyMarketInterest;
 
     public ICollection<SecurityOutDto> Securities { get; set; }
     public decimal? TotalActualInterest { get; set; }
@@ -82,7 +83,7 @@ public class MoneyMarketInterestTransactionViewModel : TransactionAddViewModelBa
     {
         var filters = new List<QueryFilter>
         {
-            new ("Type.Id", "eq", (int)SecurityTypeEnum.MoneyMarket)
+            new ("Type.Id", "eq", SharedConstants.SecurityTypes.MoneyMarketInstrument)
         };
         var searchRequest = new SearchRequest(0, 0, null, filters);
         var response = await _securityService.SearchAsync(searchRequest);
@@ -262,7 +263,7 @@ public class MoneyMarketInterestTransactionViewModel : TransactionAddViewModelBa
         Mode = mode;
         _securityId = transaction.SecurityId;
         TransactionStatusId = (int)TransactionStatusEnum.Posted;
-        ReversalFlagId = transaction.ReversalFlagId;
+        ReversalFlagId = transaction.ReversalFlagId ?? 0;
 
         if (transaction.Metadata is not null)
         {

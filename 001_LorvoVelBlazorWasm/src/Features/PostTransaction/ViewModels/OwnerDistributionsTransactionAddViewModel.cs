@@ -248,7 +248,7 @@ namespace LorvoVel.BlazorWasm.Features.PostTransaction.ViewModels
 
             TransactionStatusId = transaction.TransactionStatusId;
             TransactionSequenceNumber = sequenceNumber;
-            ReversalFlagId = transaction.ReversalFlagId;
+            ReversalFlagId = transaction.ReversalFlagId ?? 0;
             PostDate = transaction.PostDate;
 
             SetCheckStatus(transaction);

@@ -244,7 +244,7 @@ public class PatronageTransactionAddViewModel : TransactionAddViewModelBase
         TransactionStatusId = transaction.TransactionStatusId;
         TransactionSequenceNumber = sequenceNumber;
         SuppressFee = transaction.SuppressFee;
-        ReversalFlagId = transaction.ReversalFlagId;
+        ReversalFlagId = transaction.ReversalFlagId ?? 0;
         PostDate = transaction.PostDate;
         SetCheckStatus(transaction);
     }

@@ -22,6 +22,8 @@ namespace LorvoVel.BlazorWasm.Features.PostTransaction.ViewModels
     public interface IPostTransactionAddViewModel
     {
         Action StateHasChanged { get; set; }
+        IEnumerable<LookupDto> OperationTypes { get; set; }
+        int OperationTypeId { get; set; }
         DebitCreditTransactionAddViewModel DebitCreditTransactionAddViewModel { get; set; }
         OwnerDistributionsTransactionAddViewModel OwnerDistributionsTransactionAddViewModel { get; set; }
         PatronageTransactionAddViewModel PatronageTransactionAddViewModel { get; set; }

@@ -417,7 +417,7 @@ namespace LorvoVel.BlazorWasm.Features.PostTransaction.ViewModels
             _postingCodeId = transactionDetails.PostingCodeId;
             BulkPost = transactionDetails.BulkPost;
             OneTransactionPerFarm = transactionDetails.OneTransactionPerFarm;
-            ReversalFlagId = transactionDetails.ReversalFlagId;
+            ReversalFlagId = transactionDetails.ReversalFlagId ?? 0;
             PostDate = transactionDetails.PostDate;
 
             if (Mode == ModalMode.Edit)

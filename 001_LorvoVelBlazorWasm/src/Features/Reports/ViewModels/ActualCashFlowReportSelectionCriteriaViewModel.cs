@@ -137,10 +137,10 @@ public class ActualCashFlowReportSelectionCriteriaViewModel : AccountBasedReport
         var parameters = new[]
         {
             Name,
-            DepartmentId?.ReturnN(id => $"Dept-{id}"),
-            OfficerId?.ReturnN(id => $"Ofc-{id}"),
+            DepartmentId.ReturnN(id => $"Dept-{id}"),
+            OfficerId.ReturnN(id => $"Ofc-{id}"),
             AccountId.HasValue() ? $"Acc-{AccountId}" : null,
-            FarmId?.ReturnN(id => $"Farm-{id}"),
+            FarmId.ReturnN(id => $"Farm-{id}"),
             StartDate?.ToShortDateString(),
             EndDate?.ToShortDateString()
         }.Where(s => s.IsNotEmpty());

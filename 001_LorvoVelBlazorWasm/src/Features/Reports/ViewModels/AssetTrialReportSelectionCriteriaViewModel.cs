@@ -161,17 +161,21 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
         protected override async Task<(bool, string, byte[])> GenerateReport(string format)
         {
             // All current selections are sent as they are, nulls included, together with the
-            // processing date from the base class. The requested format travels in Options, and
-            // the service's tuple is returned unchanged.
-            var reportData = await _reportService.GetAssetTrialReport(
-                new AssetTrialReportParameters(
-                    new AssetTrialBySecurityConditions(this.DepartmentId, this.AccountId, this.SecurityId, this.SecurityTypeId, this.IsActiveFilter),
-                    this.CurrentProcessingDate
-                )
+            // processing date from the base class. The requested format travels in Options, the
+            // report type picks the by-security or by-account call, and its tuple is returned unchanged.
+            var report = new AssetTrialReport(
+                new AssetTrialReportCondition(this.DepartmentId)
                 {
-                    Options = new ReportsOptions(format)
-                }
-            );
+                    AccountId = this.AccountId, SecurityId = this.SecurityId, SecurityTypeId = this.SecurityTypeId, IsActive = this.IsActiveFilter
+                },
+                this.CurrentProcessingDate,
+                "MM/dd/yyyy")
+            {
+                Options = new ReportsOptions(format)
+            };
+            var reportData = this.Type == ReportSelectionCriteriaType.AssetTrialBySecurity
+                ? await _reportService.GetAssetTrialBySecurityReport(report)
+                : await _reportService.GetAssetTrialByAccountReport(report);
 
             return reportData;
         }

@@ -94,7 +94,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             // A null DepartmentId is passed through unchanged, and the parent's processing date
             // and the requested output format are added to the user's choices.
             var reportCondition = new BalanceDdaReportCondition(DepartmentId, PostingDate);
-            return await _reportService.GetBalanceDdaReport(new BalanceDdaReport(reportCondition, CurrentProcessingDate)
+            return await _reportService.GetBalanceDdaReport(new BalanceDdaReport(reportCondition, CurrentProcessingDate, "MM/dd/yyyy")
             {
                 Options = new ReportsOptions(format)
             });

@@ -98,7 +98,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
         {
             // DepartmentId may be null, in which case no department is passed in the condition.
             var reportCondition = new CashSweepTransactionDetailReportCondition(DepartmentId, PostingDate);
-            return await _reportService.GetCashSweepTransactionDetailReport(new CashSweepTransactionDetailReport(reportCondition, CurrentProcessingDate)
+            return await _reportService.GetCashSweepTransactionDetailReport(new CashSweepTransactionDetailReport(reportCondition, CurrentProcessingDate, "MM/dd/yyyy")
             {
                 Options = new ReportsOptions(format)
             });

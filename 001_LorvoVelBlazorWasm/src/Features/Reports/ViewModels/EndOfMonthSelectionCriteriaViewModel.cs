@@ -124,7 +124,8 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             var report = await _reportService.GetEndOfMonthReportZipped(
                 new EndOfMonthReport(
                     reportCondition,
-                    CurrentProcessingDate)
+                    CurrentProcessingDate,
+                    "MM/dd/yyyy")
                 {
                     Options = new ReportsOptions(format)
                 });

@@ -62,7 +62,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
         public override string Name => "Fee Report by GL Account";
 
         public bool AccountSelected => AccountId > 0;
-        public ICollection<string> ReportTypes { get; }
+        public IList<string> ReportTypes { get; }
         public string SelectedReportType { get; set; }
         public int? DisabledReportTypeIndex { get; set; }
 
@@ -174,7 +174,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             const int skip = 0;
             var filters = new List<QueryFilter>
             {
-                new("TypeId", "eq", (int)GlAccountType.Income)
+                new("TypeId", "eq", LorvoVel.Shared.SharedConstants.GLAccountTypeIds.Income)
             };
             var req = new SearchRequest(take, skip, new List<QuerySort> { new("Number", "asc") }, filters);
             return await _glAccountService.SearchAsync(req);

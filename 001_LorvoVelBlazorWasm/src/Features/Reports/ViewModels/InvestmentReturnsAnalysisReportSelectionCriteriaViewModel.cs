@@ -136,7 +136,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             var banks = await _orgService.GetBanksAsync();
             Departments = banks ?? Enumerable.Empty<BankDto>();
             DepartmentId = _currentUser.DepartmentId;
-            await UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+            await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
             IsLoading = false;
             FarmClasses.Clear();
             FarmClasses.AddRange(lookups.FarmClasses);
@@ -171,7 +171,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                     AccountId = 0;
                     FarmId = null;
                     FarmClassId = null;
-                    _ = UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                    _ = OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                     break;
                 case nameof(OfficerId):
                     AccountId = 0;

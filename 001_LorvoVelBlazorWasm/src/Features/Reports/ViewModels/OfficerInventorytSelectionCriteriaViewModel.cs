@@ -141,7 +141,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
         {
             IsLoading = true;
             await base.InitializeAsync(null);
-            await UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+            await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
             IsLoading = false;
             Reset();
         }
@@ -169,7 +169,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                     OfficerId = null;
                     SecurityId = null;
                     FarmId = null;
-                    _ = UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                    _ = OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                     break;
                 case nameof(AccountId):
                     FarmId = null;

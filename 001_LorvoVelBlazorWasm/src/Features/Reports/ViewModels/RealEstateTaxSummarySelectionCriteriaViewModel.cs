@@ -54,7 +54,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
         {
             _parent = parent;
             _reportService = reportService;
-            Departments = new();
+            Departments = new List<BankDto>();
 
             // Subscribing to its own event lets the DepartmentId setter trigger the officer reset
             // in PropertyChangedHandler.

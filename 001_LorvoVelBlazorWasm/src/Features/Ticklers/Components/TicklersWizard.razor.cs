@@ -69,12 +69,12 @@ namespace LorvoVel.BlazorWasm.Features.Ticklers.Components
             // when the grid raises the event.
             DeleteConfirmationDialog.Show(
                 title: "Remove Tickler?",
-                content: $"Are you sure you want to Remove the tickler {tickler.Dto.Id}? This action cannot be undone.",
+                text: $"Are you sure you want to Remove the tickler {tickler.Dto.Id}? This action cannot be undone.",
                 () =>
                 {
                     ViewModel.OnItemDeleteAsync(tickler);
                     return Task.CompletedTask;
-                }, primaryButtonText: "Delete", secondaryButtonText: "Cancel");
+                }, confirmButtonText: "Delete", declineButtonText: "Cancel");
         }
     }
 }

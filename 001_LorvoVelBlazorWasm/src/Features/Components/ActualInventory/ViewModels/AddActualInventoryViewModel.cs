@@ -240,7 +240,7 @@ public class AddActualInventoryViewModel : INotifyPropertyChanged
         // the cascade calls this method and dereferences it without a check; clearing its text and
         // calling OnChanged resets the account search box.
         AutoCompleteRef!.Value = "";
-        AutoCompleteRef.OnChanged();
+        AutoCompleteRef.OnChanged(null);
     }
 
     public void SetDefaults()

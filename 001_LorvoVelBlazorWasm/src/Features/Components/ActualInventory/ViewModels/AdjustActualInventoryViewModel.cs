@@ -212,7 +212,7 @@ public class AdjustActualInventoryViewModel : INotifyPropertyChanged
     {
         SelectedAccount = 0;
         AutoCompleteRef!.Value = "";
-        await AutoCompleteRef.OnChanged();
+        await AutoCompleteRef.OnChanged(null);
     }
 
     public async Task AdjustInventory()

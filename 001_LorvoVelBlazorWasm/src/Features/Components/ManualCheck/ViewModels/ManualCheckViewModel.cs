@@ -280,7 +280,7 @@ public class ManualCheckViewModel : INotifyPropertyChanged
 
         // The check is marked printed only when the check PDF was produced; a failed register does
         // not block it. If the check PDF fails, the check stays recorded but not printed.
-        if (checkPdf.Success) await _checkService.SetStatusCheck(new[] { checkNumber }, (int)StatusType.Printed);
+        if (checkPdf.Item1) await _checkService.SetStatusCheck(new[] { checkNumber }, LorvoVel.Shared.SharedConstants.CheckStatusIds.Written);
 
         _loaderAccessor.Loader.Hide();
         IsVisible = false;

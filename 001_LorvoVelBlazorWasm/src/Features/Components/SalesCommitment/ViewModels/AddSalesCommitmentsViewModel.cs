@@ -17,6 +17,7 @@ using LorvoVel.Shared.Dtos.CommitmentDtos;
 using LorvoVel.Shared.Dtos.InventoryDtos;
 using LorvoVel.Shared.Dtos.User;
 using LorvoVel.Shared.Extensions;
+using Telerik.DataSource.Extensions;
 using Microsoft.AspNetCore.Components.Forms;
 using Telerik.Blazor.Components;
 
@@ -276,7 +277,7 @@ public class AddSalesCommitmentsViewModel : ViewModelBase
             {
                 CommitmentsList.Remove((CommitmentCreateDto)commitment);
                 await RebindCommitmentsAsync();
-            }, yesText: "Delete");
+            }, confirmButtonText: "Delete");
     }
 
     private void ResetCommitmentForm()

@@ -348,7 +348,7 @@ public class AdjustSalesCommitmentsViewModel : ViewModelBase
                 {
                     await RebindFarmsDataGridAsync();
                 }
-            }, yesText: "Delete");
+            }, confirmButtonText: "Delete");
     }
 
     private async Task OnCommitmentUpdateAsync()
@@ -382,7 +382,7 @@ public class AdjustSalesCommitmentsViewModel : ViewModelBase
                 SendDeliveryToPrimaryTenant = false;
                 Close.Invoke();
             }
-        }, yesText: "Update");
+        }, confirmButtonText: "Update");
        await Task.CompletedTask;
     }
 
@@ -417,7 +417,7 @@ public class AdjustSalesCommitmentsViewModel : ViewModelBase
                 SendDeliveryToPrimaryTenant = false;
                 await _JSHelper.ScrollToElement(_scrollToElement);
             }
-        }, yesText: "Update");
+        }, confirmButtonText: "Update");
         await Task.CompletedTask;
     }
 

@@ -16,6 +16,8 @@ using LorvoVel.BlazorWasm.Utilities;
 
 using LorvoVel.Shared.Dtos.FarmOperator;
 
+using LorvoVel.Shared.Queries;
+
 using Microsoft.AspNetCore.Components;
 
 using Telerik.Blazor.Components;
@@ -106,7 +108,7 @@ public partial class FarmOperators : IFarmOperatorsView
 
     {
 
-        var query = args.Request.ToSearchRequest(filters: new() { new("Farm.Account.Id", "eq", ViewModel.AccountDto.Id) });
+        var query = args.Request.ToSearchRequest(additionalFilters: new List<QueryFilter> { new("Farm.Account.Id", "eq", ViewModel.AccountDto.Id) });
 
         HasActiveFilters = args.Request.Filters != null && args.Request.Filters.Any();
 

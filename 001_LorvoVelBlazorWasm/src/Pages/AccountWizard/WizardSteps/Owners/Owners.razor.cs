@@ -39,7 +39,7 @@ public class Owners : ComponentBase
     protected override void OnInitialized()
     {
         _gridAdditionalFilters.Add(
-            new QueryFilter(nameof(OwnerLookupQueryDto.AccountId), "eq", ViewModel.Account.Id));
+            new QueryFilter(nameof(OwnerOutDto.AccountId), "eq", ViewModel.Account.Id));
 
         ViewModel.OnOFACResultsUpdated = () =>
         {
