@@ -1,4 +1,6 @@
 using System.Net.Http.Json;
+using System.Reflection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
 using BlazorDownloadFile;
 using FluentValidation;
 using LorvoVel.BlazorWasm.Authorization;
@@ -32,7 +34,7 @@ public static class ServiceExtensions
         services.AddScoped<CustomAuthorizationMessageHandler>();
         services.AddHttpClient("HTTPClientBackendService", client => client.BaseAddress = new Uri(appOptions.ApiBaseUrl))
             .AddHttpMessageHandler<CustomAuthorizationMessageHandler>();
-        services.AddScoped(sp => sp.GetRequiredService<IHttpClientFactory>().CreateClient("HTTPClientBackendService"));
+        services.AddTransient(sp => sp.GetRequiredService<IHttpClientFactory>().CreateClient("HTTPClientBackendService"));
         services.AddHttpClient<IReportService, ReportService>(client => client.BaseAddress = new Uri(reportOptions.ApiBaseUrl))
             .AddHttpMessageHandler<CustomAuthorizationMessageHandler>();
 
@@ -54,14 +56,20 @@ public static class ServiceExtensions
         services.AddAutoMapper(_ => { }, typeof(MapProfiler));
         services.AddBlazorDownloadFile();
 
-        // The app's services, view models, their factories and helpers by the names they end with, and
-        // every FluentValidation validator of the app and of the shared part for its model type (those
-        // built from the app's own services; the others are made by their callers).
-        string[] kinds = { "Service", "ViewModel", "Factory", "Mediator", "Helper", "Container", "Scheduler" };
-        foreach (var type in typeof(App).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition && t.IsPublic))
+        // The app's classes that components inject, with the app's classes their constructors take,
+        // and every FluentValidation validator of the app and of the shared part for its model type
+        // (those built from the app's own services; the others are made by their callers).
+        var pending = new Queue<Type>(typeof(App).Assembly.GetTypes()
+            .SelectMany(t => t.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            .Where(p => p.IsDefined(typeof(InjectAttribute)))
+            .Select(p => p.PropertyType));
+        var injected = new HashSet<Type>();
+        while (pending.TryDequeue(out var type))
         {
-            if (kinds.Any(kind => type.Name.EndsWith(kind)))
-                services.AddScoped(type);
+            if (type.Assembly != typeof(App).Assembly || !type.IsClass || type.IsAbstract || !injected.Add(type)) continue;
+            services.TryAddScoped(type);
+            foreach (var parameter in type.GetConstructors().SelectMany(c => c.GetParameters()))
+                pending.Enqueue(parameter.ParameterType);
         }
         foreach (var type in typeof(App).Assembly.GetTypes().Concat(typeof(ReportService).Assembly.GetTypes())
                      .Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition && t.GetConstructors().Any(c => c.GetParameters()

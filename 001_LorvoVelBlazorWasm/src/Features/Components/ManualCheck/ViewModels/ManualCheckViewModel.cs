@@ -91,6 +91,33 @@ public class ManualCheckViewModel : INotifyPropertyChanged
 
     #endregion
 
+    public ManualCheckViewModel(
+        AccountService accountService,
+        UsersService usersService,
+        OrgService organizationService,
+        CheckService checkService,
+        IReportService reportService,
+        BlazorDownloadFile.IBlazorDownloadFileService blazorDownloadFileService,
+        ProcessingDateService processingDateService,
+        Shared.IErrorHandlerAccessor errorHandlerAccessor,
+        Shared.ILoaderAccessor loaderAccessor,
+        OFACService ofacService,
+        OFACResultsViewModel ofacResultsViewModel)
+    {
+        _accountService = accountService;
+        _usersService = usersService;
+        _organizationService = organizationService;
+        _checkService = checkService;
+        _reportService = reportService;
+        _blazorDownloadFileService = blazorDownloadFileService;
+        _processingDateService = processingDateService;
+        ErrorHandler = errorHandlerAccessor.ErrorHandler;
+        _loaderAccessor = loaderAccessor;
+        _ofacService = ofacService;
+        _ofacResultsViewModel = ofacResultsViewModel;
+        hasRanOFAC = new List<int>();
+    }
+
     #region PROPERTIES_GET_SET
 
     /// <summary>
