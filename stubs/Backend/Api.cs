@@ -12,15 +12,16 @@ public static class Api
 {
     public static IResult Ok<T>(T data) => Results.Json(new ApiResponse<T> { Data = data });
 
+    /// <summary>
+    /// An error answer; a 400 carries its message as Data too, as the app's create calls read it.
+    /// </summary>
     public static IResult Error(string message, int status = 400) =>
-        Results.Json(new ApiResponse<string> { Code = 2, Data = message, Messages = { new ApiMessage(message, "error") } }, statusCode: status);
+        Results.Json(new ApiResponse<object> { Code = 2, Data = status == 400 ? message : null, Messages = { new ApiMessage(message, "error") } }, statusCode: status);
 
     public static void Map(WebApplication app, EntityStore store, SignIn signIn, JsonObject lookups)
     {
         var api = app.MapGroup("/api/v1");
-
-        JsonObject CurrentUser(HttpRequest request) =>
-            signIn.CurrentClaims(request) is { } claims && int.TryParse((string)claims["sub"], out var id) ? store.Get("user", id) : null;
+        JsonObject CurrentUser(HttpRequest request) => signIn.CurrentUser(request, store);
 
         api.MapGet("/user/currentUser", (HttpRequest request) => CurrentUser(request) is { } user ? Ok(user) : Error("Not signed in", 401));
         api.MapGet("/client-settings", (IConfiguration config) => Ok(new { IdleTimeoutMilliseconds = config.GetValue("ClientApp:IdleTimeoutMilliseconds", 30 * 60 * 1000) }));
@@ -30,16 +31,20 @@ public static class Api
         api.MapPost("/notification/search", (HttpRequest request, SearchRequest search) =>
         {
             var userId = (int?)CurrentUser(request)?["id"];
-            var (items, total) = store.Search(store.All("notification").Where(n => (int?)n["userId"] == userId), search);
+            var (items, total) = store.Search(store.All("notification").Where(n => (int?)n["receiverId"] == userId), search);
             return Ok(new ListResultDto<JsonObject> { Items = items, TotalItemCount = total });
         });
         api.MapGet("/notification/unreadAmount", (HttpRequest request) =>
         {
             var userId = (int?)CurrentUser(request)?["id"];
-            return Ok(store.All("notification").Count(n => (int?)n["userId"] == userId && !(bool)(n["isRead"] ?? false)));
+            return Ok(store.All("notification").Count(n => (int?)n["receiverId"] == userId && !(bool)(n["isRead"] ?? false)));
         });
-        api.MapPost("/notification/{id:int}/markAsRead", (int id, bool isRead) =>
+        api.MapPost("/notification/{id:int}/markAsRead", (int id, [Microsoft.AspNetCore.Mvc.FromBody] bool isRead) =>
             store.Update("notification", id, new JsonObject { ["isRead"] = isRead }) ? Ok(true) : Error("Notification not found", 404));
+
+        // Each screen area's own endpoints (classes named *Api with a static Map like this one's).
+        foreach (var area in typeof(Api).Assembly.GetTypes().Where(t => t.Name.EndsWith("Api") && t != typeof(Api)))
+            area.GetMethod("Map")!.Invoke(null, new object[] { api, store, signIn });
 
         // The generic entity endpoints.
         api.MapPost("/{entity}/search", (string entity, SearchRequest search) =>

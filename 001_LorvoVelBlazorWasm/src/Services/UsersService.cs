@@ -7,6 +7,7 @@ using LorvoVel.BlazorWasm.Api;
 using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.Shared.Api;
 using LorvoVel.Shared.Dtos.User;
+using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 
 namespace LorvoVel.BlazorWasm.Services;
 
@@ -17,7 +18,20 @@ public class UsersService : EntityFeatureService<UserOutDto, UserCreateDto, User
     {
     }
 
-    public virtual Task<UserOutDto> GetCurrentUser() => GetDataAsync<UserOutDto>("currentUser");
+    /// <summary>
+    /// The signed-in user, or null for a visitor who has not signed in (no access token yet).
+    /// </summary>
+    public virtual async Task<UserOutDto> GetCurrentUser()
+    {
+        try
+        {
+            return await GetDataAsync<UserOutDto>("currentUser");
+        }
+        catch (AccessTokenNotAvailableException)
+        {
+            return null;
+        }
+    }
 
     public virtual Task<UserOutDto> GetClosedAccount() => GetDataAsync<UserOutDto>("closedAccount");
 

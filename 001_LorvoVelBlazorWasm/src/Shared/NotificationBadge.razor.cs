@@ -16,14 +16,17 @@ namespace LorvoVel.BlazorWasm.Shared
 
         protected override Task OnInitializedAsync()
         {
-            StateContainer.OnChange += StateHasChanged;
+            StateContainer.OnChange += OnStateChanged;
             return NotificationScheduler.Run();
         }
+
+        // The count is set from the scheduler's timer, outside the renderer's dispatcher.
+        private void OnStateChanged() => InvokeAsync(StateHasChanged);
 
         public void Dispose()
         {
             // Unsubscribes so the container stops calling a disposed component.
-            StateContainer.OnChange -= StateHasChanged;
+            StateContainer.OnChange -= OnStateChanged;
             NotificationScheduler.Dispose();
         }
     }

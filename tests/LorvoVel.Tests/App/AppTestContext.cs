@@ -1,6 +1,9 @@
+using System.Runtime.CompilerServices;
 using System.Security.Claims;
 using Bunit;
 using Microsoft.AspNetCore.Authorization;
+using LorvoVel.BlazorWasm.Services;
+using LorvoVel.BlazorWasm.Services.State;
 using LorvoVel.BlazorWasm.Utilities;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
@@ -21,14 +24,24 @@ public class AppTestContext : BunitContext
     public const string Admin = "admin@lorvovel.local";
     public const string Customer = "customer@lorvovel.local";
 
+    private volatile bool _polled;
+
     public AppTestContext(BackendHost backend, string email = Admin)
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
+        // The unread notification count is polled once per test, not again while the context goes away.
         var configuration = new ConfigurationBuilder()
             .AddJsonFile(Path.Combine(SourceRoot, "001_LorvoVelBlazorWasm", "wwwroot", "appsettings.json"))
+            .AddInMemoryCollection(new Dictionary<string, string> { ["App:UnreadNotificationsInterval"] = "-1" })
             .Build();
         Services.AddLorvoVelServices(configuration);
         Services.ConfigureAll<HttpClientFactoryOptions>(o => o.HttpMessageHandlerBuilderActions.Add(b => b.PrimaryHandler = backend.Server.CreateHandler()));
+        Services.AddScoped(_ =>
+        {
+            var state = new StateContainer();
+            state.OnChange += () => _polled = true;
+            return state;
+        });
         Services.AddSingleton<IAccessTokenProvider>(new SignedInTokenProvider(backend.SignInAsync(email).GetAwaiter().GetResult()));
 
         // The user as the app's claims factory makes it from the signed-in account.
@@ -42,20 +55,27 @@ public class AppTestContext : BunitContext
         Services.AddSingleton<IAuthorizationPolicyProvider, DefaultAuthorizationPolicyProvider>();
     }
 
+    /// <summary>
+    /// Lets a started notification poll finish before the services go away.
+    /// </summary>
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing && Services.GetService<NotificationScheduler>()?.Timer != null)
+        {
+            SpinWait.SpinUntil(() => _polled, TimeSpan.FromSeconds(5));
+        }
+        base.Dispose(disposing);
+    }
+
     public ClaimsPrincipal User => Services.GetRequiredService<AuthenticationStateProvider>().GetAuthenticationStateAsync().Result.User;
 
     /// <summary>
-    /// The repository root, found upwards from the test's output folder.
+    /// The repository root: three folders up from this source file.
     /// </summary>
-    public static string SourceRoot
-    {
-        get
-        {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir!.FullName, "LorvoVel.sln"))) dir = dir.Parent;
-            return dir.FullName;
-        }
-    }
+    public static string SourceRoot { get; } = Root();
+
+    private static string Root([CallerFilePath] string file = "") =>
+        Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file)!, "..", "..", ".."));
 
     private sealed class SignedInTokenProvider(string token) : IAccessTokenProvider
     {
