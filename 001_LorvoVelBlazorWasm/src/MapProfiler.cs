@@ -15,6 +15,8 @@ using LorvoVel.BlazorWasm.Features.Holidays.ViewModels;
 using LorvoVel.BlazorWasm.Features.Components.ProjectedYield.ViewModels;
 using LorvoVel.Shared.Dtos.Holidays;
 using LorvoVel.Shared.Dtos.SettlementDtos;
+using LorvoVel.BlazorWasm.Features.DivisionBalancing;
+using LorvoVel.Shared.Dtos.DivisionBalancing;
 
 namespace LorvoVel.BlazorWasm
 {
@@ -51,6 +53,11 @@ namespace LorvoVel.BlazorWasm
 
             CreateMap<GLBalanceOutDto, GLBalanceInDto>();
 
+            CreateMap<Pages.AccountWizard.WizardSteps.ViewModels.AccountDetailsViewModel, LorvoVel.Shared.Dtos.AccountDtos.AccountCreateDto>();
+
+            CreateMap<Pages.AccountWizard.WizardSteps.ViewModels.AccountDetailsViewModel, LorvoVel.Shared.Dtos.AccountDtos.AccountInDto>()
+                .ForMember(x => x.Id, opt => opt.MapFrom(src => src.AccountId ?? 0));
+
             CreateMap<SecurityOutDto, SecurityAddOrEditViewModelBase>()
                 .ForMember(x => x.TypeId, opt => opt.MapFrom(src => src.TypeId != 0 ? src.TypeId : (int?)null));
 
@@ -77,6 +84,8 @@ namespace LorvoVel.BlazorWasm
 
             CreateMap<HolidayDto, HolidayViewModel>().ReverseMap();
             CreateMap<SettlementDto, GrainSaleSettlementItemViewModel>();
+            CreateMap<DivisionBalanceDto, DivisionBalanceItem>().ReverseMap();
+            CreateMap<DivisionBankBalanceDto, DivisionBankBalanceItem>().ReverseMap();
 
             #region YieldProjection
 

@@ -118,8 +118,8 @@ public class EntityStore
     /// </summary>
     private static object SortKey(JsonNode node)
     {
-        if (node is not JsonValue value) return null;
-        var element = value.GetValue<JsonElement>();
+        if (node is not JsonValue) return null;
+        var element = JsonSerializer.SerializeToElement(node);
         return element.ValueKind switch
         {
             JsonValueKind.Number => element.GetDecimal(),

@@ -41,7 +41,11 @@ public class FluentValidationValidator : ComponentBase, IDisposable
     private void Validate(FieldIdentifier? field)
     {
         var model = _editContext.Model;
-        if (ServiceProvider.GetService(typeof(IValidator<>).MakeGenericType(model.GetType())) is not IValidator validator) return;
+        // The validator of the model's type, or else of the nearest base type that has one.
+        IValidator validator = null;
+        for (var type = model.GetType(); type != null && validator == null; type = type.BaseType)
+            validator = ServiceProvider.GetService(typeof(IValidator<>).MakeGenericType(type)) as IValidator;
+        if (validator == null) return;
         IValidatorSelector selector = field is { } changed ? new FieldSelector(model, changed) : new DefaultValidatorSelector();
         var validation = validator.ValidateAsync(new ValidationContext<object>(model, new PropertyChain(), selector));
         if (validation.IsCompleted) Show(validation.Result, field);

@@ -51,7 +51,7 @@ namespace Telerik.Blazor.Components
     }
 
     // A field of the form: its Template, or a label with an editor for the model property named by Field.
-    public class FormItem : ComponentBase
+    public class FormItem : ComponentBase, IDisposable
     {
         [CascadingParameter] public EditContext EditContext { get; set; }
         [Parameter] public string Field { get; set; }
@@ -70,6 +70,22 @@ namespace Telerik.Blazor.Components
                 var dot = Field.LastIndexOf('.');
                 return new FieldIdentifier(dot < 0 ? EditContext.Model : MemberPath.Get(EditContext.Model, Field[..dot]), Field[(dot + 1)..]);
             }
+        }
+
+        // Rerenders its editor's validation messages when the form validates.
+        private EditContext _watched;
+        protected override void OnParametersSet()
+        {
+            if (_watched == EditContext || Template != null) return;
+            if (_watched != null) _watched.OnValidationStateChanged -= OnValidationStateChanged;
+            if ((_watched = EditContext) != null) _watched.OnValidationStateChanged += OnValidationStateChanged;
+        }
+
+        private void OnValidationStateChanged(object sender, ValidationStateChangedEventArgs e) => StateHasChanged();
+
+        public void Dispose()
+        {
+            if (_watched != null) _watched.OnValidationStateChanged -= OnValidationStateChanged;
         }
 
         private void Set(object value)

@@ -46,6 +46,7 @@ public class PartyCreateOrEditViewModelFactory
 
         var party = new PartyCreateViewModel(_namedPartyService)
         {
+            OFACResultsViewModel = _ofacResultsViewModel,
             SetDefaultValues = model =>
             {
                 SetDefaultValues(model);

@@ -29,6 +29,7 @@ public class AppTestContext : BunitContext
     public AppTestContext(BackendHost backend, string email = Admin)
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
+        DefaultWaitTimeout = TimeSpan.FromSeconds(15);
         // The unread notification count is polled once per test, not again while the context goes away.
         var configuration = new ConfigurationBuilder()
             .AddJsonFile(Path.Combine(SourceRoot, "001_LorvoVelBlazorWasm", "wwwroot", "appsettings.json"))

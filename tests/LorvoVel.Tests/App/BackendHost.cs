@@ -5,6 +5,9 @@ using System.Text.Json.Nodes;
 using LorvoVel.Backend;
 using Microsoft.AspNetCore.Mvc.Testing;
 
+// The screens' tests wait on rendering; run one at a time so a busy machine doesn't starve them.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace LorvoVel.Tests.App;
 
 /// <summary>

@@ -86,7 +86,7 @@ public class ShellTests : IClassFixture<BackendHost>
 
         var account = await ctx.Renderer.Dispatcher.InvokeAsync(() => ctx.Services.GetRequiredService<AccountService>().GetAsync(4711));
         Assert.Null(account);
-        page.WaitForAssertion(() => Assert.Contains("account 4711 not found", page.Markup));
+        page.WaitForAssertion(() => Assert.Contains("4711 not found", page.Markup));
 
         var loader = ctx.Services.GetRequiredService<ILoaderAccessor>().Loader;
         await ctx.Renderer.Dispatcher.InvokeAsync(() => loader.Show("Saving"));

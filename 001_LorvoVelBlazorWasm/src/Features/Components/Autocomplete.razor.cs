@@ -267,7 +267,8 @@ namespace LorvoVel.BlazorWasm.Features.Components
         {
             if (args.Request.Filters.Count > 0)
             {
-                string query = HttpUtility.UrlEncode((args.Request.Filters[0] as Telerik.DataSource.FilterDescriptor).Value?.ToString());
+                // Not encoded here: AutocompleteService.Search encodes the input for the URL.
+                string query = (args.Request.Filters[0] as Telerik.DataSource.FilterDescriptor).Value?.ToString();
                 if (query != null)
                 {
                     ListResultDto<AutocompleteItemDto> response = await AutocompleteService.Search(RouteEntity, query, null,

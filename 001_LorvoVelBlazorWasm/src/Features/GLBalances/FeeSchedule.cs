@@ -23,10 +23,15 @@ public class FeeSchedule : ComponentBase
     [Parameter]
     public FeeScheduleListViewModel ViewModel { get; set; }
 
+    // The view model when the page is opened by its route rather than as the account wizard's step.
+    [Inject]
+    private FeeScheduleListViewModel DefaultViewModel { get; set; }
+
     private FeeScheduleGrid _grid;
 
     protected override async Task OnInitializedAsync()
     {
+        ViewModel ??= DefaultViewModel;
         await ViewModel.InitializeAsync();
     }
 

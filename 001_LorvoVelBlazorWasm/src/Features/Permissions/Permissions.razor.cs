@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 
 namespace LorvoVel.BlazorWasm.Features.Permissions
 {
-    [Authorize(Policy = "FirstMidUser")]
+    [Authorize(Policy = "CydeNexUser")]
     public partial class Permissions
     {
         [Inject] private PermissionsViewModel ViewModel { get; set; } = null!;

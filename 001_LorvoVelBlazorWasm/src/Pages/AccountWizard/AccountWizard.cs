@@ -36,6 +36,8 @@ namespace LorvoVel.BlazorWasm.Pages.AccountWizard
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
+            // Nothing to show until the account's steps and the current step's view model are loaded.
+            if (_viewModel.LastEditingStep == null || Steps[_viewModel.CurrentStep].ViewModel == null) return;
             builder.OpenElement(0, "div");
             builder.AddAttribute(1, "class", "account-wizard");
 

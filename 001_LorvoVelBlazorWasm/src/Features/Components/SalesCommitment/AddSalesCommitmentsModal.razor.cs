@@ -75,8 +75,8 @@ public class AddSalesCommitmentsModal : ComponentBase
 
     /// <summary>
     /// Used by the title-bar close action, the Cancel button and the confirm path. With preview
-    /// entries present it asks before discarding them, and hiding only happens inside the dialog's
-    /// Proceed callback.
+    /// entries present it asks before discarding them, and then hiding only happens inside the
+    /// dialog's Proceed callback; without any it hides at once.
     /// </summary>
     public void Close()
     {
@@ -88,6 +88,8 @@ public class AddSalesCommitmentsModal : ComponentBase
                 ViewModel.SetDefaults();
                 VisibleChanged(false);
             }, "Proceed", "Cancel");
+        else
+            VisibleChanged(false);
     }
 
     /// <summary>

@@ -112,7 +112,7 @@ namespace LorvoVel.BlazorWasm.Features.GLAccounts.ViewModels
             Departments = depts ?? Departments;
 
             // Lookups
-            var l = _lookupService.LoadedLookups;
+            var l = await _lookupService.GetLookupsAsync();
             GLAccountTypes = l.GLAccountTypes;
             StatementLines = l.StatementLines;
             TaxWorksheets = l.TaxWorksheets;

@@ -54,6 +54,7 @@ public partial class AddHolidayForm
 
     protected override async void OnInitialized()
     {
+        EditContext = new EditContext(this); // the form renders while the processing date loads
         var processingDate = (await ProcessingDateService.GetProcessingDateAsync()).Current
             .ToDateTime();
         

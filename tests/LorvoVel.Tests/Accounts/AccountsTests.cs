@@ -1,0 +1,155 @@
+using System.Net.Http.Json;
+using System.Text.Json.Nodes;
+using Bunit;
+using LorvoVel.BlazorWasm.Features.Accounts;
+using LorvoVel.BlazorWasm.Pages.AccountWizard;
+using LorvoVel.BlazorWasm.Services;
+using LorvoVel.BlazorWasm.Shared;
+using LorvoVel.Shared.Dtos.AccountDtos;
+using LorvoVel.Tests.App;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace LorvoVel.Tests.Accounts;
+
+public class AccountsTests : IClassFixture<BackendHost>
+{
+    private readonly BackendHost _backend;
+
+    public AccountsTests(BackendHost backend) => _backend = backend;
+
+    /// <summary>
+    /// Stores through the Backend's API what an account needs to pick from: a manager (the officer)
+    /// and a money market security. Answers their ids.
+    /// </summary>
+    private async Task<(int Manager, int Security)> AddManagerAndSecurityAsync()
+    {
+        using var client = _backend.CreateClient();
+        var group = await Post(client, "usergroup", new JsonObject { ["name"] = "Manager" });
+        var manager = await Post(client, "user", new JsonObject
+        {
+            ["firstName"] = "Mo", ["lastName"] = "Manager", ["email"] = "mo@lorvovel.local", ["isEnabled"] = true, ["departmentId"] = 1,
+            ["department"] = new JsonObject { ["id"] = 1, ["name"] = "Ames" }, ["userGroupId"] = (int)group["id"],
+            ["userGroup"] = new JsonObject { ["id"] = (int)group["id"], ["name"] = "Manager" }
+        });
+        var security = await Post(client, "security", new JsonObject { ["typeId"] = 1, ["displayName"] = "MM Fund", ["departmentId"] = 1 });
+        return ((int)manager["id"], (int)security["id"]);
+    }
+
+    private static async Task<JsonObject> Post(HttpClient client, string entity, JsonObject item) =>
+        (await (await client.PostAsJsonAsync($"/api/v1/{entity}", item)).Content.ReadFromJsonAsync<JsonObject>())!["data"]!.AsObject();
+
+    private static IRenderedComponent<ErrorHandler> RenderWizard(AppTestContext ctx, string url, int? accountId = null, string mode = null)
+    {
+        ctx.Services.GetRequiredService<NavigationManager>().NavigateTo(url);
+        return ctx.Render<ErrorHandler>(p => p.AddChildContent<AccountWizard>(w => w.Add(x => x.AccountId, accountId).Add(x => x.mode, mode)));
+    }
+
+    private static void Click(IRenderedComponent<ErrorHandler> page, string text) =>
+        page.FindAll("button").First(b => b.TextContent.Trim() == text).Click();
+
+    [Fact]
+    public async Task Account_is_created_in_the_wizard_then_edited()
+    {
+        var (managerId, _) = await AddManagerAndSecurityAsync();
+        using var ctx = new AppTestContext(_backend);
+        var page = RenderWizard(ctx, "/account/create");
+        page.WaitForAssertion(() => Assert.Contains("Account details", page.Markup));
+
+        Click(page, "Next");
+        page.WaitForAssertion(() => Assert.Contains("Account Name is required.", page.Markup));
+
+        page.Find("#AccountName").Change("Hollow Creek Farms");
+        page.Find("#ShortName").Change("hollowcreek");
+        var officers = page.Find("#accountOfficer");
+        officers.Change(officers.QuerySelectorAll("option").First(o => o.TextContent == "Mo Manager").GetAttribute("value"));
+        page.Find("#moneyMarketSecurity").Change("0");
+        Click(page, "Next");
+        var nav = ctx.Services.GetRequiredService<NavigationManager>();
+        page.WaitForAssertion(() => Assert.Matches(@"/account/\d+/create/owners$", nav.Uri), TimeSpan.FromSeconds(5));
+        var id = int.Parse(nav.Uri.Split('/')[^3]);
+
+        using var edit = new AppTestContext(_backend);
+        var editPage = RenderWizard(edit, $"/account/{id}/edit/details", id, "edit");
+        editPage.WaitForAssertion(() => Assert.Contains("hollowcreek", editPage.Markup));
+        editPage.Find("#AccountName").Change("Hollow Creek Farms LLC");
+        Click(editPage, "Save and Exit");
+        editPage.WaitForAssertion(() => Assert.EndsWith("/accounts", edit.Services.GetRequiredService<NavigationManager>().Uri));
+
+        var account = await edit.Services.GetRequiredService<AccountService>().GetAsync(id);
+        Assert.Equal("Hollow Creek Farms LLC", account.AccountName);
+        Assert.Equal(managerId, account.AccountOfficer.Id);
+    }
+
+    [Fact]
+    public async Task Account_list_shows_the_users_department_and_filters_by_another()
+    {
+        using var ctx = new AppTestContext(_backend);
+        var accounts = ctx.Services.GetRequiredService<AccountService>();
+        var ames = await accounts.CreateAsync(new AccountCreateDto { AccountName = "Prairie Rose", ShortName = "prairierose", DepartmentId = 1, StatusId = 1 });
+        await accounts.CreateAsync(new AccountCreateDto { AccountName = "Falls Ridge", ShortName = "fallsridge", DepartmentId = 2, StatusId = 1 });
+
+        var page = ctx.Render<ErrorHandler>(p => p.AddChildContent<AccountList>());
+        page.WaitForAssertion(() => Assert.Contains("prairierose", page.Markup), TimeSpan.FromSeconds(5));
+        Assert.DoesNotContain("fallsridge", page.Markup);
+        Assert.Contains($"href=\"/account/{ames.Id}/edit/review\"", page.Markup);
+
+        var department = page.FindAll("select").First(s => s.TextContent.Contains("Cedar Falls"));
+        department.Change(department.QuerySelectorAll("option").First(o => o.TextContent == "Cedar Falls").GetAttribute("value"));
+        page.WaitForAssertion(() => Assert.Contains("fallsridge", page.Markup));
+        Assert.DoesNotContain("prairierose", page.Markup);
+    }
+
+    [Fact]
+    public async Task Owner_failing_the_OFAC_check_is_shown_and_its_override_recorded()
+    {
+        using var ctx = new AppTestContext(_backend);
+        var account = await ctx.Services.GetRequiredService<AccountService>()
+            .CreateAsync(new AccountCreateDto { AccountName = "Stony Brook", ShortName = "stonybrook", DepartmentId = 1, StatusId = 1 });
+        await ctx.Services.GetRequiredService<AccountService>().SetAccountCreateState(account.Id, AccountCreateState.Owners);
+        using var client = _backend.CreateClient();
+        var party = await Post(client, "namedparty", new JsonObject { ["firstName"] = "Sam", ["lastName"] = "Sanctioned", ["shortName"] = "ssam", ["statusId"] = 1 });
+        var owner = await Post(client, "owner", new JsonObject { ["accountId"] = account.Id, ["ownerPartyId"] = (int)party["id"], ["ownership"] = 100, ["typeId"] = 1, ["managementCapacityId"] = 1 });
+
+        var page = RenderWizard(ctx, $"/account/{account.Id}/edit/owners", account.Id, "edit");
+        page.WaitForAssertion(() => Assert.Contains("Next", page.Markup));
+        Click(page, "Next");
+        page.WaitForAssertion(() => Assert.Contains("OFAC Query Results", page.Markup), TimeSpan.FromSeconds(5));
+        Assert.Contains("Sanctioned, Sam", page.Markup);
+
+        page.FindAll("li.k-radio-list-item").First(l => l.TextContent.Contains("Override")).QuerySelector("input")!.Change(true);
+        page.Find("textarea").Change("Different person, checked by phone");
+        Click(page, "Continue");
+        page.WaitForAssertion(() => Assert.Contains("Confirm", page.Markup));
+        Click(page, "Confirm");
+
+        page.WaitForAssertion(() => Assert.DoesNotContain("OFAC Query Results", page.Markup), TimeSpan.FromSeconds(5));
+
+        var info = (await ctx.Services.GetRequiredService<OFACService>().LoadOwnersInfoAsync(account.Id, [(int)owner["id"]])).Single();
+        Assert.True(info.IsOverridden);
+        Assert.Equal("Different person, checked by phone", info.OverrideMessage);
+    }
+
+    [Fact]
+    public async Task Wizard_steps_follow_one_another_to_the_review()
+    {
+        using var ctx = new AppTestContext(_backend);
+        var (managerId, securityId) = await AddManagerAndSecurityAsync();
+        var account = await ctx.Services.GetRequiredService<AccountService>()
+            .CreateAsync(new AccountCreateDto
+            {
+                AccountName = "Elm Hollow", ShortName = "elmhollow", DepartmentId = 1, StatusId = 1, AccountOfficerId = managerId,
+                MoneyMarketSecurityId = securityId, AccountTypeId = 1, TaxYearEndMonth = 12, OpenDate = DateTimeOffset.Now, AccountOpenReasonId = 1
+            });
+        await ctx.Services.GetRequiredService<AccountService>().SetAccountCreateState(account.Id, AccountCreateState.Owners);
+        var page = RenderWizard(ctx, $"/account/{account.Id}/create/owners", account.Id, "create");
+        var nav = ctx.Services.GetRequiredService<NavigationManager>();
+        foreach (var step in new[] { "interestedparties", "farms", "operators", "taxableacreage", "ticklers", "fee-schedule", "review" })
+        {
+            page.WaitForAssertion(() => Assert.Contains("Next", page.Markup));
+            Click(page, "Next");
+            page.WaitForAssertion(() => Assert.EndsWith($"/create/{step}", nav.Uri), TimeSpan.FromSeconds(5));
+        }
+        page.WaitForAssertion(() => Assert.Contains("elmhollow", page.Markup));
+    }
+}

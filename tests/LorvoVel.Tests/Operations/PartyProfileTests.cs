@@ -1,0 +1,28 @@
+using System.Net.Http.Json;
+using System.Text.Json.Nodes;
+using Bunit;
+using LorvoVel.BlazorWasm.Features.Parties;
+using LorvoVel.Tests.App;
+
+namespace LorvoVel.Tests.Operations;
+
+public class PartyProfileTests : IClassFixture<BackendHost>
+{
+    private readonly BackendHost _backend;
+
+    public PartyProfileTests(BackendHost backend) => _backend = backend;
+
+    [Fact]
+    public async Task Profile_shows_the_party_and_its_owner_role()
+    {
+        var party = await Api.CreateAsync(_backend, "namedparty", new { firstName = "Ivo", lastName = "Marsh", shortName = "MARSH", statusId = 1, address = new { city = "Ames" } });
+        var account = await Api.CreateAsync(_backend, "account", new { shortName = "MARSH TRUST", internalId = "A-77", departmentId = 1 });
+        await Api.CreateAsync(_backend, "owner", new { accountId = account, ownerPartyId = party, typeId = 1, managementCapacityId = 1, ownership = 100 });
+
+        using var ctx = new AppTestContext(_backend);
+        var page = Screen.Render<PartyProfile>(ctx, p => p.Add(x => x.PartyId, party));
+        page.WaitForAssertion(() => Assert.Contains("MARSH TRUST", page.Markup));
+        Assert.Contains("Marsh, Ivo", page.Markup);
+        Assert.Contains("Owner (1)", page.Markup);
+    }
+}

@@ -1,0 +1,67 @@
+using System.Net.Http.Json;
+using System.Text.Json.Nodes;
+using AngleSharp.Dom;
+using Bunit;
+using LorvoVel.BlazorWasm.Shared;
+using LorvoVel.Tests.App;
+using Microsoft.AspNetCore.Components;
+using Telerik.Blazor.Components;
+
+namespace LorvoVel.Tests.Posting;
+
+/// <summary>
+/// Renders a page or modal inside what the app wraps it in (the Telerik root, ErrorHandler and
+/// MainLayout's Loader) and works its inputs as a user would.
+/// </summary>
+public class Screen
+{
+    public IRenderedComponent<TelerikRootComponent> Page { get; }
+
+    private Screen(IRenderedComponent<TelerikRootComponent> page) => Page = page;
+
+    public static Screen Render<T>(AppTestContext ctx, Action<ComponentParameterCollectionBuilder<T>> parameters = null) where T : IComponent =>
+        new(ctx.Render<TelerikRootComponent>(r => r.AddChildContent<ErrorHandler>(e => e.AddChildContent<Loader>(l => l
+            .Add(x => x.OnStateHasChanged, () => { }).AddChildContent<T>(parameters ?? (_ => { }))))));
+
+    public string Text(string selector) => Page.Find(selector).TextContent;
+
+    public void Wait(Action assertion) => Page.WaitForAssertion(assertion, TimeSpan.FromSeconds(5));
+
+    public void Click(string text) => Wait(() => Page.FindAll("button").First(b => b.TextContent.Trim() == text).Click());
+
+    public void Set(string selector, string value) => Wait(() => Page.Find(selector).Change(value));
+
+    // Types into an Autocomplete and picks the suggestion that holds the text.
+    public void Pick(string id, string text)
+    {
+        Wait(() => Assert.False(Page.Find("#" + id).HasAttribute("disabled")));
+        Wait(() => Page.Find("#" + id).Input(text));
+        Wait(() => Page.FindAll(".k-list-item").First(li => li.TextContent.Contains(text)).Click());
+    }
+
+    // Opens the row's menu (the row that holds the text) and picks the entry.
+    public void RowAction(string rowText, string action)
+    {
+        Wait(() => Page.FindAll(".k-grid tbody tr").First(tr => tr.TextContent.Contains(rowText)).QuerySelector("button")!.Click());
+        Wait(() => Page.FindAll(".k-menu-item").First(i => i.TextContent.Trim() == action).Click());
+    }
+
+    /// <summary>
+    /// Answers the data of a call to the Backend's API.
+    /// </summary>
+    public static async Task<JsonNode> ApiAsync(BackendHost backend, string path, object body)
+    {
+        using var client = backend.CreateClient();
+        return (await (await client.PostAsJsonAsync("/api/v1/" + path, body)).Content.ReadFromJsonAsync<JsonObject>())!["data"];
+    }
+
+    /// <summary>
+    /// Stores an entity through the Backend's API and answers its id.
+    /// </summary>
+    public static async Task<int> AddAsync(BackendHost backend, string entity, object item)
+    {
+        using var client = backend.CreateClient();
+        var answer = await (await client.PostAsJsonAsync($"/api/v1/{entity}", item)).Content.ReadFromJsonAsync<JsonObject>();
+        return (int)answer!["data"]!["id"]!;
+    }
+}

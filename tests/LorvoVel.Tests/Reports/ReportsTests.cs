@@ -1,0 +1,205 @@
+using System.Net.Http.Json;
+using System.Text;
+using System.Text.Json.Nodes;
+using AngleSharp.Dom;
+using Bunit;
+using LorvoVel.BlazorWasm.Features.CustomerPortal;
+using LorvoVel.BlazorWasm.Features.Reports;
+using LorvoVel.BlazorWasm.Features.Reports.Validation;
+using LorvoVel.BlazorWasm.Features.Reports.ViewModels;
+using LorvoVel.BlazorWasm.Shared;
+using LorvoVel.Tests.App;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using Telerik.Blazor.Components;
+
+namespace LorvoVel.Tests.Reports;
+
+public class ReportsTests : IClassFixture<BackendHost>
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+    private readonly BackendHost _backend;
+    private readonly HttpClient _api;
+
+    public ReportsTests(BackendHost backend)
+    {
+        _backend = backend;
+        _api = backend.CreateClient();
+        _api.DefaultRequestHeaders.Authorization = new("Bearer", backend.SignInAsync(AppTestContext.Admin).GetAwaiter().GetResult());
+    }
+
+    private async Task<int> Post(string entity, object body) =>
+        (int)(await (await _api.PostAsJsonAsync("/api/v1/" + entity, body)).Content.ReadFromJsonAsync<JsonObject>())!["data"]!["id"]!;
+
+    // A named party owning a new account (the account's short name is the tag).
+    private async Task<(int Party, int Account)> Owned(string tag)
+    {
+        var party = await Post("namedparty", new { firstName = "Owner", lastName = tag });
+        var account = await Post("account", new { accountName = tag + " Trust", shortName = tag, taxYearEndMonth = 12, openDate = "2020-01-01", departmentId = 1 });
+        await Post("owner", new { accountId = account, ownerPartyId = party, ownership = 100 });
+        return (party, account);
+    }
+
+    // The page inside what the app wraps it in: the Telerik root, ErrorHandler and MainLayout's Loader.
+    private static IRenderedComponent<TelerikRootComponent> Render<T>(AppTestContext ctx) where T : IComponent =>
+        ctx.Render<TelerikRootComponent>(r => r.AddChildContent<ErrorHandler>(e => e.AddChildContent<Loader>(l => l
+            .Add(x => x.OnStateHasChanged, () => { }).AddChildContent<T>())));
+
+    // What the BlazorDownloadFile stand-in hands to its JS function: file names and bytes.
+    private static List<(string Name, byte[] Bytes)> Downloads(BunitJSModuleInterop module) =>
+        module.Invocations.Where(i => i.Identifier == "downloadFile").Select(i => ((string)i.Arguments[0]!, (byte[])i.Arguments[1]!)).ToList();
+
+    private static IElement Button(IRenderedComponent<TelerikRootComponent> page, string text) =>
+        page.FindAll(".k-window-content button").Last(b => b.TextContent.Trim() == text);
+
+    private static void Open(IRenderedComponent<TelerikRootComponent> page, string report)
+    {
+        page.FindAll("a.general-link").First(a => a.TextContent == report).Click();
+        page.WaitForAssertion(() => Button(page, "Run Report"), Wait);
+        Settle(page);
+    }
+
+    // Waits until the criteria have loaded (the markup stops changing).
+    private static void Settle(IRenderedComponent<TelerikRootComponent> page)
+    {
+        for (string markup = null; markup != page.Markup; Thread.Sleep(200)) markup = page.Markup;
+    }
+
+    private static void PickAccount(IRenderedComponent<TelerikRootComponent> page, string tag)
+    {
+        page.WaitForAssertion(() => Assert.False(page.Find("input#account").HasAttribute("disabled")), Wait);
+        page.Find("input#account").Input(tag);
+        page.WaitForAssertion(() => page.FindAll("input#account + ul li").First(li => li.TextContent.Contains(tag)).Click(), Wait);
+    }
+
+    // Chooses the option showing the text in a drop-down list.
+    private static void Choose(IRenderedComponent<TelerikRootComponent> page, string select, string text) => page.WaitForAssertion(() =>
+        page.Find(select).Change(page.FindAll(select + " option").First(o => o.TextContent.Contains(text)).GetAttribute("value")), Wait);
+
+    // Runs the open report and waits for its download.
+    private static void RunAndDownload(IRenderedComponent<TelerikRootComponent> page, BunitJSModuleInterop module)
+    {
+        var before = Downloads(module).Count;
+        Settle(page);
+        Button(page, "Run Report").Click();
+        page.WaitForAssertion(() => Assert.True(Downloads(module).Count > before), Wait);
+    }
+
+    // Reports whose criteria carry a choice of their own (a required pick, a selection in a grid).
+    private static readonly string[] NeedAChoice =
+    [
+        "Grain Sale Notice", "Grain Settlement Report", "Grain Sale Summary", "Ad Hoc Statements", "End of Month (EOM) Statements", "Mailer Sheet",
+        "Estimated Accrued Fees Report", "Fee Rates by GL Accounts [GL Account]", "Real Estate Tax Summary Report", "Real Estate Tax Detail Report"
+    ];
+    private static readonly string[] NeedAnAccount =
+    [
+        "Actual Cash Flow Report vs Budget Report", "Income And Expense Budget", "Cash Statement", "Schedule of Assets and Liabilities", "Transaction Detail",
+        "Tax Worksheet", "Fee Rates by GL Accounts [Account/Farm]"
+    ];
+
+    [Fact]
+    public async Task Each_report_type_chosen_on_the_dashboard_downloads_the_pdf_of_the_report_server()
+    {
+        await Owned("RPTA");
+        using var ctx = new AppTestContext(_backend);
+        var module = ctx.JSInterop.SetupModule("./_content/BlazorDownloadFile/blazorDownloadFile.js");
+        var page = Render<ReportingDashboard>(ctx);
+
+        var reports = page.FindAll("a.general-link").Select(a => a.TextContent).Except(NeedAChoice).ToList();
+        foreach (var report in reports)
+        {
+            Open(page, report);
+            if (NeedAnAccount.Contains(report)) PickAccount(page, "RPTA");
+            RunAndDownload(page, module);
+            Button(page, "Cancel").Click();
+        }
+
+        var downloads = Downloads(module);
+        Assert.Equal(35, reports.Count);
+        Assert.True(downloads.Count >= reports.Count);
+        Assert.All(downloads, d => Assert.StartsWith("%PDF", Encoding.ASCII.GetString(d.Bytes, 0, 4)));
+        Assert.Contains(downloads, d => d.Name == "CASH BALANCES REPORT.pdf" && Encoding.ASCII.GetString(d.Bytes).Contains("Report: cash-balance"));
+    }
+
+    [Fact]
+    public async Task Reports_whose_criteria_need_a_choice_show_its_message_or_wait_for_it_then_download()
+    {
+        await Owned("RPTB");
+        using var ctx = new AppTestContext(_backend);
+        var module = ctx.JSInterop.SetupModule("./_content/BlazorDownloadFile/blazorDownloadFile.js");
+        var page = Render<ReportingDashboard>(ctx);
+
+        // Grain sale summary: the percentage to sell is required.
+        Open(page, "Grain Sale Summary");
+        page.WaitForAssertion(() => { Button(page, "Run Report").Click(); Assert.Contains("Required.", page.Find(".k-window-content").TextContent); }, Wait);
+        page.Find("input#percentage2Sell").Change("50");
+        RunAndDownload(page, module);
+        Button(page, "Cancel").Click();
+
+        // Mailer sheet: a named party of the chosen account is required.
+        Open(page, "Mailer Sheet");
+        page.WaitForAssertion(() => { Button(page, "Run Report").Click(); Assert.Contains("Named Party is required", page.Find(".k-window-content").TextContent); }, Wait);
+        PickAccount(page, "RPTB");
+        Choose(page, "select#namedparty", "Owner RPTB");
+        RunAndDownload(page, module);
+        Button(page, "Cancel").Click();
+
+        // Real estate tax summary: runs only once a tax year (or due date) is chosen.
+        Open(page, "Real Estate Tax Summary Report");
+        page.WaitForAssertion(() => Assert.True(page.FindAll("select#budgetYear option").Count > 1), Wait);
+        Assert.True(Button(page, "Run Report").HasAttribute("disabled"));
+        Choose(page, "select#budgetYear", DateTime.Today.Year.ToString());
+        RunAndDownload(page, module);
+
+        var names = string.Join("|", Downloads(module).Select(d => d.Name));
+        Assert.Contains("GRAIN SALE SUMMARY", names);
+        Assert.Contains("MAILER SHEET", names);
+        Assert.Contains("REAL ESTATE TAX SUMMARY", names);
+    }
+
+    [Fact]
+    public async Task Customer_portal_statements_need_one_of_the_customers_accounts_and_download_for_it()
+    {
+        var (party, account) = await Owned("RPTC");
+        var second = await Post("account", new { accountName = "RPTC Second", shortName = "RPTC2", taxYearEndMonth = 12, openDate = "2020-01-01", departmentId = 1 });
+        await Post("owner", new { accountId = second, ownerPartyId = party, ownership = 100 });
+        await _api.PutAsJsonAsync("/api/v1/user?id=2", new { namedPartyId = party });
+        using var ctx = new AppTestContext(_backend, AppTestContext.Customer);
+        var module = ctx.JSInterop.SetupModule("./_content/BlazorDownloadFile/blazorDownloadFile.js");
+        var page = Render<CustomerPortal>(ctx);
+
+        Open(page, "Cash Statement");
+        page.WaitForAssertion(() => Assert.Contains("RPTC Second", page.Find(".k-window-content select").TextContent), Wait);
+        Button(page, "Run Report").Click();
+        Assert.Contains("Account is required", page.Find(".k-window-content").TextContent);
+        Assert.Empty(Downloads(module));
+
+        foreach (var statement in new[] { "Cash Statement", "Transaction Details", "Asset Statement", "Grain Inventory", "Tax Worksheets" })
+        {
+            Open(page, statement);
+            Choose(page, ".k-window-content select", "RPTC Trust");
+            RunAndDownload(page, module);
+        }
+        Assert.Equal(["CASH STATEMENT.pdf", "TRANSACTION DETAILS.pdf", "ASSET STATEMENT.pdf", "GRAIN INVENTORY.pdf", "TAX WORKSHEET.pdf"],
+            Downloads(module).Select(d => d.Name).Distinct().ToArray());
+        Assert.Contains($"\"accountId\": {account}", Encoding.ASCII.GetString(Downloads(module).First().Bytes));
+    }
+
+    [Fact]
+    public void Criteria_validators_catch_date_ranges_the_report_server_cannot_take()
+    {
+        using var ctx = new AppTestContext(_backend);
+        var auditLog = ctx.Services.GetRequiredService<AuditLogReportSelectionCriteriaViewModel>();
+        auditLog.StartDate = new DateTime(2024, 1, 1);
+        auditLog.EndDate = new DateTime(2024, 2, 1);
+        Assert.True(new AuditLogReportSelectionCriteriaViewModelValidator().Validate(auditLog).IsValid);
+        auditLog.EndDate = new DateTime(2024, 2, 2);
+        Assert.Equal("Date range exceeds 31 calendar days", Assert.Single(new AuditLogReportSelectionCriteriaViewModelValidator().Validate(auditLog).Errors).ErrorMessage);
+
+        var accounts = ctx.Services.GetRequiredService<AccountsReportSelectionCriteriaViewModel>();
+        accounts.StartDate = new DateTime(2024, 3, 1);
+        accounts.EndDate = new DateTime(2024, 2, 1);
+        Assert.Equal(["Start Date must be before or equal to End Date", "End Date must be after or equal to Start Date"],
+            new AccountsReportSelectionCriteriaViewModelValidator().Validate(accounts).Errors.Select(e => e.ErrorMessage).ToArray());
+    }
+}
