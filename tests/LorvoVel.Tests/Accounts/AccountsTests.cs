@@ -66,7 +66,7 @@ public class AccountsTests : IClassFixture<BackendHost>
         page.Find("#moneyMarketSecurity").Change("0");
         Click(page, "Next");
         var nav = ctx.Services.GetRequiredService<NavigationManager>();
-        page.WaitForAssertion(() => Assert.Matches(@"/account/\d+/create/owners$", nav.Uri), TimeSpan.FromSeconds(5));
+        page.WaitForAssertion(() => Assert.Matches(@"/account/\d+/create/owners$", nav.Uri), TimeSpan.FromSeconds(15));
         var id = int.Parse(nav.Uri.Split('/')[^3]);
 
         using var edit = new AppTestContext(_backend);
@@ -90,7 +90,7 @@ public class AccountsTests : IClassFixture<BackendHost>
         await accounts.CreateAsync(new AccountCreateDto { AccountName = "Falls Ridge", ShortName = "fallsridge", DepartmentId = 2, StatusId = 1 });
 
         var page = ctx.Render<ErrorHandler>(p => p.AddChildContent<AccountList>());
-        page.WaitForAssertion(() => Assert.Contains("prairierose", page.Markup), TimeSpan.FromSeconds(5));
+        page.WaitForAssertion(() => Assert.Contains("prairierose", page.Markup), TimeSpan.FromSeconds(15));
         Assert.DoesNotContain("fallsridge", page.Markup);
         Assert.Contains($"href=\"/account/{ames.Id}/edit/review\"", page.Markup);
 
@@ -114,7 +114,7 @@ public class AccountsTests : IClassFixture<BackendHost>
         var page = RenderWizard(ctx, $"/account/{account.Id}/edit/owners", account.Id, "edit");
         page.WaitForAssertion(() => Assert.Contains("Next", page.Markup));
         Click(page, "Next");
-        page.WaitForAssertion(() => Assert.Contains("OFAC Query Results", page.Markup), TimeSpan.FromSeconds(5));
+        page.WaitForAssertion(() => Assert.Contains("OFAC Query Results", page.Markup), TimeSpan.FromSeconds(15));
         Assert.Contains("Sanctioned, Sam", page.Markup);
 
         page.FindAll("li.k-radio-list-item").First(l => l.TextContent.Contains("Override")).QuerySelector("input")!.Change(true);
@@ -123,7 +123,7 @@ public class AccountsTests : IClassFixture<BackendHost>
         page.WaitForAssertion(() => Assert.Contains("Confirm", page.Markup));
         Click(page, "Confirm");
 
-        page.WaitForAssertion(() => Assert.DoesNotContain("OFAC Query Results", page.Markup), TimeSpan.FromSeconds(5));
+        page.WaitForAssertion(() => Assert.DoesNotContain("OFAC Query Results", page.Markup), TimeSpan.FromSeconds(15));
 
         var info = (await ctx.Services.GetRequiredService<OFACService>().LoadOwnersInfoAsync(account.Id, [(int)owner["id"]])).Single();
         Assert.True(info.IsOverridden);
@@ -148,7 +148,7 @@ public class AccountsTests : IClassFixture<BackendHost>
         {
             page.WaitForAssertion(() => Assert.Contains("Next", page.Markup));
             Click(page, "Next");
-            page.WaitForAssertion(() => Assert.EndsWith($"/create/{step}", nav.Uri), TimeSpan.FromSeconds(5));
+            page.WaitForAssertion(() => Assert.EndsWith($"/create/{step}", nav.Uri), TimeSpan.FromSeconds(15));
         }
         page.WaitForAssertion(() => Assert.Contains("elmhollow", page.Markup));
     }

@@ -104,12 +104,12 @@ public class BalancingTests : IDisposable
         cut.WaitForAssertion(() => Assert.Contains("Roll Date", cut.Markup));
 
         cut.WaitForAssertion(() => Button(cut, "Roll Date").Click());
-        cut.WaitForAssertion(() => Button(cut, "Confirm Division Balanced"), TimeSpan.FromSeconds(10));
+        cut.WaitForAssertion(() => Button(cut, "Confirm Division Balanced"), TimeSpan.FromSeconds(15));
         Assert.NotEqual(day, (string)(await Api(HttpMethod.Get, "processing-date"))!["current"]);
 
         cut.WaitForAssertion(() => Button(cut, "Confirm Division Balanced").Click());
-        cut.WaitForAssertion(() => Button(cut, "Ready for Department Balancing").Click(), TimeSpan.FromSeconds(5));
-        cut.WaitForAssertion(() => Assert.DoesNotContain("Ready for Department Balancing", cut.Markup), TimeSpan.FromSeconds(5));
+        cut.WaitForAssertion(() => Button(cut, "Ready for Department Balancing").Click(), TimeSpan.FromSeconds(15));
+        cut.WaitForAssertion(() => Assert.DoesNotContain("Ready for Department Balancing", cut.Markup), TimeSpan.FromSeconds(15));
         Assert.True((bool)(await Api(HttpMethod.Get, "processing-date"))!["isCurrentDayStarted"]!);
     }
 

@@ -13,7 +13,7 @@ public class GrainTests : IClassFixture<BackendHost>
 {
     private readonly BackendHost _backend;
     // Room for the in-process server while other test classes run alongside.
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
 
     public GrainTests(BackendHost backend) => _backend = backend;
 

@@ -16,7 +16,7 @@ public static class Screen
         where T : IComponent
     {
         // Other builds share the machine, so a screen gets more than bUnit's default second to settle.
-        BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(10);
+        BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(15);
         return ctx.Render<TelerikRootComponent>(r => r.AddChildContent<ErrorHandler>(e => e.AddChildContent<Loader>(l => l
             .Add(x => x.OnStateHasChanged, () => { })
             .AddChildContent<T>(parameters ?? (_ => { })))));

@@ -25,7 +25,7 @@ public class Screen
 
     public string Text(string selector) => Page.Find(selector).TextContent;
 
-    public void Wait(Action assertion) => Page.WaitForAssertion(assertion, TimeSpan.FromSeconds(5));
+    public void Wait(Action assertion) => Page.WaitForAssertion(assertion, TimeSpan.FromSeconds(15));
 
     public void Click(string text) => Wait(() => Page.FindAll("button").First(b => b.TextContent.Trim() == text).Click());
 

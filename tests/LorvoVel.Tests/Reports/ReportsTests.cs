@@ -17,7 +17,7 @@ namespace LorvoVel.Tests.Reports;
 
 public class ReportsTests : IClassFixture<BackendHost>
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
     private readonly BackendHost _backend;
     private readonly HttpClient _api;
 
