@@ -7,7 +7,7 @@ using LorvoVel.Tests.App;
 using Microsoft.AspNetCore.Components;
 using Telerik.Blazor.Components;
 
-namespace LorvoVel.Tests.Posting;
+namespace LorvoVel.Tests.App;
 
 /// <summary>
 /// Renders a page or modal inside what the app wraps it in (the Telerik root, ErrorHandler and
