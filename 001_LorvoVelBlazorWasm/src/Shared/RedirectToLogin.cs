@@ -1,7 +1,9 @@
 /*
- * On initialization, sends the user to the login page with the current URL escaped as returnUrl.
+ * On initialization, sends the user to the login page with the current URL as the return URL
+ * (carried in the history state, where the authentication library reads it).
  */
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 
 namespace LorvoVel.BlazorWasm.Shared
 {
@@ -11,7 +13,7 @@ namespace LorvoVel.BlazorWasm.Shared
 
         protected override void OnInitialized()
         {
-            Navigation.NavigateTo($"authentication/login?returnUrl={Uri.EscapeDataString(Navigation.Uri)}");
+            Navigation.NavigateToLogin("authentication/login");
         }
     }
 }
