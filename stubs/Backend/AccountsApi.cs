@@ -74,6 +74,21 @@ public static class AccountsApi
         api.MapGet("/farmOperator/{farmId:int}/primaryFarmOperator", (int farmId) =>
             store.All("farmOperator").FirstOrDefault(o => (int?)o["farmId"] == farmId && (bool?)o["primaryOperator"] == true) is { } op ? Api.Ok(op) : Microsoft.AspNetCore.Http.Results.NoContent());
 
+        // Party pickers of the step windows: ?input= narrows by name, ?id= picks one; a party that already holds
+        // the role (on the account, or the farm for operators) is left out, but for the role being edited.
+        IResult Parties(HttpRequest r, string entity, string partyKey, string scopeKey, string editingKey)
+        {
+            int? Q(string name) => int.TryParse(r.Query[name], out var v) ? v : null;
+            var taken = store.All(entity).Where(x => (int?)x[scopeKey] == Q(scopeKey) && (int?)x["id"] != Q(editingKey)).Select(x => (int?)x[partyKey]).ToHashSet();
+            var input = (string)r.Query["input"] ?? "";
+            var items = store.All("namedparty").Where(p => Q("id") is { } id ? (int)p["id"] == id : !taken.Contains((int)p["id"]) && PartyName(p).Contains(input, StringComparison.OrdinalIgnoreCase))
+                .Select(p => new LorvoVel.Shared.Dtos.AutocompleteDtos.AutocompleteItemDto { Id = (int)p["id"], Name = PartyName(p), DisplayValue = PartyName(p) }).ToList();
+            return Api.Ok(new ListResultDto<LorvoVel.Shared.Dtos.AutocompleteDtos.AutocompleteItemDto> { Items = items, TotalItemCount = items.Count });
+        }
+        api.MapGet("/namedParty/owner/autocomplete", (HttpRequest r) => Parties(r, "owner", "ownerPartyId", "accountId", "editingOwnerId"));
+        api.MapGet("/namedParty/interestedParties/autocomplete", (HttpRequest r) => Parties(r, "interestedparty", "namedPartyId", "accountId", "editingInterestedPartyId"));
+        api.MapGet("/namedParty/farmOperator/autocomplete", (HttpRequest r) => Parties(r, "farmOperator", "partyId", "farmId", "editingFarmOperatorId"));
+
         api.MapGet("/farm/{accountId:int}/farms/count", (int accountId) => Api.Ok(store.All("farm").Count(f => (int?)f["accountId"] == accountId)));
         api.MapGet("/tickler/{accountId:int}/ticklers/count", (int accountId) => Api.Ok(store.All("tickler").Count(t => (int?)t["accountId"] == accountId)));
         api.MapGet("/security/type/{typeId:int}", (int typeId) => Api.Ok(store.All("security").Where(s => (int?)s["typeId"] == typeId)));

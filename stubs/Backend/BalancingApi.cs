@@ -331,10 +331,26 @@ public static class BalancingApi
             return Api.Ok(true);
         });
 
-        // Crop income budgets: a farm's owner share and price per security for the year.
+        // Crop income budgets: a farm's owner share and price per security for the year. Each security with a
+        // projected yield on the farm has a row: its projected owner share and the security's unit price until stored.
         IEnumerable<JsonObject> CropIncome(int accountId, int farmId, int year) => store.All("cropincomebudget")
             .Where(c => Id(c, "accountId") == accountId && Id(c, "farmId") == farmId && Id(c, "budgetYear") == year);
-        api.MapGet("/budgeting/crop-income-info", (int accountId, int farmId, int budgetYear) => Api.Ok(CropIncome(accountId, farmId, budgetYear).ToList()));
+        api.MapGet("/budgeting/crop-income-info", (int accountId, int farmId, int budgetYear) =>
+        {
+            var stored = CropIncome(accountId, farmId, budgetYear).ToList();
+            var projections = store.All("yieldProjection").Where(y => Id(y, "farmId") == farmId).ToList();
+            return Api.Ok(projections.Select(y => Id(y, "securityId")).Concat(stored.Select(c => Id(c, "securityId"))).Distinct().Select(id =>
+            {
+                var (security, row) = (store.Get("security", id ?? 0), stored.FirstOrDefault(c => Id(c, "securityId") == id));
+                return new CropIncomeInfoOutDto
+                {
+                    SecurityId = id ?? 0, SecurityName = (string)security?["name"],
+                    OwnerShare = row?["ownerShare"] != null ? Dec(row, "ownerShare")
+                        : projections.Where(y => Id(y, "securityId") == id).Sum(y => Dec(y, "acres") * Dec(y, "estimatedYield") * Dec(y, "ownerPercent") / 100),
+                    OwnerPrice = row?["ownerPrice"] != null ? Dec(row, "ownerPrice") : Dec(security, "unitPrice")
+                };
+            }).ToList());
+        });
         api.MapPost("/budgeting/crop-income", (JsonArray rows) =>
         {
             foreach (var row in rows.OfType<JsonObject>().Select(r => r.DeepClone().AsObject()))

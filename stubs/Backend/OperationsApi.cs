@@ -1,8 +1,11 @@
 // Stand-in API endpoints of the operations screens (parties, farms, securities, taxable acreage,
 // ticklers, tax bills, land and investment values): each answers from the entity store and adds
 // the nested records (lookups, related entities) that the Out DTOs carry, as the server would.
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using LorvoVel.Shared.Dtos;
+using LorvoVel.Shared.Dtos.InvestDto;
+using LorvoVel.Shared.Dtos.LandDtos;
 using LorvoVel.Shared.Queries;
 
 namespace LorvoVel.Backend;
@@ -163,6 +166,98 @@ public static class OperationsApi
             }));
             var (items, total) = store.Search(parties, search);
             return Api.Ok(new ListResultDto<JsonObject> { Items = items, TotalItemCount = total });
+        });
+
+        // The owners and interested parties of an account, as the choices of an autocomplete.
+        string PartyName(JsonNode p) => (string)p["orgName"] ?? $"{(string)p["lastName"]}, {(string)p["firstName"]}";
+        api.MapGet("/account/{id:int}/getAccountInterestedPartiesOwners", (int id) => Api.Ok(
+            IdsOf("owner", "accountId", id).Select(o => EntityStore.Read(store.Get("owner", o), "ownerPartyId"))
+                .Concat(IdsOf("interestedparty", "accountId", id).Select(i => EntityStore.Read(store.Get("interestedparty", i), "namedPartyId")))
+                .Select(p => Entity("namedparty", p)).Where(p => p != null).DistinctBy(p => (int)p["id"])
+                .Select(p => new JsonObject { ["id"] = (int)p["id"], ["name"] = PartyName(p), ["displayValue"] = PartyName(p) }).ToList()));
+
+        // Ticklers with their account, farm, recipients and lookups; the pending transaction is kept as sent.
+        JsonObject Tickler(JsonObject stored)
+        {
+            var tickler = stored.DeepClone().AsObject();
+            JsonArray Many(string key, Func<JsonNode, JsonNode> find) =>
+                new((stored[key] as JsonArray ?? new JsonArray()).Select(find).Where(x => x != null).ToArray());
+            tickler["account"] = Account(tickler["accountId"]);
+            tickler["farm"] = Entity("farm", tickler["farmId"]) is JsonObject farm ? Farm(farm) : null;
+            tickler["recipients"] = Many("recipients", id => Entity("user", id));
+            tickler["recipientsString"] = string.Join(", ", ((JsonArray)tickler["recipients"]).Select(u => (string)u["name"]));
+            tickler["recipientGroups"] = Many("recipientGroups", id => Entity("usergroup", id));
+            tickler["reportTypes"] = Many("reportTypes", id => Lookup("reportType", id));
+            tickler["reportTypesString"] = string.Join(", ", ((JsonArray)tickler["reportTypes"]).Select(r => (string)r["name"]));
+            tickler["externalRecipients"] = Many("externalRecipients", id => Entity("namedparty", id) is JsonObject p ? Party(p) : null);
+            tickler["termFrequencyLookupDto"] = Lookup("termFrequency", tickler["termFrequencyId"]);
+            tickler["ticklerType"] = Lookup("ticklerTypes", tickler["ticklerTypeId"]);
+            tickler["ticklerPendingTransactionDto"] = tickler["pendingTransactionDto"]?.DeepClone();
+            return tickler;
+        }
+        api.MapGet("/tickler/{id:int}", (int id) => store.Get("tickler", id) is { } t ? Api.Ok(Tickler(t)) : Api.Error($"Tickler {id} not found", 404));
+        api.MapPost("/tickler/search", (SearchRequest search) =>
+        {
+            var (items, total) = store.Search(store.All("tickler").Select(Tickler), search);
+            return Api.Ok(new ListResultDto<JsonObject> { Items = items, TotalItemCount = total });
+        });
+        // A pending transaction tickler's debit (type 1) and credit (type 2) transactions.
+        api.MapGet("/tickler/{id:int}/getPendingTransactionsData", (int id) =>
+        {
+            if (store.Get("tickler", id) is not { } t || (int?)t["ticklerTypeId"] != 1 || t["pendingTransactionDto"] is not JsonObject p) return Api.Ok(new JsonArray());
+            JsonObject Ref(string key) => p[key] is JsonValue v ? new JsonObject { ["id"] = v.DeepClone() } : null;
+            var debit = p.DeepClone().AsObject();
+            debit["transactionType"] = new JsonObject { ["id"] = 1 };
+            debit["glAccount"] = Ref("debitGLAccountId");
+            foreach (var key in new[] { "vendor", "transactionSubType", "security" }) debit[key] = Ref(key + "Id");
+            var credit = new JsonObject { ["transactionType"] = new JsonObject { ["id"] = 2 }, ["amount"] = p["amount"]?.DeepClone(), ["glAccount"] = Ref("creditGLAccountId") };
+            return Api.Ok(new JsonArray(debit, credit));
+        });
+
+        // Tax bills: created unpaid in their acreage's department; answered with the acreage.
+        JsonObject TaxBill(JsonObject stored)
+        {
+            var bill = stored.DeepClone().AsObject();
+            bill["taxableAcreage"] = Entity("taxableacreage", bill["taxableAcreageId"]) is JsonObject acreage ? Acreage(acreage) : null;
+            bill["department"] = Entity("department", bill["departmentId"]);
+            return bill;
+        }
+        api.MapPost("/taxbill", (JsonObject bill) =>
+        {
+            var account = Account(EntityStore.Read(Entity("taxableacreage", bill["taxableAcreageId"]), "accountId"));
+            if (account == null) return Api.Error("The taxable acreage has no account");
+            bill["departmentId"] = account["departmentId"]?.DeepClone();
+            bill["taxBillStatusId"] = 1;
+            return Api.Ok(store.Add("taxbill", bill));
+        });
+        api.MapGet("/taxbill/{id:int}", (int id) => store.Get("taxbill", id) is { } b ? Api.Ok(TaxBill(b)) : Api.Error($"Tax bill {id} not found", 404));
+
+        // Land value: the farms of the department in the chosen farm classes change by the percent.
+        api.MapPost("/invests/update-land-value", (LandInDto land) =>
+        {
+            var farms = store.All("farm").Where(f => land.FarmClassIds.Contains((int?)f["farmClassId"] ?? 0)
+                && (int?)EntityStore.Read(Account(f["accountId"]), "departmentId") == land.DepartmentId).ToList();
+            foreach (var farm in farms)
+                store.Update("farm", (int)farm["id"], new JsonObject { ["totalValue"] = ((decimal?)farm["totalValue"] ?? 0) * (1 + (decimal)land.PercentChangeInValue / 100) });
+            return Api.Ok(farms.Count);
+        });
+        // Investment values, one record a farm; its percent is kept as a fraction (the form sends whole percents).
+        api.MapPost("/invests", (InvestInDto invest) =>
+        {
+            var record = JsonSerializer.SerializeToNode(invest, JsonSerializerOptions.Web)!.AsObject();
+            record["percentChangeInValue"] = invest.PercentChangeInValue / 100;
+            var stored = store.All("invest").FirstOrDefault(i => (int?)i["farmId"] == invest.FarmId);
+            return stored == null ? Api.Ok(store.Add("invest", record)) : Api.Ok(store.Update("invest", (int)stored["id"], record));
+        });
+        // A farm without a record starts from its total value.
+        api.MapGet("/invests/{farmId:int}", (int farmId) =>
+        {
+            if (store.Get("farm", farmId) is not { } farm) return Api.Error($"Farm {farmId} not found", 404);
+            var invest = store.All("invest").FirstOrDefault(i => (int?)i["farmId"] == farmId)?.DeepClone().AsObject()
+                ?? new JsonObject { ["farmId"] = farmId, ["beginValueYear1"] = farm["totalValue"]?.DeepClone() ?? 0 };
+            invest["totalAcres"] = farm["totalAcres"]?.DeepClone() ?? 0;
+            invest["totalValue"] = farm["totalValue"]?.DeepClone() ?? 0;
+            return Api.Ok(invest);
         });
     }
 }

@@ -1,13 +1,15 @@
 // Stand-in for the API server's posting endpoints: the chart of accounts (GL accounts), posting
 // transactions of each kind (one stored row per debit or credit line, the posted form kept per
-// sequence for viewing and editing), reversing and suppressing them, and the check register with
-// manual checks. Answers carry the nested records of the Out DTOs, filled from the store and lookups.
+// sequence for viewing and editing) with what their forms read (owners, tax bills, money market
+// interest), reversing and suppressing them, and the check register with manual checks.
+// Answers carry the nested records of the Out DTOs, filled from the store and lookups.
 using System.Globalization;
 using System.Text.Json.Nodes;
 using LorvoVel.Shared.Dtos;
 using LorvoVel.Shared.Dtos.AutocompleteDtos;
 using LorvoVel.Shared.Dtos.CheckDtos;
 using LorvoVel.Shared.Dtos.GrainSaleDtos;
+using LorvoVel.Shared.Dtos.MoneyMarketDtos;
 using LorvoVel.Shared.Queries;
 using Microsoft.AspNetCore.Mvc;
 
@@ -68,6 +70,19 @@ public static class PostingApi
         }));
         api.MapGet("/farm/autocomplete", (HttpRequest r) => Pick(store.All("farm").Where(f => Q(r, "accountId") is not { } a || Int(f, "accountId") == a),
             f => $"{Str(f, "shortName") ?? Str(f, "farmName")} ({Str(f, "internalId")})", r));
+        api.MapGet("/namedParty/autocomplete", (HttpRequest r) => Pick(store.All("namedparty"), PartyName, r));
+        // Counties: with ?withTaxableAcreage=true only those some taxable acreage lies in.
+        api.MapGet("/namedParty/countyVendors/autocomplete", (HttpRequest r) => Pick(store.All("namedparty").Where(p => r.Query["withTaxableAcreage"] != "True"
+            || store.All("taxableacreage").Any(t => Int(t, "countyPartyId") == Int(p, "id"))), PartyName, r));
+        // An account's owners that hold a share, with their party and account.
+        api.MapGet("/owner/valid-owners/{accountId:int}", (int accountId) => Api.Ok(store.All("owner")
+            .Where(o => Int(o, "accountId") == accountId && Dec(o, "ownership") > 0).Select(o =>
+            {
+                var owner = o.DeepClone().AsObject();
+                owner["ownerParty"] = Entity("namedparty", Int(o, "ownerPartyId"));
+                owner["account"] = Entity("account", accountId);
+                return owner;
+            }).ToList()));
         api.MapGet("/namedParty/vendors/autocomplete", (HttpRequest r) => Pick(store.All("namedparty").Where(p => (p["vendorTypeIds"] as JsonArray)?.Count > 0 || Flag(p, "assignAsVendor")), PartyName, r));
 
         // Transactions: the rows of each sequence, with their account, farm, GL account, vendor and lookups.
@@ -142,38 +157,67 @@ public static class PostingApi
             (f["ownerDistributions"] as JsonArray ?? new JsonArray()).SelectMany(d =>
             {
                 var owner = store.Get("owner", Int(d, "ownerId") ?? 0);
-                var line = (Int(f, "departmentId"), Int(f, "accountId"), (int?)null, GL(10000), Int(owner, "namedPartyId"), Dec(d, "checkAmount"), 2, Str(d, "description"));
+                var line = (Int(f, "departmentId"), Int(f, "accountId"), (int?)null, GL(10000), Int(owner, "ownerPartyId"), Dec(d, "checkAmount"), 2, Str(d, "description"));
                 return new[] { line with { Item4 = GL(20000) ?? GL(10000), Item7 = 1 }, line };
             });
         api.MapPost("/transaction/post/owner-distributions", (HttpRequest r, JsonObject f) => Posted(Post(r, 3, "ownerDistribution", f, Distributions(f))));
         api.MapPut("/transaction/owner-distributions", (HttpRequest r, JsonObject f) => Posted(Post(r, 3, "ownerDistribution", f, Distributions(f))));
 
-        // Patronage: cash (10000) and CO-OP stock (15000) debits against the taxable grain patronage and supplies credits.
+        // Patronage: cash (10000) and CO-OP stock (15000) debits against the patronage refunds on grain (31500) and supplies (31502).
         IEnumerable<(int?, int?, int?, int?, int?, decimal, int, string)> Patronage(JsonObject f)
         {
             (int?, int?, int?, int?, int?, decimal, int, string) Line(int? gl, string field, int type) =>
                 (Int(f, "departmentId"), Int(f, "accountId"), Int(f, "farmId"), gl, Int(f, "vendorId"), Dec(f, (type == 1 ? "debitAmount_" : "creditAmount_") + field), type,
                     Str(f, (type == 1 ? "debitDescription_" : "creditDescription_") + field));
             return new[] { Line(GL(10000), "CashAccount10000", 1), Line(GL(15000), "CashAccount15000", 1),
-                Line(GL(40500), "TaxableGrainPatronage", 2), Line(GL(40510), "TaxableSupplies", 2) }
+                Line(GL(31500), "TaxableGrainPatronage", 2), Line(GL(31502), "TaxableSupplies", 2) }
                 .Where(l => l.Item6 != 0);
         }
         api.MapPost("/transaction/post/patronage", (HttpRequest r, JsonObject f) => Posted(Post(r, 4, "patronageTransaction", f, Patronage(f))));
         api.MapPut("/transaction/patronage", (HttpRequest r, JsonObject f) => Posted(Post(r, 4, "patronageTransaction", f, Patronage(f))));
 
-        // Tax bill payment: each chosen bill paid from cash (10000) against real estate taxes, and marked paid.
+        // Tax bill payment: each chosen bill's amount due paid from cash (10000) to the county against real estate
+        // taxes (60500), the bill marked paid by the sequence. Lazy, so that the bill reads the sequence Post gives the form.
         IEnumerable<(int?, int?, int?, int?, int?, decimal, int, string)> TaxBills(JsonObject f) =>
             (f["taxBillIds"] as JsonArray ?? new JsonArray()).Select(id => store.Get("taxbill", (int?)id ?? 0)).Where(b => b != null).SelectMany(b =>
             {
-                store.Update("taxbill", Int(b, "id")!.Value, new JsonObject { ["statusId"] = 2 });
-                var farm = store.Get("farm", Int(b, "farmId") ?? 0);
-                var line = (Int(f, "departmentId"), Int(farm, "accountId") ?? Int(b, "accountId"), Int(b, "farmId"), GL(10000), Int(b, "vendorId") ?? Int(b, "payeeId"),
-                    Dec(b, "amount") + Dec(b, "penalty"), 2, Str(f, "description"));
+                store.Update("taxbill", Int(b, "id")!.Value, new JsonObject
+                {
+                    ["taxBillStatusId"] = 2, ["datePaid"] = Str(f, "effectiveDate"), ["transactionSequenceNumber"] = Int(f, "sequence")
+                });
+                var acreage = store.Get("taxableacreage", Int(b, "taxableAcreageId") ?? 0);
+                var line = (Int(f, "departmentId"), Int(acreage, "accountId"), Int(acreage, "farmId"), GL(10000), Int(acreage, "countyPartyId"),
+                    Dec(b, "amountDue"), 2, Str(f, "description"));
                 return new[] { line with { Item4 = GL(60500) ?? GL(10000), Item7 = 1 }, line };
-            }).ToList();
+            });
+        // A tax bill with its taxable acreage (farm with account and status, county) and department.
+        JsonObject TaxBillOut(JsonObject b)
+        {
+            var o = b.DeepClone().AsObject();
+            var acreage = Entity("taxableacreage", Int(b, "taxableAcreageId"));
+            var farm = acreage == null ? null : Entity("farm", Int(acreage, "farmId"));
+            if (farm != null)
+            {
+                farm["account"] = Entity("account", Int(farm, "accountId"));
+                farm["status"] = Lookup("accountStatuses", Int(farm, "statusId"));
+            }
+            if (acreage != null)
+            {
+                acreage["farm"] = farm;
+                acreage["countyParty"] = Entity("namedparty", Int(acreage, "countyPartyId"));
+            }
+            o["taxableAcreage"] = acreage;
+            o["department"] = Entity("department", Int(b, "departmentId"));
+            return o;
+        }
+        api.MapPost("/taxbill/search", (SearchRequest search) => Searched(store.All("taxbill").Select(TaxBillOut), search));
         JsonObject TaxBillDetails(JsonObject f)
         {
-            f["taxBills"] = new JsonArray((f["taxBillIds"] as JsonArray ?? new JsonArray()).Select(id => Entity("taxbill", (int?)id)).Where(b => b != null).ToArray());
+            var bills = (f["taxBillIds"] as JsonArray ?? new JsonArray()).Select(id => store.Get("taxbill", (int?)id ?? 0)).Where(b => b != null).Select(TaxBillOut).ToList();
+            f["taxBills"] = new JsonArray(bills.ToArray<JsonNode>());
+            f["accountId"] = bills.Select(b => Int(b, "taxableAcreage.accountId")).FirstOrDefault();
+            f["countyId"] = bills.Select(b => Int(b, "taxableAcreage.countyPartyId")).FirstOrDefault();
+            f["taxYear"] = bills.Select(b => Int(b, "taxYear")).FirstOrDefault();
             return f;
         }
         api.MapPost("/transaction/post/tax-bill-payment", (HttpRequest r, JsonObject f) => Posted(Post(r, 5, "taxBillTransactionDetailsDto", TaxBillDetails(f), TaxBills(f))));
@@ -187,15 +231,56 @@ public static class PostingApi
                 (Int(i, "departmentId"), Int(i, "accountId"), null, Int(i, "glAccountId"), null, Dec(i, "amount"), 2, Str(i, "description"))
             }).ToList())));
 
+        // Money market interest rates: the days with an interest rate factor for the security, and each account's
+        // interest from them: for each day, its balance in the security's GL account (posted rows effective by then)
+        // times the day's factor. An actual interest received is spread over the accounts in proportion.
+        List<JsonObject> Rates(int securityId) => store.All("InterestRate").Where(r => Int(r, "securityId") == securityId).OrderBy(r => Str(r, "day")).ToList();
+        IResult RateDay(int securityId, bool last) => Rates(securityId) is { Count: > 0 } rates
+            ? Api.Ok(DateTime.Parse(Str(last ? rates[^1] : rates[0], "day")!, CultureInfo.InvariantCulture)) : Api.Ok(DateTime.Today);
+        api.MapGet("/moneymarket/datefrom", (int securityId) => RateDay(securityId, false));
+        api.MapGet("/moneymarket/dateto", (int securityId) => RateDay(securityId, true));
+        api.MapGet("/moneymarket/interest", (int securityId, DateTime dateFrom, DateTime dateTo, decimal? actualInterest) =>
+        {
+            var security = store.Get("security", securityId);
+            var gl = Int(security, "glAccountId");
+            var rates = Rates(securityId).Select(r => (Day: DateTime.Parse(Str(r, "day")!, CultureInfo.InvariantCulture), Factor: Dec(r, "factor")))
+                .Where(r => r.Day >= dateFrom.Date && r.Day <= dateTo.Date).ToList();
+            var rows = store.All("transaction").Where(t => gl != null && Int(t, "glAccountId") == gl && Int(t, "transactionStatusId") == 1).ToList();
+            var interests = rows.Select(t => Int(t, "accountId")).Distinct().Select(accountId =>
+            {
+                var account = store.Get("account", accountId ?? 0);
+                decimal Balance(DateTime day) => rows.Where(t => Int(t, "accountId") == accountId && DateTime.Parse(Str(t, "effectiveDate") ?? "0001-01-01", CultureInfo.InvariantCulture) <= day)
+                    .Sum(t => Int(t, "transactionTypeId") == 1 ? Dec(t, "amount") : -Dec(t, "amount"));
+                var estimated = Math.Round(rates.Sum(r => Balance(r.Day) * r.Factor), 2);
+                return new AccountInterestDto
+                {
+                    AccountId = accountId ?? 0, AccountName = Str(account, "shortName"), SecurityId = securityId, SecurityName = Str(security, "name"),
+                    GlAccountId = Int(security, "incomeGLAccountId") ?? gl ?? 0, DepartmentId = Int(account, "departmentId") ?? 0,
+                    DepartmentName = Str(store.Get("department", Int(account, "departmentId") ?? 0), "name"), EstimatedInterest = estimated, EstimatedInterestAmount = estimated
+                };
+            }).Where(i => i.EstimatedInterest != 0).ToList();
+            var total = interests.Sum(i => i.EstimatedInterest);
+            foreach (var i in interests.Where(_ => actualInterest != null && total != 0))
+            {
+                i.ActualInterest = i.ActualInterestAmount = Math.Round(actualInterest!.Value * i.EstimatedInterest / total, 2);
+                i.Difference = i.ActualInterest - i.EstimatedInterest;
+            }
+            return Api.Ok(new MoneyMarketInterestDto
+            {
+                AccountInterests = interests, TotalEstimatedInterest = total, TotalActualInterest = actualInterest, TotalDifference = actualInterest - total
+            });
+        });
+
         // Grain sale settlement: the check amount into cash (10000), the gross sale to grain sales, each deduction as an expense.
         IEnumerable<(int?, int?, int?, int?, int?, decimal, int, string)> Settlement(JsonObject f)
         {
             (int?, int?, int?, int?, int?, decimal, int, string) Line(int? gl, decimal amount, int type, string description) =>
                 (Int(f, "departmentId"), Int(f, "accountId"), Int(f, "farmId"), gl, null, amount, type, description);
             var deductions = new[] { "checkOff", "storage", "shelling", "marketing", "drying", "trucking", "inFund" };
+            var farm = Str(f, "farmName") ?? Str(store.Get("farm", Int(f, "farmId") ?? 0), "shortName");   // the farm picker leaves farmName empty
             return deductions.Select(d => Line(GL(60000) ?? GL(10000), Dec(f, d), 1, Str(f, d + "Description")))
-                .Append(Line(GL(10000), Dec(f, "checkAmount"), 1, Str(f, "farmName")))
-                .Append(Line(GL(40000) ?? GL(10000), Dec(f, "checkAmount") + deductions.Sum(d => Dec(f, d)), 2, Str(f, "farmName")))
+                .Append(Line(GL(10000), Dec(f, "checkAmount"), 1, farm))
+                .Append(Line(GL(40000) ?? GL(10000), Dec(f, "checkAmount") + deductions.Sum(d => Dec(f, d)), 2, farm))
                 .Where(l => l.Item6 != 0);
         }
         api.MapPost("/settlement/create", (HttpRequest r, JsonObject f) => Posted(Post(r, 6, "grainSaleSettlementTransactionDto", f, Settlement(f))));

@@ -1,9 +1,9 @@
 // Stand-in API endpoints that the report criteria screens and the customer portal call: the
-// signed-in customer's accounts and owners (through the named party the user is linked to), and an
-// account's owners and interested parties as a pick list. Each answers from the entity store.
+// signed-in customer's accounts and owners (through the named party the user is linked to), the
+// owners a grain sale notice goes to, and what a run of the End-of-Month statements records (a
+// notice to the officer, the officer's ticklers marked processed). Each answers from the entity store.
 using System.Text.Json.Nodes;
 using LorvoVel.Shared.Dtos;
-using LorvoVel.Shared.Dtos.AutocompleteDtos;
 
 namespace LorvoVel.Backend;
 
@@ -35,9 +35,26 @@ public static class ReportsCriteriaApi
                 owner["ownerParty"] = store.Get("namedparty", Id(o, "ownerPartyId") ?? 0)?.DeepClone();
                 return owner;
             }).ToList()));
-        api.MapGet("/account/{id:int}/getAccountInterestedPartiesOwners", (int id) => Api.Ok(store.All("owner").Where(o => Id(o, "accountId") == id).Select(o => Id(o, "ownerPartyId"))
-            .Concat(store.All("interestedparty").Where(i => Id(i, "accountId") == id).Select(i => Id(i, "namedPartyId")))
-            .Distinct().Select(pid => store.Get("namedparty", pid ?? 0)).Where(p => p != null)
-            .Select(p => new AutocompleteItemDto { Id = (int)p["id"], Name = PartyName(p), DisplayValue = PartyName(p) }).ToList()));
+        api.MapGet("/owner/owner-party-ids/{accountId:int}", (int accountId) => Api.Ok(store.All("owner").Where(o => Id(o, "accountId") == accountId)
+            .Select(o => store.Get("namedparty", Id(o, "ownerPartyId") ?? 0)).Where(p => p != null).DistinctBy(p => (int)p["id"]).ToDictionary(p => (int)p["id"], PartyName)));
+
+        // End of Month: the officer is told the statements of the department were run; the officer's ticklers there are processed.
+        api.MapPost("/notification/endOfMonth", (JsonObject condition) =>
+        {
+            var department = store.Get("department", Id(condition, "departmentId") ?? 0);
+            store.Add("notification", new JsonObject
+            {
+                ["receiverId"] = Id(condition, "officerId"), ["departmentId"] = Id(condition, "departmentId"), ["sentDate"] = DateTime.Now, ["notificationTypeId"] = 3,
+                ["description"] = $"End-of-Month statements were run for {department?["name"]}.", ["isRead"] = false
+            });
+            return Api.Ok(true);
+        });
+        api.MapPost("/tickler/set-processed", (int departmentId, int officerId) =>
+        {
+            var accounts = store.All("account").Where(a => Id(a, "departmentId") == departmentId && Id(a, "accountOfficerId") == officerId).Select(a => Id(a, "id")).ToHashSet();
+            foreach (var tickler in store.All("tickler").Where(t => accounts.Contains(Id(t, "accountId"))).ToList())
+                store.Update("tickler", Id(tickler, "id") ?? 0, new JsonObject { ["processedDate"] = DateTime.Now });
+            return Api.Ok(true);
+        });
     }
 }

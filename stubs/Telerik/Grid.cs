@@ -124,6 +124,7 @@ namespace Telerik.Blazor.Components
         private bool _loaded;
         private GridColumn _filterMenuColumn;
         private (object Item, GridColumn Column) _editCell;
+        private object _editModel;   // the copy of the row being edited, as the real grid edits one
 
         public int CurrentPage
         {
@@ -243,13 +244,21 @@ namespace Telerik.Blazor.Components
             await OnRowClick.InvokeAsync(new GridRowClickEventArgs(item));
         }
 
-        // Ends the cell being edited (raising OnUpdate for its item) and opens the next one, if any.
+        // Ends the row being edited (raising OnUpdate for its edited copy) and opens the next cell, if any.
+        // With OnRead the rows are then read again, and the next cell opens on the same row of the new ones.
         private async Task EndEditAsync(object nextItem, GridColumn nextColumn)
         {
-            var previous = _editCell.Item;
+            var (previous, model) = (_editCell.Item, _editModel);
+            if (Equals(previous, nextItem)) { _editCell = (nextItem, nextColumn); return; }
+            _editCell = default;
+            if (previous != null)
+            {
+                await OnUpdate.InvokeAsync(new GridCommandEventArgs(model));
+                var index = _items.IndexOf((TItem)nextItem);
+                if (OnRead.HasDelegate) { await LoadAsync(); nextItem = index < 0 ? null : _items.ElementAtOrDefault(index); }
+            }
             _editCell = (nextItem, nextColumn);
-            if (previous != null && (!Equals(previous, nextItem) || nextColumn == null))
-                await OnUpdate.InvokeAsync(new GridCommandEventArgs(previous));
+            _editModel = nextItem?.GetType().GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.Invoke(nextItem, null);
         }
 
         internal override async Task RunCommandAsync(string command)
@@ -456,13 +465,14 @@ namespace Telerik.Blazor.Components
             {
                 var editing = Equals(_editCell.Item, item) && _editCell.Column == c;
                 if (editing) b.AddAttribute(9, "onfocusout", EventCallback.Factory.Create<FocusEventArgs>(this, () => EndEditAsync(null, null)));
-                if (editing && c.EditorTemplate != null) b.AddContent(10, c.EditorTemplate(item));
+                if (editing && c.EditorTemplate != null) b.AddContent(10, c.EditorTemplate(_editModel));
                 else if (editing)
                 {
+                    var model = _editModel;
                     b.OpenElement(11, "input");
                     b.AddAttribute(12, "class", "k-textbox");
-                    b.AddAttribute(13, "value", Convert.ToString(MemberPath.Get(item, c.Field), CultureInfo.CurrentCulture));
-                    b.AddAttribute(14, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e => MemberPath.Set(item, c.Field, e.Value)));
+                    b.AddAttribute(13, "value", Convert.ToString(MemberPath.Get(model, c.Field), CultureInfo.CurrentCulture));
+                    b.AddAttribute(14, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e => MemberPath.Set(model, c.Field, e.Value)));
                     b.CloseElement();
                 }
                 else if (c.Template != null) b.AddContent(15, c.Template(item));

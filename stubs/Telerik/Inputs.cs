@@ -1,5 +1,6 @@
 // Stand-in for Telerik UI for Blazor: input components. Each binds Value/ValueChanged and tells the
 // cascaded EditContext about the change (through ValueExpression) so that validation runs.
+using System.Collections.Specialized;
 using System.Globalization;
 using System.Linq.Expressions;
 using Microsoft.AspNetCore.Components;
@@ -194,11 +195,29 @@ namespace Telerik.Blazor.Components
     }
 
     // Lists Data items through TextField/ValueField (an item without such a property stands for itself).
-    public abstract class TelerikListInputBase<TItem, TValue, TBound> : TelerikInputBase<TBound>
+    // Data that is an ObservableCollection redraws the list when its items change.
+    public abstract class TelerikListInputBase<TItem, TValue, TBound> : TelerikInputBase<TBound>, IDisposable
     {
         [Parameter] public IEnumerable<TItem> Data { get; set; }
         [Parameter] public string TextField { get; set; } = "Text";
         [Parameter] public string ValueField { get; set; } = "Value";
+
+        private INotifyCollectionChanged _observed;
+
+        protected override void OnParametersSet()
+        {
+            if (ReferenceEquals(_observed, Data)) return;
+            Dispose();
+            if ((_observed = Data as INotifyCollectionChanged) != null) _observed.CollectionChanged += OnCollectionChanged;
+        }
+
+        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => InvokeAsync(StateHasChanged);
+
+        public void Dispose()
+        {
+            if (_observed != null) _observed.CollectionChanged -= OnCollectionChanged;
+            _observed = null;
+        }
 
         protected List<TItem> Items => Data?.ToList() ?? new List<TItem>();
         protected string TextOf(TItem item) => Convert.ToString(Field(item, TextField), CultureInfo.CurrentCulture);
@@ -226,6 +245,8 @@ namespace Telerik.Blazor.Components
         [Parameter] public bool Filterable { get; set; }
         [Parameter] public bool ClearButton { get; set; }
         [Parameter] public Action<DropDownListItemRenderEventArgs<TItem>> OnItemRender { get; set; }
+        // Attributes the stand-in has no parameter for (a list passes ItemRender as plain text).
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> UnmatchedAttributes { get; set; }
         [Parameter] public RenderFragment<TItem> ItemTemplate { get; set; }
         [Parameter] public RenderFragment<TItem> ValueTemplate { get; set; }
         [Parameter] public RenderFragment DropDownListSettings { get; set; }

@@ -4,6 +4,8 @@ using Microsoft.Extensions.DependencyInjection.Extensions;
 using BlazorDownloadFile;
 using FluentValidation;
 using LorvoVel.BlazorWasm.Authorization;
+using LorvoVel.BlazorWasm.Features.Ticklers.Validation;
+using LorvoVel.BlazorWasm.Features.Ticklers.ViewModels;
 using LorvoVel.BlazorWasm.Settings;
 using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.Shared.Services.Report;
@@ -78,6 +80,8 @@ public static class ServiceExtensions
             foreach (var validated in type.GetInterfaces().Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IValidator<>)))
                 services.AddScoped(validated, type);
         }
+        // The tickler form's model has two validators: its own, which sets the pending transaction one as a part, decides.
+        services.AddScoped<IValidator<TicklerCreateOrEditViewModel>, TicklerCreateOrEditViewModelValidation>();
     }
 
     /// <summary>

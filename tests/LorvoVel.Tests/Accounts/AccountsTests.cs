@@ -19,21 +19,19 @@ public class AccountsTests : IClassFixture<BackendHost>
     public AccountsTests(BackendHost backend) => _backend = backend;
 
     /// <summary>
-    /// Stores through the Backend's API what an account needs to pick from: a manager (the officer)
-    /// and a money market security. Answers their ids.
+    /// Stores through the Backend's API what an account needs to pick from: a user of the seeded "Manager"
+    /// group (the officer, named with the tag) and a money market security. Answers their ids.
     /// </summary>
-    private async Task<(int Manager, int Security)> AddManagerAndSecurityAsync()
+    internal static async Task<(int Manager, int Security)> AddManagerAndSecurityAsync(BackendHost backend, string tag)
     {
-        using var client = _backend.CreateClient();
-        var group = await Post(client, "usergroup", new JsonObject { ["name"] = "Manager" });
-        var manager = await Post(client, "user", new JsonObject
+        var groups = await Screen.ApiAsync(backend, "usergroup/search", new { pageSize = 0 });
+        var manager = await Screen.AddAsync(backend, "user", new
         {
-            ["firstName"] = "Mo", ["lastName"] = "Manager", ["email"] = "mo@lorvovel.local", ["isEnabled"] = true, ["departmentId"] = 1,
-            ["department"] = new JsonObject { ["id"] = 1, ["name"] = "Ames" }, ["userGroupId"] = (int)group["id"],
-            ["userGroup"] = new JsonObject { ["id"] = (int)group["id"], ["name"] = "Manager" }
+            firstName = "Mo", lastName = "Manager" + tag, email = $"mo{tag}@lorvovel.local", isEnabled = true, departmentId = 1,
+            userGroupId = (int)groups!["items"]!.AsArray().Single(g => (string)g!["name"] == "Manager")!["id"]!
         });
-        var security = await Post(client, "security", new JsonObject { ["typeId"] = 1, ["displayName"] = "MM Fund", ["departmentId"] = 1 });
-        return ((int)manager["id"], (int)security["id"]);
+        var security = await Screen.AddAsync(backend, "security", new { typeId = 1, displayName = "MM Fund " + tag, departmentId = 1 });
+        return (manager, security);
     }
 
     private static async Task<JsonObject> Post(HttpClient client, string entity, JsonObject item) =>
@@ -51,7 +49,8 @@ public class AccountsTests : IClassFixture<BackendHost>
     [Fact]
     public async Task Account_is_created_in_the_wizard_then_edited()
     {
-        var (managerId, _) = await AddManagerAndSecurityAsync();
+        var tag = Guid.NewGuid().ToString("N")[..6];
+        var (managerId, _) = await AddManagerAndSecurityAsync(_backend, tag);
         using var ctx = new AppTestContext(_backend);
         var page = RenderWizard(ctx, "/account/create");
         page.WaitForAssertion(() => Assert.Contains("Account details", page.Markup));
@@ -62,7 +61,7 @@ public class AccountsTests : IClassFixture<BackendHost>
         page.Find("#AccountName").Change("Hollow Creek Farms");
         page.Find("#ShortName").Change("hollowcreek");
         var officers = page.Find("#accountOfficer");
-        officers.Change(officers.QuerySelectorAll("option").First(o => o.TextContent == "Mo Manager").GetAttribute("value"));
+        officers.Change(officers.QuerySelectorAll("option").First(o => o.TextContent == "Mo Manager" + tag).GetAttribute("value"));
         page.Find("#moneyMarketSecurity").Change("0");
         Click(page, "Next");
         var nav = ctx.Services.GetRequiredService<NavigationManager>();
@@ -134,7 +133,7 @@ public class AccountsTests : IClassFixture<BackendHost>
     public async Task Wizard_steps_follow_one_another_to_the_review()
     {
         using var ctx = new AppTestContext(_backend);
-        var (managerId, securityId) = await AddManagerAndSecurityAsync();
+        var (managerId, securityId) = await AddManagerAndSecurityAsync(_backend, Guid.NewGuid().ToString("N")[..6]);
         var account = await ctx.Services.GetRequiredService<AccountService>()
             .CreateAsync(new AccountCreateDto
             {

@@ -31,6 +31,10 @@ public class Screen
 
     public void Set(string selector, string value) => Wait(() => Page.Find(selector).Change(value));
 
+    // Chooses the option that shows the text in a drop-down list.
+    public void Choose(string selector, string text) =>
+        Wait(() => Page.Find(selector).Change(Page.FindAll(selector + " option").First(o => o.TextContent.Trim() == text).GetAttribute("value")));
+
     // Types into an Autocomplete and picks the suggestion that holds the text.
     public void Pick(string id, string text)
     {
@@ -38,6 +42,12 @@ public class Screen
         Wait(() => Page.Find("#" + id).Input(text));
         Wait(() => Page.FindAll(".k-list-item").First(li => li.TextContent.Contains(text)).Click());
     }
+
+    // The last table row that holds the text (find it inside Wait).
+    public IElement Row(string text) => Page.FindAll("tr").Last(tr => tr.TextContent.Contains(text));
+
+    // Picks a menu entry (e.g. of NavMenu) by its text.
+    public void Menu(string text) => Wait(() => Page.FindAll("li.k-menu-item").Last(li => li.TextContent.Trim() == text).Click());
 
     // Opens the row's menu (the row that holds the text) and picks the entry.
     public void RowAction(string rowText, string action)

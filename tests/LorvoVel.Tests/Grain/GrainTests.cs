@@ -1,19 +1,13 @@
-using System.Net.Http.Json;
-using System.Text.Json.Nodes;
-using AngleSharp.Dom;
 using Bunit;
 using LorvoVel.BlazorWasm.Features.GrainSales;
 using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.Tests.App;
-using Telerik.Blazor.Components;
 
 namespace LorvoVel.Tests.Grain;
 
 public class GrainTests : IClassFixture<BackendHost>
 {
     private readonly BackendHost _backend;
-    // Room for the in-process server while other test classes run alongside.
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
 
     public GrainTests(BackendHost backend) => _backend = backend;
 
@@ -23,124 +17,129 @@ public class GrainTests : IClassFixture<BackendHost>
     private async Task<(int Account, int Farm1, int Farm2, int Security, string Tag)> CreateFarmsAsync()
     {
         var tag = Guid.NewGuid().ToString("N")[..6];
-        var security = await AddAsync("security", new { displayName = $"Corn {tag}", name = $"Corn {tag}", typeId = 3, departmentId = 1 });
-        var account = await AddAsync("account", new { shortName = $"Acct {tag}", internalId = $"A-{tag}", departmentId = 1 });
-        var farm1 = await AddAsync("farm", new { shortName = $"North {tag}", farmName = $"North {tag}", internalId = $"F1-{tag}", accountId = account });
-        var farm2 = await AddAsync("farm", new { shortName = $"South {tag}", farmName = $"South {tag}", internalId = $"F2-{tag}", accountId = account });
+        var security = await Screen.AddAsync(_backend, "security", new { displayName = $"Corn {tag}", name = $"Corn {tag}", typeId = 3, departmentId = 1 });
+        var account = await Screen.AddAsync(_backend, "account", new { shortName = $"Acct {tag}", internalId = $"A-{tag}", departmentId = 1 });
+        var farm1 = await Screen.AddAsync(_backend, "farm", new { shortName = $"North {tag}", farmName = $"North {tag}", internalId = $"F1-{tag}", accountId = account });
+        var farm2 = await Screen.AddAsync(_backend, "farm", new { shortName = $"South {tag}", farmName = $"South {tag}", internalId = $"F2-{tag}", accountId = account });
         return (account, farm1, farm2, security, tag);
     }
 
-    private async Task<int> AddAsync(string entity, object item)
+    /// <summary>Opens a menu entry and picks the security, account and (where given) farm in the window it shows.</summary>
+    private static void Open(Screen menu, string entry, string tag, bool farm = false)
     {
-        using var client = _backend.CreateClient();
-        return (int)(await (await client.PostAsJsonAsync($"/api/v1/{entity}", item)).Content.ReadFromJsonAsync<JsonObject>())!["data"]!["id"]!;
+        menu.Menu(entry);
+        menu.Pick("security", $"Corn {tag}");
+        menu.Pick("account", $"Acct {tag}");
+        if (farm) menu.Pick("farm", $"North {tag}");
     }
 
-    /// <summary>The menu inside the ErrorHandler the app wraps it in (the modals report through it).</summary>
-    private static IRenderedComponent<TelerikRootComponent> RenderMenu(AppTestContext ctx) =>
-        ctx.Render<TelerikRootComponent>(r => r.AddChildContent<ErrorHandler>(e => e.AddChildContent<NavMenu>()));
+    private static void Closed(Screen menu) => menu.Wait(() => Assert.Empty(menu.Page.FindAll(".k-window")));
 
-    private static void ClickMenu(IRenderedComponent<TelerikRootComponent> menu, string text) =>
-        menu.WaitForAssertion(() => menu.FindAll("li.k-menu-item").Last(li => li.TextContent.Contains(text)).Click(), Wait);
-
-    /// <summary>Types into an autocomplete and picks the suggestion that contains the text.</summary>
-    private static void Pick(IRenderedComponent<TelerikRootComponent> menu, string id, string text)
-    {
-        menu.WaitForAssertion(() => Assert.False(menu.Find($"input#{id}").HasAttribute("disabled")), Wait);
-        menu.WaitForAssertion(() => menu.Find($"input#{id}").Input(text), Wait);
-        menu.WaitForAssertion(() => menu.FindAll($"input#{id} + ul li").First(li => li.TextContent.Contains(text)).Click(), Wait);
-    }
-
-    private static IElement Row(IRenderedComponent<TelerikRootComponent> menu, string text) => menu.FindAll("tr").Last(tr => tr.TextContent.Contains(text));
-
-    private static void ClickButton(IRenderedComponent<TelerikRootComponent> menu, string text) =>
-        menu.WaitForAssertion(() => menu.FindAll("button:not([disabled])").Last(b => b.TextContent.Trim() == text).Click(), Wait);
-
-    [Fact(Skip = "Unstable beside the other screen tests: a render race in its steps; to be made deterministic")]
-    public async Task Projected_yield_is_added_from_the_menu_and_shows_in_the_grain_sales_quick_view()
+    [Fact]
+    public async Task Projected_yield_is_added_then_adjusted_from_the_menu_and_shows_in_the_grain_sales_quick_view()
     {
         var data = await CreateFarmsAsync();
         using var ctx = new AppTestContext(_backend);
-        var menu = RenderMenu(ctx);
-        ClickMenu(menu, "Add/Adjust Projected Yield");
+        var menu = Screen.Render<NavMenu>(ctx);
+        Open(menu, "Add/Adjust Projected Yield", data.Tag);
+        // Owner %, acres and yield per acre of the north farm.
+        foreach (var (input, value) in new[] { (0, "50"), (1, "100"), (2, "200") })
+            menu.Wait(() => menu.Row($"North {data.Tag}").QuerySelectorAll("input")[input].Change(value));
+        menu.Click("Add or Adjust");
+        Closed(menu);
 
-        Pick(menu, "security", $"Corn {data.Tag}");
-        Pick(menu, "account", $"Acct {data.Tag}");
-        menu.WaitForAssertion(() => Assert.Contains($"South {data.Tag}", menu.Markup), Wait);
-        var inputs = Row(menu, $"North {data.Tag}").QuerySelectorAll("input");
-        inputs[0].Change("50");
-        inputs = Row(menu, $"North {data.Tag}").QuerySelectorAll("input");
-        inputs[1].Change("100");
-        inputs = Row(menu, $"North {data.Tag}").QuerySelectorAll("input");
-        inputs[2].Change("200");
-        ClickButton(menu, "Add or Adjust");
+        // Opened again, the rows come from what was saved; only the changed row is sent.
+        Open(menu, "Add/Adjust Projected Yield", data.Tag);
+        menu.Wait(() => Assert.Equal("100.000", menu.Row($"North {data.Tag}").QuerySelectorAll("input")[1].GetAttribute("value")));
+        menu.Wait(() => menu.Row($"North {data.Tag}").QuerySelectorAll("input")[1].Change("120"));
+        menu.Click("Add or Adjust");
+        Closed(menu);
 
-        var list = ctx.Render<GrainSaleList>();
-        list.WaitForAssertion(() => Assert.Contains($"North {data.Tag}", list.Markup), Wait);
-        var row = list.FindAll("tr").Last(tr => tr.TextContent.Contains($"North {data.Tag}"));
-        Assert.Contains("10,000", row.TextContent);
-        Assert.Contains("Projected", row.TextContent);
+        var list = Screen.Render<GrainSaleList>(ctx);
+        list.Wait(() => Assert.Contains("12,000", list.Row($"North {data.Tag}").TextContent));
+        Assert.Contains("Projected", list.Row($"North {data.Tag}").TextContent);
     }
 
-    [Fact(Skip = "Unstable beside the other screen tests: a render race in its steps; to be made deterministic")]
+    [Fact]
     public async Task Actual_inventory_is_added_then_adjusted_after_confirmation_from_the_menu()
     {
         var data = await CreateFarmsAsync();
-        using (var client = _backend.CreateClient())
-            await client.PostAsJsonAsync("/api/v1/yieldProjection", new[] { new { accountId = data.Account, farmId = data.Farm1, securityId = data.Security, acres = 10, estimatedYield = 10, ownerPercent = 100 } });
-        await AddAsync("namedparty", new { displayName = $"Bin {data.Tag}", vendorTypeIds = new[] { 1 } });
+        await Screen.ApiAsync(_backend, "yieldProjection", new[] { new { accountId = data.Account, farmId = data.Farm1, securityId = data.Security, acres = 10, estimatedYield = 10, ownerPercent = 100 } });
+        await Screen.AddAsync(_backend, "namedparty", new { displayName = $"Bin {data.Tag}", vendorTypeIds = new[] { 1 } });
         using var ctx = new AppTestContext(_backend);
-        var menu = RenderMenu(ctx);
+        var menu = Screen.Render<NavMenu>(ctx);
 
-        ClickMenu(menu, "Add Actual Inventory");
-        Pick(menu, "security", $"Corn {data.Tag}");
-        Pick(menu, "account", $"Acct {data.Tag}");
-        Pick(menu, "farm", $"North {data.Tag}");
-        ClickButton(menu, "+ Add Location");
-        Pick(menu, "location", $"Bin {data.Tag}");
-        menu.Find("tr input[inputmode=decimal]").Change("1000");
-        ClickButton(menu, "Add Actual");
+        Open(menu, "Add Actual Inventory", data.Tag, farm: true);
+        menu.Click("+ Add Location");
+        menu.Pick("location", $"Bin {data.Tag}");
+        menu.Set("tr input[inputmode=decimal]", "1000");
+        menu.Click("Add Actual");
+        Closed(menu);
 
-        ClickMenu(menu, "Adjust Actual Inventory");
-        Pick(menu, "security", $"Corn {data.Tag}");
-        Pick(menu, "account", $"Acct {data.Tag}");
-        Pick(menu, "farm", $"North {data.Tag}");
-        menu.WaitForAssertion(() => Assert.Contains("1,000", Row(menu, $"Bin {data.Tag}").TextContent), Wait);
-        Row(menu, $"Bin {data.Tag}").QuerySelector("input[inputmode=decimal]")!.Change("-100");
-        ClickButton(menu, "Adjust");
-        menu.WaitForAssertion(() => Assert.Contains("900", menu.Find(".k-dialog").TextContent), Wait);
-        menu.FindAll(".k-dialog button").Last(b => b.TextContent.Trim() == "Adjust").Click();
+        Open(menu, "Adjust Actual Inventory", data.Tag, farm: true);
+        menu.Wait(() => Assert.Contains("1,000", menu.Row($"Bin {data.Tag}").TextContent));
+        menu.Wait(() => menu.Row($"Bin {data.Tag}").QuerySelector("input[inputmode=decimal]")!.Change("-100"));
+        menu.Click("Adjust");
+        menu.Wait(() => Assert.Contains("900", menu.Text(".k-dialog")));
+        menu.Wait(() => menu.Page.FindAll(".k-dialog button").Last(b => b.TextContent.Trim() == "Adjust").Click());
+        Closed(menu);
 
-        var list = ctx.Render<GrainSaleList>();
-        list.WaitForAssertion(() => Assert.Contains("Actual", list.FindAll("tr").Last(tr => tr.TextContent.Contains($"North {data.Tag}")).TextContent), Wait);
-        Assert.Contains("900", list.FindAll("tr").Last(tr => tr.TextContent.Contains($"North {data.Tag}")).TextContent);
+        var list = Screen.Render<GrainSaleList>(ctx);
+        list.Wait(() => Assert.Contains("900", list.Row($"North {data.Tag}").TextContent));
+        Assert.Contains("Actual", list.Row($"North {data.Tag}").TextContent);
     }
 
-    [Fact(Skip = "Unstable beside the other screen tests: a render race in its steps; to be made deterministic")]
+    [Fact]
     public async Task Sales_commit_needs_an_elevator_and_once_added_shows_in_the_grain_sales_quick_view()
     {
         var data = await CreateFarmsAsync();
-        var bin = await AddAsync("namedparty", new { displayName = $"Bin {data.Tag}", vendorTypeIds = new[] { 1, 2 } });
-        using (var client = _backend.CreateClient())
-            await client.PostAsJsonAsync("/api/v1/inventory", new[] { new { farmId = data.Farm1, securityId = data.Security, locationId = bin, bushels = 1000, departmentId = 1 } });
+        var bin = await Screen.AddAsync(_backend, "namedparty", new { displayName = $"Bin {data.Tag}", vendorTypeIds = new[] { 1, 2 } });
+        await Screen.ApiAsync(_backend, "inventory", new[] { new { farmId = data.Farm1, securityId = data.Security, locationId = bin, bushels = 1000, departmentId = 1 } });
         using var ctx = new AppTestContext(_backend);
-        var menu = RenderMenu(ctx);
+        var menu = Screen.Render<NavMenu>(ctx);
 
-        ClickMenu(menu, "Add Sales Commits");
-        Pick(menu, "security", $"Corn {data.Tag}");
-        Pick(menu, "account", $"Acct {data.Tag}");
-        menu.WaitForAssertion(() => Row(menu, $"North {data.Tag}").QuerySelector("input")!.Change(true), Wait);
-        ClickButton(menu, "Add Commit to List");
-        menu.WaitForAssertion(() => Assert.Contains("Elevator is required.", menu.Markup), Wait);
+        Open(menu, "Add Sales Commits", data.Tag);
+        menu.Wait(() => menu.Row($"North {data.Tag}").QuerySelector("input")!.Change(true));
+        menu.Click("Add Commit to List");
+        menu.Wait(() => Assert.Contains("Elevator is required.", menu.Page.Markup));
 
-        Pick(menu, "selectedElevator", $"Bin {data.Tag}");
-        Pick(menu, "selectedDeliveryLocation", $"Bin {data.Tag}");
-        menu.Find("input#bushels").Change("400");
-        menu.Find("input#price").Change("5");
-        ClickButton(menu, "Add Commit to List");
-        ClickButton(menu, "Confirm Commit");
+        menu.Pick("selectedElevator", $"Bin {data.Tag}");
+        menu.Pick("selectedDeliveryLocation", $"Bin {data.Tag}");
+        menu.Set("input#bushels", "400");
+        menu.Set("input#price", "5");
+        menu.Click("Add Commit to List");
+        menu.Click("Confirm Commit");
+        Closed(menu);
 
-        var list = ctx.Render<GrainSaleList>();
-        list.WaitForAssertion(() => Assert.Contains("2,000", list.FindAll("tr").Last(tr => tr.TextContent.Contains($"North {data.Tag}")).TextContent), Wait);
+        var list = Screen.Render<GrainSaleList>(ctx);
+        list.Wait(() => Assert.Contains("2,000", list.Row($"North {data.Tag}").TextContent));
+    }
+
+    [Fact]
+    public async Task Sales_commit_needs_its_bushels_and_once_adjusted_shows_in_the_grain_sales_quick_view()
+    {
+        var data = await CreateFarmsAsync();
+        var bin = await Screen.AddAsync(_backend, "namedparty", new { displayName = $"Bin {data.Tag}", vendorTypeIds = new[] { 1, 2 } });
+        await Screen.ApiAsync(_backend, "inventory", new[] { new { farmId = data.Farm1, securityId = data.Security, locationId = bin, bushels = 1000, departmentId = 1 } });
+        // No inventory location: the validator then needs no inventories (they load after the sale is chosen).
+        await Screen.ApiAsync(_backend, "commitment", new[] { new { farmId = data.Farm1, securityId = data.Security, elevatorId = bin,
+            deliveryLocationId = bin, bushels = 400, price = 5, saleDate = DateTime.Today, deliveryMonth = DateTime.Today, payDate = DateTime.Today } });
+        using var ctx = new AppTestContext(_backend);
+        var menu = Screen.Render<NavMenu>(ctx);
+
+        Open(menu, "Adjust Sales Commits", data.Tag, farm: true);
+        menu.Wait(() => menu.Row("400.000").QuerySelector("input.k-checkbox")!.Change(true));
+        menu.Set("input#bushels", "");
+        menu.Click("Adjust");
+        menu.Wait(() => Assert.Contains("Bushels is required.", menu.Page.Markup));
+
+        menu.Set("input#bushels", "300");
+        menu.Set("input#price", "6");
+        menu.Click("Adjust");
+        menu.Click("Update");
+        Closed(menu);
+
+        var list = Screen.Render<GrainSaleList>(ctx);
+        list.Wait(() => Assert.Contains("1,800", list.Row($"North {data.Tag}").TextContent));
     }
 }

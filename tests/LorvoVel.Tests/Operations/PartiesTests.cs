@@ -10,22 +10,24 @@ public class PartiesTests : IClassFixture<BackendHost>
 
     public PartiesTests(BackendHost backend) => _backend = backend;
 
-    [Fact(Skip = "Unstable beside the other screen tests: a render race in its steps; to be made deterministic")]
+    [Fact]
     public void Party_is_added_through_the_form_and_listed()
     {
+        var tag = Guid.NewGuid().ToString("N")[..4];
         using var ctx = new AppTestContext(_backend);
-        var page = Screen.Render<Parties>(ctx);
-        page.WaitForAssertion(() => Assert.Contains("k-grid-table", page.Markup));
-        page.Click("Add Party");
-        page.WaitForAssertion(() => Assert.Contains("Create Party", page.Markup));
+        var screen = Screen.Render<Parties>(ctx);
+        screen.Click("Add Party");
+        screen.Wait(() => Assert.Contains("Create Party", screen.Page.Markup));
 
-        page.Click("Save and Close");
-        page.WaitForAssertion(() => Assert.Contains("Short Name is required", page.Markup));
+        screen.Click("Save and Close");
+        screen.Wait(() => Assert.Contains("Short Name is required", screen.Page.Markup));
 
-        page.Find("#FirstName").Change("Rosa");
-        page.Find("#LastName").Change("Quill");
-        page.Find("#short-name").Change("quill");
-        page.Click("Save and Close");
-        page.WaitForAssertion(() => Assert.Contains("Quill, Rosa", page.Markup));
+        screen.Set("#FirstName", "Rosa");
+        screen.Set("#LastName", "Quill" + tag);
+        screen.Set("#short-name", "quill" + tag);
+        // The short name's uniqueness is checked through the API; its message goes once the answer is in.
+        screen.Wait(() => Assert.DoesNotContain("Short Name is required", screen.Page.Markup));
+        screen.Click("Save and Close");
+        screen.Wait(() => Assert.Contains(screen.Page.FindAll(".k-grid tbody tr"), r => r.TextContent.Contains($"Quill{tag}, Rosa")));
     }
 }

@@ -15,14 +15,17 @@ public class PartyProfileTests : IClassFixture<BackendHost>
     [Fact]
     public async Task Profile_shows_the_party_and_its_owner_role()
     {
-        var party = await Api.CreateAsync(_backend, "namedparty", new { firstName = "Ivo", lastName = "Marsh", shortName = "MARSH", statusId = 1, address = new { city = "Ames" } });
-        var account = await Api.CreateAsync(_backend, "account", new { shortName = "MARSH TRUST", internalId = "A-77", departmentId = 1 });
-        await Api.CreateAsync(_backend, "owner", new { accountId = account, ownerPartyId = party, typeId = 1, managementCapacityId = 1, ownership = 100 });
+        var party = await Screen.AddAsync(_backend, "namedparty", new { firstName = "Ivo", lastName = "Marsh", shortName = "MARSH", statusId = 1, address = new { city = "Ames" } });
+        var account = await Screen.AddAsync(_backend, "account", new { shortName = "MARSH TRUST", internalId = "A-77", departmentId = 1 });
+        await Screen.AddAsync(_backend, "owner", new { accountId = account, ownerPartyId = party, typeId = 1, managementCapacityId = 1, ownership = 100 });
 
         using var ctx = new AppTestContext(_backend);
-        var page = Screen.Render<PartyProfile>(ctx, p => p.Add(x => x.PartyId, party));
-        page.WaitForAssertion(() => Assert.Contains("MARSH TRUST", page.Markup));
-        Assert.Contains("Marsh, Ivo", page.Markup);
-        Assert.Contains("Owner (1)", page.Markup);
+        var screen = Screen.Render<PartyProfile>(ctx, p => p.Add(x => x.PartyId, party));
+        screen.Wait(() =>
+        {
+            Assert.Contains("MARSH TRUST", screen.Page.Markup);
+            Assert.Contains("Marsh, Ivo", screen.Page.Markup);
+            Assert.Contains("Owner (1)", screen.Page.Markup);
+        });
     }
 }

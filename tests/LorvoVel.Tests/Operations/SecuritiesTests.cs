@@ -13,16 +13,14 @@ public class SecuritiesTests : IClassFixture<BackendHost>
     [Fact]
     public async Task Security_is_listed_and_the_add_form_requires_a_name()
     {
-        await Api.CreateAsync(_backend, "security", new { name = "Soybeans 2025", departmentId = 1, typeId = 3, cropYear = 2025, unitPrice = 11.5 });
+        await Screen.AddAsync(_backend, "security", new { name = "Soybeans 2025", departmentId = 1, typeId = 3, cropYear = 2025, unitPrice = 11.5 });
 
         using var ctx = new AppTestContext(_backend);
-        var page = Screen.Render<SecurityList>(ctx);
-        page.WaitForAssertion(() => Assert.Contains("Soybeans 2025", page.Markup));
-        Assert.Contains("Grain", page.Markup);
+        var screen = Screen.Render<SecurityList>(ctx);
+        screen.Wait(() => Assert.Contains(screen.Page.FindAll(".k-grid tbody tr"), r => r.TextContent.Contains("Soybeans 2025") && r.TextContent.Contains("Grain")));
 
-        page.Click("Add Security");
-        page.WaitForAssertion(() => Assert.Contains("Save and Close", page.Markup));
-        page.Click("Save and Close");
-        page.WaitForAssertion(() => Assert.Contains("Security Name is required", page.Markup));
+        screen.Click("Add Security");
+        screen.Click("Save and Close");
+        screen.Wait(() => Assert.Contains("Security Name is required", screen.Page.Markup));
     }
 }

@@ -1,3 +1,4 @@
+using Bunit;
 using LorvoVel.BlazorWasm.Features.Checks;
 using LorvoVel.Tests.App;
 
@@ -30,5 +31,22 @@ public class CheckRegisterTests : IClassFixture<BackendHost>
         screen.RowAction("Prairie Seed Co", "Stop Pay");
         screen.Click("Yes");
         screen.Wait(() => Assert.Contains("Stop Pay", screen.Text(".k-grid")));
+    }
+
+    [Fact]
+    public async Task Reprinted_check_downloads_the_check_and_its_register()
+    {
+        var vendor = await Screen.AddAsync(_backend, "namedparty", new { orgName = "Cyclone Grain Bins" });
+        var number = await Screen.ApiAsync(_backend, "check/addCheck", new { departmentId = 1, vendorId = vendor, amount = 310m, date = DateTime.Today, description = "Bin" });
+        await Screen.ApiAsync(_backend, "check/setCheckStatus/2", new[] { (int)number });
+        using var ctx = new AppTestContext(_backend);
+        var downloads = ctx.JSInterop.SetupModule("./_content/BlazorDownloadFile/blazorDownloadFile.js");
+        var screen = Screen.Render<CheckRegisterList>(ctx);
+
+        screen.RowAction("Cyclone Grain Bins", "Reprint");
+        screen.Click("Yes");
+
+        screen.Wait(() => Assert.Equal(["Checks.pdf", "ChecksRegister.pdf"],
+            downloads.Invocations.Where(i => i.Identifier == "downloadFile").Select(i => (string)i.Arguments[0]!).Order()));
     }
 }

@@ -8,6 +8,7 @@ using LorvoVel.BlazorWasm.Features.Reports;
 using LorvoVel.BlazorWasm.Features.Reports.Validation;
 using LorvoVel.BlazorWasm.Features.Reports.ViewModels;
 using LorvoVel.BlazorWasm.Shared;
+using LorvoVel.Shared.Dtos.Security;
 using LorvoVel.Tests.App;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
@@ -65,11 +66,14 @@ public class ReportsTests : IClassFixture<BackendHost>
         for (string markup = null; markup != page.Markup; Thread.Sleep(200)) markup = page.Markup;
     }
 
-    private static void PickAccount(IRenderedComponent<TelerikRootComponent> page, string tag)
+    private static void PickAccount(IRenderedComponent<TelerikRootComponent> page, string tag) => Pick(page, "account", tag);
+
+    // Types into the (first) Autocomplete with the id and clicks the suggestion that holds the text.
+    private static void Pick(IRenderedComponent<TelerikRootComponent> page, string id, string text)
     {
-        page.WaitForAssertion(() => Assert.False(page.Find("input#account").HasAttribute("disabled")), Wait);
-        page.Find("input#account").Input(tag);
-        page.WaitForAssertion(() => page.FindAll("input#account + ul li").First(li => li.TextContent.Contains(tag)).Click(), Wait);
+        page.WaitForAssertion(() => Assert.False(page.Find("input#" + id).HasAttribute("disabled")), Wait);
+        page.WaitForAssertion(() => page.Find("input#" + id).Input(text), Wait);
+        page.WaitForAssertion(() => page.FindAll($"input#{id} + ul li").First(li => li.TextContent.Contains(text)).Click(), Wait);
     }
 
     // Chooses the option showing the text in a drop-down list.
@@ -125,6 +129,12 @@ public class ReportsTests : IClassFixture<BackendHost>
     public async Task Reports_whose_criteria_need_a_choice_show_its_message_or_wait_for_it_then_download()
     {
         await Owned("RPTB");
+        var tag = Guid.NewGuid().ToString("N")[..8];
+        await Post("glAccount", new { number = 4100, name = "Fees " + tag, typeId = 3 });
+        var coop = await Post("security", new { name = "Coop " + tag, typeId = (int)SecurityType.Equity, departmentId = 1 });
+        var manager = (await (await _api.PostAsJsonAsync("/api/v1/usergroup/search", new { })).Content.ReadFromJsonAsync<JsonObject>())!["data"]!["items"]!
+            .AsArray().First(g => (string)g!["name"] == "Manager")!["id"]!.GetValue<int>();
+        await Post("user", new { firstName = "Officer", lastName = tag, email = tag + "@lorvovel.local", isEnabled = true, departmentId = 1, userGroupId = manager });
         using var ctx = new AppTestContext(_backend);
         var module = ctx.JSInterop.SetupModule("./_content/BlazorDownloadFile/blazorDownloadFile.js");
         var page = Render<ReportingDashboard>(ctx);
@@ -140,22 +150,100 @@ public class ReportsTests : IClassFixture<BackendHost>
         Open(page, "Mailer Sheet");
         page.WaitForAssertion(() => { Button(page, "Run Report").Click(); Assert.Contains("Named Party is required", page.Find(".k-window-content").TextContent); }, Wait);
         PickAccount(page, "RPTB");
-        Choose(page, "select#namedparty", "Owner RPTB");
+        Choose(page, "select#namedparty", "RPTB");
         RunAndDownload(page, module);
         Button(page, "Cancel").Click();
 
-        // Real estate tax summary: runs only once a tax year (or due date) is chosen.
-        Open(page, "Real Estate Tax Summary Report");
-        page.WaitForAssertion(() => Assert.True(page.FindAll("select#budgetYear option").Count > 1), Wait);
+        // Fee rates by GL account: an income GL account is required.
+        Open(page, "Fee Rates by GL Accounts [GL Account]");
+        page.WaitForAssertion(() => { Button(page, "Run Report").Click(); Assert.Contains("GL Account is required.", page.Find(".k-window-content").TextContent); }, Wait);
+        Choose(page, "select#farm", "Fees " + tag);
+        RunAndDownload(page, module);
+        Button(page, "Cancel").Click();
+
+        // Real estate tax summary and detail: run only once a tax year (or due date) is chosen.
+        foreach (var report in new[] { "Real Estate Tax Summary Report", "Real Estate Tax Detail Report" })
+        {
+            Open(page, report);
+            page.WaitForAssertion(() => Assert.True(page.FindAll("select#budgetYear option").Count > 1), Wait);
+            Assert.True(Button(page, "Run Report").HasAttribute("disabled"));
+            Choose(page, "select#budgetYear", DateTime.Today.Year.ToString());
+            RunAndDownload(page, module);
+            Button(page, "Cancel").Click();
+        }
+
+        // Ad hoc statements: run once a statement type is chosen.
+        Open(page, "Ad Hoc Statements");
         Assert.True(Button(page, "Run Report").HasAttribute("disabled"));
-        Choose(page, "select#budgetYear", DateTime.Today.Year.ToString());
+        page.WaitForAssertion(() => page.Find("select#reportTypes").Change(new[] { "0" }), Wait);
+        RunAndDownload(page, module);
+        Button(page, "Cancel").Click();
+
+        // Estimated accrued fees: run once a (co-op stock) security has an estimated price.
+        Open(page, "Estimated Accrued Fees Report");
+        Assert.True(Button(page, "Run Report").HasAttribute("disabled"));
+        Pick(page, "security", "Coop " + tag);
+        page.WaitForAssertion(() => page.Find("input#estimatedPrice").Change("12.5"), Wait);
+        RunAndDownload(page, module);
+        Button(page, "Cancel").Click();
+
+        // End-of-Month statements: run once an officer (a user of the Manager group) is chosen; the officer is notified.
+        Open(page, "End of Month (EOM) Statements");
+        Assert.True(Button(page, "Run Report").HasAttribute("disabled"));
+        Choose(page, "select#accountOfficer", "Officer " + tag);
         RunAndDownload(page, module);
 
         var names = string.Join("|", Downloads(module).Select(d => d.Name));
-        Assert.Contains("GRAIN SALE SUMMARY", names);
-        Assert.Contains("MAILER SHEET", names);
-        Assert.Contains("REAL ESTATE TAX SUMMARY", names);
+        foreach (var name in new[] { "GRAIN SALE SUMMARY", "MAILER SHEET", "FEE RATES BY GL ACCOUNT [GL ACCOUNT].pdf", "REAL ESTATE TAX SUMMARY", "REAL ESTATE TAX DETAIL",
+            "AD HOC STATEMENTS.zip", "ESTIMATED ACCRUED FEES.DEPT-1.pdf", "END-OF-MONTH STATEMENTS.zip" })
+            Assert.Contains(name, names);
+        Assert.Contains($"\"securities\": \"{coop}-12.5\"", Encoding.ASCII.GetString(Downloads(module).Single(d => d.Name.StartsWith("ESTIMATED")).Bytes));
+        using var officerApi = _backend.CreateClient();
+        officerApi.DefaultRequestHeaders.Authorization = new("Bearer", await _backend.SignInAsync(tag + "@lorvovel.local"));
+        var notices = await (await officerApi.PostAsJsonAsync("/api/v1/notification/search", new { })).Content.ReadFromJsonAsync<JsonObject>();
+        Assert.Contains("End-of-Month statements were run for Ames.", notices!.ToJsonString());
     }
+
+    [Fact]
+    public async Task Grain_sale_notice_and_settlement_run_for_the_sales_commitments_checked_in_their_grid()
+    {
+        var tag = Guid.NewGuid().ToString("N")[..8];
+        var (party, account) = await Owned(tag);
+        var farm = await Post("farm", new { accountId = account, farmName = tag + " Farm", shortName = tag + "F", internalId = "F1" });
+        var corn = await Post("security", new { name = "Corn " + tag, typeId = 3, departmentId = 1 });
+        var other = await Post("farm", new { accountId = await Post("account", new { accountName = "Other", shortName = "O" + tag, departmentId = 1 }), farmName = "Other" });
+        var commitments = (await (await _api.PostAsJsonAsync("/api/v1/commitment", new[] { (farm, 1000), (farm, 2000), (other, 3000) }.Select(c =>
+            new { farmId = c.Item1, securityId = corn, bushels = c.Item2, price = 4.5, saleDate = DateTime.Today, deliveryMonth = DateTime.Today }))).Content.ReadFromJsonAsync<JsonObject>())!["data"]!.AsArray();
+        using var ctx = new AppTestContext(_backend);
+        var module = ctx.JSInterop.SetupModule("./_content/BlazorDownloadFile/blazorDownloadFile.js");
+        var page = Render<ReportingDashboard>(ctx);
+
+        // Grain sale notice: runs for the checked commitments of the chosen farm, one notice per recipient (the owner).
+        Open(page, "Grain Sale Notice");
+        PickAccount(page, tag);
+        Pick(page, "farm", tag + "F");
+        CheckCommitment(page, "2,000.000");
+        Assert.True(Button(page, "Run Report").HasAttribute("disabled"));
+        page.WaitForAssertion(() => page.Find("input#sendDeliveryToOwner").Change(true), Wait);
+        RunAndDownload(page, module);
+        Button(page, "Cancel").Click();
+
+        // Grain settlement: runs for the checked commitments of the chosen account.
+        Open(page, "Grain Settlement Report");
+        page.WaitForAssertion(() => Assert.Contains("3,000.000", page.Find(".k-window-content tbody").TextContent), Wait);
+        PickAccount(page, tag);
+        page.WaitForAssertion(() => Assert.DoesNotContain("3,000.000", page.Find(".k-window-content tbody").TextContent), Wait);
+        CheckCommitment(page, "1,000.000");
+        RunAndDownload(page, module);
+
+        var notice = Downloads(module).Single(d => d.Name == $"Grain Sale Notice[Owner {tag}].pdf");
+        Assert.Contains($"\"recipientId\": {party}", Encoding.ASCII.GetString(notice.Bytes));
+        Assert.Contains($"\"commitmentIds\": \"{commitments[0]!["id"]}\"", Encoding.ASCII.GetString(Downloads(module).Single(d => d.Name.EndsWith($"_GRAIN SALE SETTLEMENT_{tag.ToUpper()}.pdf")).Bytes));
+    }
+
+    // Checks the commitment row that shows the bushels in the criteria's grid.
+    private static void CheckCommitment(IRenderedComponent<TelerikRootComponent> page, string bushels) => page.WaitForAssertion(() =>
+        page.FindAll(".k-window-content tbody tr").Single(tr => tr.TextContent.Contains(bushels)).QuerySelector("input.k-checkbox")!.Change(true), Wait);
 
     [Fact]
     public async Task Customer_portal_statements_need_one_of_the_customers_accounts_and_download_for_it()

@@ -138,7 +138,7 @@ public class BudgetList : ComponentBase
         __builder.OpenComponent<LorvoVel.BlazorWasm.Features.Components.Grids.NorroLin<Features.Budgeting.ViewModels.BudgetListGridItemViewModel>>(116);
         __builder.AddAttribute(117, "HasEmptyStateTemplate", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
         __builder.AddAttribute(118, "OnReadItems", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Func<Telerik.Blazor.Components.GridReadEventArgs, System.Threading.Tasks.Task>>(ViewModel.ReadItemsAction));
-        __builder.AddAttribute(119, "EditMode", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Telerik.Blazor.GridEditMode>(Telerik.Blazor.GridEditMode.Popup));
+        __builder.AddAttribute(119, "EditMode", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Telerik.Blazor.GridEditMode>(Telerik.Blazor.GridEditMode.Incell));
         __builder.AddAttribute(120, "OnUpdate", new System.Action<Telerik.Blazor.Components.GridCommandEventArgs>(ViewModel.OnItemEdit));
         __builder.AddAttribute(121, "ExportColumns", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Collections.Generic.IList<Telerik.Blazor.Common.Export.Excel.ExcelExportableColumn>>(this.ExportColumns));
         __builder.AddAttribute(122, "Sortable", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));

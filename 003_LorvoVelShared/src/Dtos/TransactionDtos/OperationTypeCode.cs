@@ -1,6 +1,6 @@
 /*
  * The operation types a transaction sequence is posted with (the ids of the operation type
- * lookup). Ids 2 and 7 are kinds the screens never edit.
+ * lookup). Ids 2 and 8 are kinds the screens never edit.
  */
 namespace LorvoVel.Shared.Dtos.TransactionDtos;
 
@@ -11,5 +11,5 @@ public enum OperationTypeCode
     Patronage = 4,
     TaxPayment = 5,
     GrainSaleSettlement = 6,
-    MoneyMarketInterest = 8
+    MoneyMarketInterest = 7
 }

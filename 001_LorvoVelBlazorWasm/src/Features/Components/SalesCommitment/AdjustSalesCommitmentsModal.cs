@@ -20,7 +20,8 @@ namespace LorvoVel.BlazorWasm.Features.Components.SalesCommitment
 
         protected override async Task OnInitializedAsync()
         {
-            ViewModel.PropertyChanged += (_, _) => StateHasChanged();
+            // Through InvokeAsync: choosing a farm reloads the commitments from a background task.
+            ViewModel.PropertyChanged += (_, _) => InvokeAsync(StateHasChanged);
             ViewModel.Close = Close;
         }
 
@@ -28,7 +29,7 @@ namespace LorvoVel.BlazorWasm.Features.Components.SalesCommitment
         {
             VisibleChanged(false);
             ViewModel.SetDefaults();
-            ViewModel?.OnCloseCallback();
+            ViewModel.OnCloseCallback?.Invoke();
         }
 
         public async void Show(int? securityId = null, int? farmId = null, int? accountId = null, Action onCloseCallback = null)

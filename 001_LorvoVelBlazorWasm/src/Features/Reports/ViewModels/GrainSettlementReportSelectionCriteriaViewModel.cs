@@ -186,10 +186,8 @@ public class GrainSettlementReportSelectionCriteriaViewModel : AccountBasedRepor
         {
             CommitmentListGrid.Do(l =>
             {
-                l.SelectedItems = CommitmentItems.Also(a =>
-                {
-                    a.Clear();
-                });
+                // A new list: CommitmentItems itself would hold every reloaded row, checking them all.
+                l.SelectedItems = new List<CommitmentOutDto>();
                 Task.Run(l.RebindAsync);
             });
         }

@@ -74,7 +74,7 @@ namespace LorvoVel.BlazorWasm.Features.Ticklers.Services
             {
                 Description = debitTransaction.Description,
                 Amount = debitTransaction.Amount,
-                CheckNumber = (int)debitTransaction.CheckNumber,
+                CheckNumber = debitTransaction.CheckNumber,
                 AutoCheck = debitTransaction.AutoCheck,
                 BulkPost = debitTransaction.BulkPost,
                 CreditGLAccountId = creditTransaction.GLAccount?.Id ?? 0,

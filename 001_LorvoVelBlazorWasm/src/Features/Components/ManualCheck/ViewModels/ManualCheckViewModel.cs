@@ -53,7 +53,7 @@ public class ManualCheckViewModel : INotifyPropertyChanged
     private int? _farmId;
 
     // Api Data
-    public ObservableCollection<BankDto> Departments { get; set; }
+    public ObservableCollection<BankDto> Departments { get; set; } = new();
 
     // Properties
     public bool IsVisible { get; set; }
@@ -116,6 +116,7 @@ public class ManualCheckViewModel : INotifyPropertyChanged
         _ofacService = ofacService;
         _ofacResultsViewModel = ofacResultsViewModel;
         hasRanOFAC = new List<int>();
+        PropertyChanged += PropertyChangedHandler;
     }
 
     #region PROPERTIES_GET_SET

@@ -380,8 +380,8 @@ public class AddAdjustProjectedYieldViewModel : INotifyPropertyChanged
             YieldProjections = _mapper.Map<List<YieldProjectionViewModel>>(farmsWithProjection);
             
             // Rows with a nonzero Id already have a saved projection and form the baseline for the
-            // next save.
-            CurrentYieldProjections = YieldProjections.Where(x => x.Id != 0).ToList();
+            // next save (mapped again: the grid edits the shown rows in place).
+            CurrentYieldProjections = _mapper.Map<List<YieldProjectionViewModel>>(farmsWithProjection).Where(x => x.Id != 0).ToList();
         }
 
 
