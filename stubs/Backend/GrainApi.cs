@@ -30,7 +30,7 @@ public static class GrainApi
         {
             var input = (string)request.Query["input"] ?? "";
             var items = rows.Where(r => request.Query["id"].Count > 0 ? Int(r, "id") == int.Parse(request.Query["id"]!) : (text(r) ?? "").Contains(input, StringComparison.OrdinalIgnoreCase))
-                .Select(r => new LorvoVel.Shared.Dtos.AutocompleteDtos.AutocompleteItemDto { Id = Int(r, "id"), Name = text(r), DisplayValue = text(r) }).ToList();
+                .Select(r => new LorvoVel.Shared.Dtos.AutocompleteDtos.AutocompleteItemDto { Id = Int(r, "id"), Name = text(r), DisplayValue = text(r), FarmName = Str(r, "farmName") }).ToList();
             return Api.Ok(new ListResultDto<LorvoVel.Shared.Dtos.AutocompleteDtos.AutocompleteItemDto> { Items = items, TotalItemCount = items.Count });
         }
         int Q(HttpRequest r, string name) => int.TryParse(r.Query[name], out var v) ? v : 0;

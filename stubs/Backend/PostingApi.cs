@@ -277,7 +277,7 @@ public static class PostingApi
             (int?, int?, int?, int?, int?, decimal, int, string) Line(int? gl, decimal amount, int type, string description) =>
                 (Int(f, "departmentId"), Int(f, "accountId"), Int(f, "farmId"), gl, null, amount, type, description);
             var deductions = new[] { "checkOff", "storage", "shelling", "marketing", "drying", "trucking", "inFund" };
-            var farm = Str(f, "farmName") ?? Str(store.Get("farm", Int(f, "farmId") ?? 0), "shortName");   // the farm picker leaves farmName empty
+            var farm = Str(f, "farmName");
             return deductions.Select(d => Line(GL(60000) ?? GL(10000), Dec(f, d), 1, Str(f, d + "Description")))
                 .Append(Line(GL(10000), Dec(f, "checkAmount"), 1, farm))
                 .Append(Line(GL(40000) ?? GL(10000), Dec(f, "checkAmount") + deductions.Sum(d => Dec(f, d)), 2, farm))

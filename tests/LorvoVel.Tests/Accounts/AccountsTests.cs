@@ -93,8 +93,11 @@ public class AccountsTests : IClassFixture<BackendHost>
         Assert.DoesNotContain("fallsridge", page.Markup);
         Assert.Contains($"href=\"/account/{ames.Id}/edit/review\"", page.Markup);
 
-        var department = page.FindAll("select").First(s => s.TextContent.Contains("Cedar Falls"));
-        department.Change(department.QuerySelectorAll("option").First(o => o.TextContent == "Cedar Falls").GetAttribute("value"));
+        page.WaitForAssertion(() =>
+        {
+            var department = page.FindAll("select").First(s => s.TextContent.Contains("Cedar Falls"));
+            department.Change(department.QuerySelectorAll("option").First(o => o.TextContent == "Cedar Falls").GetAttribute("value"));
+        });
         page.WaitForAssertion(() => Assert.Contains("fallsridge", page.Markup));
         Assert.DoesNotContain("prairierose", page.Markup);
     }

@@ -64,8 +64,12 @@ public class BudgetingTests : IClassFixture<BackendHost>
         foreach (var (name, amount) in new[] { ($"Seed {tag}", "120"), ($"Fuel {tag}", "80") })
         {
             IElement Cell() => screen.Page.FindAll(".k-grid tbody tr").First(tr => tr.TextContent.Contains(name)).QuerySelectorAll("td").Last();
-            screen.Wait(() => Cell().Click());
-            screen.Wait(() => Cell().QuerySelector("input")!.Change(amount));
+            // A click that lands while the rows are read again opens no editor: click until one is open.
+            screen.Wait(() =>
+            {
+                if (Cell().QuerySelector("input") == null) Cell().Click();
+                Cell().QuerySelector("input")!.Change(amount);
+            });
             screen.Wait(() => Cell().FocusOut());
         }
         screen.Click("Confirm");
