@@ -69,8 +69,8 @@ public class BudgetingTests : IClassFixture<BackendHost>
             {
                 if (Cell().QuerySelector("input") == null) Cell().Click();
                 Cell().QuerySelector("input")!.Change(amount);
+                Cell().FocusOut();
             });
-            screen.Wait(() => Cell().FocusOut());
         }
         screen.Click("Confirm");
         screen.Wait(() => Assert.Contains("Budgets saved", screen.Page.Markup));
