@@ -143,6 +143,12 @@ public static class AccountsApi
         ofac.MapPost("/named-party/get", (OFACAccountInfoRequest request) => Results("namedPartyId", request.Keys));
         ofac.MapPut("/account/{accountId:int}/owners/override", (HttpRequest http, int accountId, OFACAccountInfoOverrideRequest request) => Override(http, "ownerId", request));
         ofac.MapPut("/account/{accountId:int}/operators/override", (HttpRequest http, int accountId, OFACAccountInfoOverrideRequest request) => Override(http, "farmOperatorId", request));
+        // The payees of a department's unprinted checks (status 1) are screened before the checks print.
+        int[] Payees(int? departmentId) => store.All("check").Where(c => (int?)c["checkStatusId"] == 1 && (departmentId == null || (int?)c["departmentId"] == departmentId))
+            .Select(c => (int?)c["vendorId"]).OfType<int>().Distinct().ToArray();
+        ofac.MapPost("/checks/validate", (HttpRequest http, int? departmentId) =>
+            Check(http, null, new OFACValidateRequest(Payees(departmentId).Select(id => new ValidationItem { NamedPartyId = id, IsForCheck = true }).ToList())));
+        ofac.MapPost("/checks/get", (OFACAccountInfoRequest request) => Results("namedPartyId", Payees(request.DepartmentId)));
         ofac.MapPut("/named-party/override", (HttpRequest http, OFACAccountInfoOverrideRequest request) => Override(http, "namedPartyId", request));
     }
 }

@@ -90,6 +90,27 @@ public class BalancingTests : IDisposable
     }
 
     [Fact]
+    public async Task Balanced_department_prints_its_unprinted_checks_after_screening_their_payees()
+    {
+        await Api(HttpMethod.Post, "start-day");
+        var vendor = (int)(await Api(HttpMethod.Post, "namedparty", new { orgName = "Story County Coop", shortName = "STORYCOOP" }))!["id"]!;
+        await Api(HttpMethod.Post, "check/addCheck", new { departmentId = 1, vendorId = vendor, vendorName = "STORYCOOP", amount = 90m, date = DateTime.Today, description = "Fuel" });
+        using var ctx = new AppTestContext(_backend);
+        var downloads = ctx.JSInterop.SetupModule("./_content/BlazorDownloadFile/blazorDownloadFile.js");
+        var cut = Render<DepartmentBalancingPage>(ctx);
+        cut.WaitForAssertion(() => Assert.Contains(DateTime.Today.ToString("MM/dd/yyyy"), cut.Markup));
+
+        cut.WaitForAssertion(() => Button(cut, "Print Checks").Click());
+        cut.WaitForAssertion(() => Assert.Contains("Story County Coop", cut.Markup));   // the payee's OFAC result
+        cut.WaitForAssertion(() => Button(cut, "Continue").Click());
+        cut.WaitForAssertion(() => Assert.Contains("90.00", cut.Find(".k-window").TextContent));   // the checks to print
+        cut.WaitForAssertion(() => cut.FindAll("button").Last(b => b.TextContent.Trim() == "Print Checks").Click());
+
+        cut.WaitForAssertion(() => Assert.Contains("Checks.pdf", downloads.Invocations.Where(i => i.Identifier == "downloadFile").Select(i => (string)i.Arguments[0]!)));
+        Assert.Equal(2, (int)(await Api(HttpMethod.Post, "check/checks/search", new { pageIndex = 0, pageSize = 10 }))!["items"]![0]!["checkStatusId"]!);
+    }
+
+    [Fact]
     public async Task Division_balancing_rolls_the_day_confirms_the_balances_and_starts_the_next_day()
     {
         await Api(HttpMethod.Post, "start-day");
