@@ -146,11 +146,15 @@ public class AccountsTests : IClassFixture<BackendHost>
         await ctx.Services.GetRequiredService<AccountService>().SetAccountCreateState(account.Id, AccountCreateState.Owners);
         var page = RenderWizard(ctx, $"/account/{account.Id}/create/owners", account.Id, "create");
         var nav = ctx.Services.GetRequiredService<NavigationManager>();
-        foreach (var step in new[] { "interestedparties", "farms", "operators", "taxableacreage", "ticklers", "fee-schedule", "review" })
+        // The wizard shows a step's address before the step has loaded; a Next clicked then is lost, so each
+        // click waits for the stepper to mark the step as the current one.
+        int Current() => page.FindAll(".k-step").ToList().FindIndex(step => step.ClassList.Contains("k-step-current"));
+        var steps = new[] { "details", "owners", "interestedparties", "farms", "operators", "taxableacreage", "ticklers", "fee-schedule", "review" };
+        for (var index = 2; index < steps.Length; index++)
         {
-            page.WaitForAssertion(() => Assert.Contains("Next", page.Markup));
+            page.WaitForAssertion(() => Assert.Equal(index - 1, Current()), TimeSpan.FromSeconds(15));
             Click(page, "Next");
-            page.WaitForAssertion(() => Assert.EndsWith($"/create/{step}", nav.Uri), TimeSpan.FromSeconds(15));
+            page.WaitForAssertion(() => Assert.EndsWith($"/create/{steps[index]}", nav.Uri), TimeSpan.FromSeconds(15));
         }
         page.WaitForAssertion(() => Assert.Contains("elmhollow", page.Markup));
     }
