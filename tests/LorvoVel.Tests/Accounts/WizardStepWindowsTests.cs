@@ -60,7 +60,7 @@ public class WizardStepWindowsTests : IClassFixture<BackendHost>
         NoErrors(screen);
         screen.Click("Save and Close");
         screen.Wait(() => Assert.Contains($"Owner{_tag}, Pat", Rows(screen)));
-        Assert.DoesNotContain("Save and Close", screen.Page.Markup);
+        screen.Wait(() => Assert.DoesNotContain("Save and Close", screen.Page.Markup));
     }
 
     [Fact]
