@@ -27,6 +27,17 @@ public class Screen
 
     public void Wait(Action assertion) => Page.WaitForAssertion(assertion, TimeSpan.FromSeconds(15));
 
+    // Repeats a step every 200 ms until it passes: for a step that waits on work the app finishes in a background
+    // task (Task.Run), whose redraw the browser's single thread allows but the test renderer refuses.
+    public void Poll(Action step)
+    {
+        for (var end = DateTime.Now.AddSeconds(15); ; Thread.Sleep(200))
+        {
+            try { step(); return; }
+            catch (Exception) when (DateTime.Now < end) { }
+        }
+    }
+
     public void Click(string text) => Wait(() => Page.FindAll("button").First(b => b.TextContent.Trim() == text).Click());
 
     public void Set(string selector, string value) => Wait(() => Page.Find(selector).Change(value));
