@@ -60,11 +60,12 @@ public class Screen
     // Picks a menu entry (e.g. of NavMenu) by its text.
     public void Menu(string text) => Wait(() => Page.FindAll("li.k-menu-item").Last(li => li.TextContent.Trim() == text).Click());
 
-    // Opens the row's menu (the row that holds the text) and picks the entry.
+    // Opens the row's menu (the row that holds the text) and picks the entry once it is enabled (a click on a
+    // disabled entry would reach the row's own click handler instead).
     public void RowAction(string rowText, string action)
     {
         Wait(() => Page.FindAll(".k-grid tbody tr").First(tr => tr.TextContent.Contains(rowText)).QuerySelector("button")!.Click());
-        Wait(() => Page.FindAll(".k-menu-item").First(i => i.TextContent.Trim() == action).Click());
+        Wait(() => Page.FindAll(".k-menu-item:not(.k-disabled)").First(i => i.TextContent.Trim() == action).Click());
     }
 
     /// <summary>
