@@ -57,7 +57,7 @@ public class GrainTests : IClassFixture<BackendHost>
 
         var list = Screen.Render<GrainSaleList>(ctx);
         list.Wait(() => Assert.Contains("12,000", list.Row($"North {data.Tag}").TextContent));
-        Assert.Contains("Projected", list.Row($"North {data.Tag}").TextContent);
+        Assert.Contains(list.Row($"North {data.Tag}").QuerySelectorAll("td"), td => td.TextContent.Trim() == "Projected");
     }
 
     [Fact]
