@@ -26,9 +26,7 @@ public class AdminTests : IClassFixture<BackendHost>
     public AdminTests(BackendHost backend) => _backend = backend;
 
     // The page or modal inside what the app wraps it in: the Telerik root, ErrorHandler and MainLayout's Loader.
-    private static IRenderedComponent<TelerikRootComponent> Render<T>(AppTestContext ctx) where T : IComponent =>
-        ctx.Render<TelerikRootComponent>(r => r.AddChildContent<ErrorHandler>(e => e.AddChildContent<Loader>(l => l
-            .Add(x => x.OnStateHasChanged, () => { }).AddChildContent<T>())));
+    private static IRenderedComponent<TelerikRootComponent> Render<T>(AppTestContext ctx) where T : IComponent => Screen.Render<T>(ctx).Page;
 
     private static void Click(IRenderedComponent<TelerikRootComponent> cut, string text) =>
         cut.WaitForAssertion(() => cut.FindAll("button").Last(e => e.TextContent.Trim() == text).Click());

@@ -8,7 +8,6 @@ using LorvoVel.BlazorWasm.Features.GLBalances;
 using LorvoVel.BlazorWasm.Features.GLBalances.ViewModels;
 using LorvoVel.Tests.App;
 using Microsoft.Extensions.DependencyInjection;
-using LorvoVel.BlazorWasm.Shared;
 using Microsoft.AspNetCore.Components;
 using Telerik.Blazor.Components;
 using DepartmentBalancingPage = LorvoVel.BlazorWasm.Features.DepartmentBalancing.DepartmentBalancing;
@@ -34,8 +33,7 @@ public class BalancingTests : IDisposable
 
     // The page or modal inside what the app wraps it in: the Telerik root, ErrorHandler and MainLayout's Loader.
     private static IRenderedComponent<TelerikRootComponent> Render<T>(AppTestContext ctx, Action<ComponentParameterCollectionBuilder<T>> parameters = null) where T : IComponent =>
-        ctx.Render<TelerikRootComponent>(r => r.AddChildContent<ErrorHandler>(e => e.AddChildContent<Loader>(l => l
-            .Add(x => x.OnStateHasChanged, () => { }).AddChildContent<T>(parameters ?? (_ => { })))));
+        Screen.Render(ctx, parameters).Page;
 
     private static IElement Button<T>(IRenderedComponent<T> cut, string text) where T : IComponent =>
         cut.FindAll("button").First(b => b.TextContent.Trim() == text);

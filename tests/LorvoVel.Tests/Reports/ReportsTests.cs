@@ -7,7 +7,6 @@ using LorvoVel.BlazorWasm.Features.CustomerPortal;
 using LorvoVel.BlazorWasm.Features.Reports;
 using LorvoVel.BlazorWasm.Features.Reports.Validation;
 using LorvoVel.BlazorWasm.Features.Reports.ViewModels;
-using LorvoVel.BlazorWasm.Shared;
 using LorvoVel.Shared.Dtos.Security;
 using LorvoVel.Tests.App;
 using Microsoft.AspNetCore.Components;
@@ -42,9 +41,7 @@ public class ReportsTests : IClassFixture<BackendHost>
     }
 
     // The page inside what the app wraps it in: the Telerik root, ErrorHandler and MainLayout's Loader.
-    private static IRenderedComponent<TelerikRootComponent> Render<T>(AppTestContext ctx) where T : IComponent =>
-        ctx.Render<TelerikRootComponent>(r => r.AddChildContent<ErrorHandler>(e => e.AddChildContent<Loader>(l => l
-            .Add(x => x.OnStateHasChanged, () => { }).AddChildContent<T>())));
+    private static IRenderedComponent<TelerikRootComponent> Render<T>(AppTestContext ctx) where T : IComponent => Screen.Render<T>(ctx).Page;
 
     // What the BlazorDownloadFile stand-in hands to its JS function: file names and bytes.
     private static List<(string Name, byte[] Bytes)> Downloads(BunitJSModuleInterop module) =>
