@@ -64,6 +64,33 @@ public class WizardStepWindowsTests : IClassFixture<BackendHost>
     }
 
     [Fact]
+    public async Task Farm_window_of_the_farms_step_adds_a_farm_of_the_account()
+    {
+        await AccountsTests.AddManagerAndSecurityAsync(_backend, _tag);
+        using var ctx = new AppTestContext(_backend);
+        var (screen, _) = await OpenStepAsync(ctx, AccountCreateState.Farms, "farms");
+
+        screen.Click("Add Farm");
+        screen.Click("Save and Close");
+        screen.Wait(() => Assert.Contains("Farm Name is required.", screen.Page.Markup));
+
+        screen.Set("#Farm_FarmName", "South 40");
+        screen.Set("#short-name", "S40" + _tag);
+        screen.Choose("#state", "Iowa");
+        screen.Set("#Farm_County", "Story");
+        screen.Set("#totalAcres", "40");
+        screen.Set("#tillableAcres", "38.5");
+        screen.Set("#totalValue", "250000");
+        screen.Set("#totalValueDate", "2024-03-01");
+        screen.Choose("#farmManager", "Mo Manager" + _tag);
+        screen.Choose("#farmClass", screen.Page.FindAll("#farmClass option").Last().TextContent.Trim());
+        screen.Choose("#openReason", screen.Page.FindAll("#openReason option").Last().TextContent.Trim());
+        screen.Click("Save and Close");
+        screen.Wait(() => Assert.Contains("S40" + _tag.ToUpperInvariant(), Rows(screen)));
+        screen.Wait(() => Assert.DoesNotContain("Save and Close", screen.Page.Markup));
+    }
+
+    [Fact]
     public async Task Owners_of_an_account_may_not_own_more_than_all_of_it()
     {
         using var ctx = new AppTestContext(_backend);
