@@ -32,6 +32,7 @@ public static class OperationsApi
             var id = (int)party["id"];
             var vendorTypeIds = (party["vendorTypeIds"] as JsonArray ?? new JsonArray()).Select(v => (int)v + 1).ToList();
             party["internalId"] = $"P{id:00000}";
+            party["displayName"] = (string)party["orgName"] is { Length: > 0 } org ? org : $"{party["lastName"]}, {party["firstName"]}".Trim(',', ' ');
             party["status"] = Lookup("partyStatuses", party["statusId"]);
             party["types"] = new JsonArray(partyTypes.Where(t => (int)t["id"] == 1 || vendorTypeIds.Contains((int)t["id"])).Select(t => t.DeepClone()).ToArray());
             party["ownersIds"] = new JsonArray(IdsOf("owner", "ownerPartyId", id).Select(i => (JsonNode)i).ToArray());

@@ -4,6 +4,7 @@ using Microsoft.Extensions.DependencyInjection.Extensions;
 using BlazorDownloadFile;
 using FluentValidation;
 using LorvoVel.BlazorWasm.Authorization;
+using LorvoVel.BlazorWasm.Features.Components.OFAC.ViewModels;
 using LorvoVel.BlazorWasm.Features.Ticklers.Validation;
 using LorvoVel.BlazorWasm.Features.Ticklers.ViewModels;
 using LorvoVel.BlazorWasm.Settings;
@@ -57,6 +58,10 @@ public static class ServiceExtensions
         services.AddSingleton<ILoaderAccessor, LoaderAccessor>();
         services.AddAutoMapper(_ => { }, typeof(MapProfiler));
         services.AddBlazorDownloadFile();
+
+        // Each screen wires the OFAC results window's callbacks (Continue, override, delete) on its own copy:
+        // a shared one ran the last screen's Continue (e.g. a manual check's) in the next.
+        services.AddTransient<OFACResultsViewModel>();
 
         // The app's classes that components inject, with the app's classes their constructors take,
         // and every FluentValidation validator of the app and of the shared part for its model type

@@ -2,6 +2,7 @@ using System.Net.Http.Json;
 using System.Text.Json.Nodes;
 using Bunit;
 using LorvoVel.BlazorWasm.Features.Accounts;
+using LorvoVel.BlazorWasm.Features.Components.ManualCheck.ViewModels;
 using LorvoVel.BlazorWasm.Pages.AccountWizard;
 using LorvoVel.BlazorWasm.Services;
 using LorvoVel.BlazorWasm.Shared;
@@ -113,6 +114,10 @@ public class AccountsTests : IClassFixture<BackendHost>
         var party = await Post(client, "namedparty", new JsonObject { ["firstName"] = "Sam", ["lastName"] = "Sanctioned", ["shortName"] = "ssam", ["statusId"] = 1 });
         var owner = await Post(client, "owner", new JsonObject { ["accountId"] = account.Id, ["ownerPartyId"] = (int)party["id"], ["ownership"] = 100, ["typeId"] = 1, ["managementCapacityId"] = 1 });
 
+        // Another screen's OFAC window (a manual check's) wired its own Continue earlier in the session.
+        var otherScreensContinueRan = false;
+        ctx.Services.GetRequiredService<ManualCheckViewModel>().OFACResultsViewModel.OnNext = () => Task.FromResult(otherScreensContinueRan = true);
+
         var page = RenderWizard(ctx, $"/account/{account.Id}/edit/owners", account.Id, "edit");
         page.WaitForAssertion(() => Assert.Contains("Next", page.Markup));
         Click(page, "Next");
@@ -130,6 +135,7 @@ public class AccountsTests : IClassFixture<BackendHost>
         var info = (await ctx.Services.GetRequiredService<OFACService>().LoadOwnersInfoAsync(account.Id, [(int)owner["id"]])).Single();
         Assert.True(info.IsOverridden);
         Assert.Equal("Different person, checked by phone", info.OverrideMessage);
+        Assert.False(otherScreensContinueRan);
     }
 
     [Fact]
