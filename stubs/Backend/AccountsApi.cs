@@ -11,6 +11,10 @@ namespace LorvoVel.Backend;
 
 public static class AccountsApi
 {
+    // The records an account holds (owners, interested parties, farms with their operators, taxable acreages,
+    // ticklers), shaped by OperationsApi, which sets this; the single account's answer carries them (Review step).
+    public static Func<int, JsonObject> Holdings { get; set; } = _ => new JsonObject();
+
     public static void Map(RouteGroupBuilder api, EntityStore store, SignIn signIn)
     {
         var services = ((IEndpointRouteBuilder)api).ServiceProvider;
@@ -36,7 +40,13 @@ public static class AccountsApi
             account["closeReason"] = Lookup("closeReasons", account["closeReasonId"]);
             return account;
         }
-        IResult Found(int id) => store.Get("account", id) is { } a ? Api.Ok(Account(a)) : Api.Error($"Account {id} not found", 404);
+        IResult Found(int id)
+        {
+            if (store.Get("account", id) is not { } stored) return Api.Error($"Account {id} not found", 404);
+            var account = Account(stored);
+            foreach (var (key, records) in Holdings(id).ToList()) account[key] = records?.DeepClone();
+            return Api.Ok(account);
+        }
 
         // A new account starts as a draft; the wizard moves its create state on step by step.
         api.MapPost("/account", (JsonObject item) =>

@@ -196,6 +196,16 @@ public static class OperationsApi
             tickler["ticklerPendingTransactionDto"] = tickler["pendingTransactionDto"]?.DeepClone();
             return tickler;
         }
+        AccountsApi.Holdings = id =>
+        {
+            JsonArray Of(string entity, Func<JsonObject, JsonObject> shape) =>
+                new(store.All(entity).Where(e => (int?)e["accountId"] == id).Select(e => (JsonNode)shape(e)).ToArray());
+            return new JsonObject
+            {
+                ["owners"] = Of("owner", Role), ["interestedParties"] = Of("interestedparty", Role), ["farms"] = Of("farm", Farm),
+                ["taxableAcreages"] = Of("taxableacreage", Acreage), ["ticklers"] = Of("tickler", Tickler)
+            };
+        };
         api.MapGet("/tickler/{id:int}", (int id) => store.Get("tickler", id) is { } t ? Api.Ok(Tickler(t)) : Api.Error($"Tickler {id} not found", 404));
         api.MapPost("/tickler/search", (SearchRequest search) =>
         {

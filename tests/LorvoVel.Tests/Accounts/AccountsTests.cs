@@ -150,6 +150,7 @@ public class AccountsTests : IClassFixture<BackendHost>
                 MoneyMarketSecurityId = securityId, AccountTypeId = 1, TaxYearEndMonth = 12, OpenDate = DateTimeOffset.Now, AccountOpenReasonId = 1
             });
         await ctx.Services.GetRequiredService<AccountService>().SetAccountCreateState(account.Id, AccountCreateState.Owners);
+        await Screen.AddAsync(_backend, "farm", new { accountId = account.Id, farmName = "Creek 80", shortName = "CREEK80", county = "Story", stateId = 16, statusId = 1 });
         var page = RenderWizard(ctx, $"/account/{account.Id}/create/owners", account.Id, "create");
         var nav = ctx.Services.GetRequiredService<NavigationManager>();
         // The wizard shows a step's address before the step has loaded; a Next clicked then is lost, so each
@@ -163,5 +164,7 @@ public class AccountsTests : IClassFixture<BackendHost>
             page.WaitForAssertion(() => Assert.EndsWith($"/create/{steps[index]}", nav.Uri), TimeSpan.FromSeconds(15));
         }
         page.WaitForAssertion(() => Assert.Contains("elmhollow", page.Markup));
+        // The review lists what the account holds.
+        page.WaitForAssertion(() => Assert.Contains("CREEK80", page.Markup));
     }
 }
