@@ -24,12 +24,23 @@ namespace Telerik.Blazor.Components
 
         protected async Task SetValueAsync(TValue value)
         {
+            await ValueTypedAsync(value);
+            await OnChange.InvokeAsync(value);
+        }
+
+        // A text box's ValueChanged fires as the user types (oninput); its OnChange when the value is confirmed
+        // (onchange: leaving the box or Enter).
+        protected async Task ValueTypedAsync(TValue value)
+        {
+            if (EqualityComparer<TValue>.Default.Equals(Value, value)) return;
             Value = value;
             await ValueChanged.InvokeAsync(value);
             if (CascadedEditContext != null && ValueExpression != null)
                 CascadedEditContext.NotifyFieldChanged(FieldIdentifier.Create(ValueExpression));
-            await OnChange.InvokeAsync(value);
         }
+
+        protected void OnInput(RenderTreeBuilder b, int sequence) =>
+            b.AddAttribute(sequence, "oninput", EventCallback.Factory.Create<ChangeEventArgs>(this, e => ValueTypedAsync((TValue)(object)e.Value?.ToString())));
 
         protected string CssClass(string baseClass)
         {
@@ -60,6 +71,7 @@ namespace Telerik.Blazor.Components
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
             OpenInput(b, "text", "k-textbox", Value, s => s);
+            OnInput(b, 9);
             b.AddAttribute(10, "name", Name);
             if (MaxLength != null) b.AddAttribute(11, "maxlength", MaxLength);
             b.CloseElement();
@@ -81,6 +93,7 @@ namespace Telerik.Blazor.Components
             b.AddAttribute(4, "placeholder", PlaceHolder);
             b.AddAttribute(5, "value", Value);
             b.AddAttribute(6, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e => SetValueAsync(e.Value?.ToString())));
+            OnInput(b, 7);
             b.CloseElement();
         }
     }
