@@ -150,7 +150,7 @@ public class AccountsTests : IClassFixture<BackendHost>
                 MoneyMarketSecurityId = securityId, AccountTypeId = 1, TaxYearEndMonth = 12, OpenDate = DateTimeOffset.Now, AccountOpenReasonId = 1
             });
         await ctx.Services.GetRequiredService<AccountService>().SetAccountCreateState(account.Id, AccountCreateState.Owners);
-        await Screen.AddAsync(_backend, "farm", new { accountId = account.Id, farmName = "Creek 80", shortName = "CREEK80", county = "Story", stateId = 16, statusId = 1 });
+        await Screen.AddAsync(_backend, "farm", new { accountId = account.Id, farmName = "Creek 80", shortName = "CREEK80", county = "Story", stateId = 16, statusId = 1, farmClassId = 1 });
         var page = RenderWizard(ctx, $"/account/{account.Id}/create/owners", account.Id, "create");
         var nav = ctx.Services.GetRequiredService<NavigationManager>();
         // The wizard shows a step's address before the step has loaded; a Next clicked then is lost, so each

@@ -105,15 +105,8 @@ public class MoneyMarketInterestTests : IClassFixture<BackendHost>
 
         screen.Click("Post Transaction");
         screen.Choose("#type", "Money Market Interest");
-        // The security's dates load in a background task that a late reset of the form can overwrite: choose again until they show.
-        var dateTo = DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd");
-        string Shown() { screen.Page.Render(); return screen.Page.Find("#dateTo").GetAttribute("value"); }
-        screen.Poll(() =>
-        {
-            screen.Choose("#security", "Prairie Money Fund");
-            for (var i = 0; i < 20 && Shown() != dateTo; i++) Thread.Sleep(100);
-            Assert.Equal(dateTo, Shown());
-        });
+        screen.Choose("#security", "Prairie Money Fund");
+        screen.Wait(() => Assert.Equal(DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"), screen.Page.Find("#dateTo").GetAttribute("value")));
         screen.Set("#actual-interest", "3.30");
         // One click: each click asks the Backend again, and repeated clicks pile up requests faster than they are answered.
         screen.Click("Calculate Interest");

@@ -344,7 +344,7 @@ public class MoneyMarketInterestTransaction : ComponentBase
 
         HavePostMoneyMarketPermission = permission;
 
-        ViewModel.StateHasChanged = StateHasChanged;
+        ViewModel.StateHasChanged = () => InvokeAsync(StateHasChanged); // its security loads in a background task
         ViewModel.OnClose = OnClose;
         base.OnInitialized();
     }
