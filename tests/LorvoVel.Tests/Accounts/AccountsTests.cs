@@ -45,7 +45,7 @@ public class AccountsTests : IClassFixture<BackendHost>
     }
 
     private static void Click(IRenderedComponent<ErrorHandler> page, string text) =>
-        page.FindAll("button").First(b => b.TextContent.Trim() == text).Click();
+        page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Trim() == text).Click());
 
     [Fact]
     public async Task Account_is_created_in_the_wizard_then_edited()
@@ -59,11 +59,11 @@ public class AccountsTests : IClassFixture<BackendHost>
         Click(page, "Next");
         page.WaitForAssertion(() => Assert.Contains("Account Name is required.", page.Markup));
 
-        page.Find("#AccountName").Change("Hollow Creek Farms");
-        page.Find("#ShortName").Change("hollowcreek");
-        var officers = page.Find("#accountOfficer");
-        officers.Change(officers.QuerySelectorAll("option").First(o => o.TextContent == "Mo Manager" + tag).GetAttribute("value"));
-        page.Find("#moneyMarketSecurity").Change("0");
+        page.WaitForAssertion(() => page.Find("#AccountName").Change("Hollow Creek Farms"));
+        page.WaitForAssertion(() => page.Find("#ShortName").Change("hollowcreek"));
+        page.WaitForAssertion(() => page.Find("#accountOfficer").Change(
+            page.FindAll("#accountOfficer option").First(o => o.TextContent == "Mo Manager" + tag).GetAttribute("value")));
+        page.WaitForAssertion(() => page.Find("#moneyMarketSecurity").Change("0"));
         Click(page, "Next");
         var nav = ctx.Services.GetRequiredService<NavigationManager>();
         page.WaitForAssertion(() => Assert.Matches(@"/account/\d+/create/owners$", nav.Uri), TimeSpan.FromSeconds(15));
@@ -72,7 +72,7 @@ public class AccountsTests : IClassFixture<BackendHost>
         using var edit = new AppTestContext(_backend);
         var editPage = RenderWizard(edit, $"/account/{id}/edit/details", id, "edit");
         editPage.WaitForAssertion(() => Assert.Contains("hollowcreek", editPage.Markup));
-        editPage.Find("#AccountName").Change("Hollow Creek Farms LLC");
+        editPage.WaitForAssertion(() => editPage.Find("#AccountName").Change("Hollow Creek Farms LLC"));
         Click(editPage, "Save and Exit");
         editPage.WaitForAssertion(() => Assert.EndsWith("/accounts", edit.Services.GetRequiredService<NavigationManager>().Uri));
 
@@ -124,8 +124,8 @@ public class AccountsTests : IClassFixture<BackendHost>
         page.WaitForAssertion(() => Assert.Contains("OFAC Query Results", page.Markup), TimeSpan.FromSeconds(15));
         Assert.Contains("Sanctioned, Sam", page.Markup);
 
-        page.FindAll("li.k-radio-list-item").First(l => l.TextContent.Contains("Override")).QuerySelector("input")!.Change(true);
-        page.Find("textarea").Change("Different person, checked by phone");
+        page.WaitForAssertion(() => page.FindAll("li.k-radio-list-item").First(l => l.TextContent.Contains("Override")).QuerySelector("input")!.Change(true));
+        page.WaitForAssertion(() => page.Find("textarea").Change("Different person, checked by phone"));
         Click(page, "Continue");
         page.WaitForAssertion(() => Assert.Contains("Confirm", page.Markup));
         Click(page, "Confirm");

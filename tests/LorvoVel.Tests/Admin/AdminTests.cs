@@ -41,11 +41,11 @@ public class AdminTests : IClassFixture<BackendHost>
         Click(page, "Save and Close");
         page.WaitForAssertion(() => Assert.Contains("FirstName is required.", page.Markup));
 
-        page.Find("#userGroup").Change("0");
-        page.Find("#Dto_FirstName").Change("Nora");
-        page.Find("#Dto_LastName").Change("Vance");
-        page.Find("#Dto_Email").Change("nora@lorvovel.local");
-        page.Find("#department").Change("0");
+        page.WaitForAssertion(() => page.Find("#userGroup").Change("0"));
+        page.WaitForAssertion(() => page.Find("#Dto_FirstName").Change("Nora"));
+        page.WaitForAssertion(() => page.Find("#Dto_LastName").Change("Vance"));
+        page.WaitForAssertion(() => page.Find("#Dto_Email").Change("nora@lorvovel.local"));
+        page.WaitForAssertion(() => page.Find("#department").Change("0"));
         Click(page, "Save and Close");
         page.WaitForAssertion(() => Assert.Contains(page.FindAll("tr.k-master-row"), r => r.TextContent.Contains("nora@lorvovel.local")));
         Assert.Empty(page.FindAll(".k-window"));
@@ -61,8 +61,8 @@ public class AdminTests : IClassFixture<BackendHost>
         Click(page, "Save and Close");
         page.WaitForAssertion(() => Assert.Contains("Group Name is required", page.Markup));
 
-        page.Find("#group-name").Change("Accounting");
-        page.Find(".k-window .k-grid-table tr.k-master-row input[type=checkbox]").Change(true);
+        page.WaitForAssertion(() => page.Find("#group-name").Change("Accounting"));
+        page.WaitForAssertion(() => page.Find(".k-window .k-grid-table tr.k-master-row input[type=checkbox]").Change(true));
         Click(page, "Save and Close");
         page.WaitForAssertion(() => Assert.Contains("Accounting", page.Find("thead").TextContent));
     }
@@ -88,13 +88,17 @@ public class AdminTests : IClassFixture<BackendHost>
         using var ctx = new AppTestContext(_backend);
         var page = Render<SystemTables>(ctx);
         page.WaitForAssertion(() => page.FindAll("a").First(a => a.TextContent == "Open Reason").Click());
-        page.Find("#Name").Change("Estate Settlement");
-        page.Find("#Enabled").Change(true);
+        page.WaitForAssertion(() => page.Find("#Name").Change("Estate Settlement"));
+        page.WaitForAssertion(() => page.Find("#Enabled").Change(true));
         Click(page, "Add");
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".k-window")));
 
-        page.FindAll("a").First(a => a.TextContent == "Open Reason").Click();
-        page.WaitForAssertion(() => Assert.Contains("Estate Settlement", page.Find("#type").TextContent));
+        // The page reloads its lookups after the window has closed: open the list again until it holds the new row.
+        page.WaitForAssertion(() =>
+        {
+            page.FindAll("a").First(a => a.TextContent == "Open Reason").Click();
+            Assert.Contains("Estate Settlement", page.Find("#type").TextContent);
+        });
     }
 
     [Fact]
@@ -107,7 +111,7 @@ public class AdminTests : IClassFixture<BackendHost>
         var date = DateTime.Today.AddDays(28);
         date = date.AddDays(((int)DayOfWeek.Wednesday - (int)date.DayOfWeek + 7) % 7);
         menu.WaitForAssertion(() => menu.Find("#name").Change("Founders Day"));
-        menu.Find("#date").Change(date.ToString("yyyy-MM-dd"));
+        menu.WaitForAssertion(() => menu.Find("#date").Change(date.ToString("yyyy-MM-dd")));
         Click(menu, "Add Holiday to List");
         menu.WaitForAssertion(() => Assert.Contains("Founders Day", menu.Find(".k-window .k-grid-table").TextContent));
         Click(menu, "Confirm");
@@ -137,7 +141,7 @@ public class AdminTests : IClassFixture<BackendHost>
         var file = ctx.JSInterop.SetupModule("./_content/Telerik/telerik-stand-in.js");
         var page = Render<Grid>(ctx);
         page.WaitForAssertion(() => Assert.Contains(page.FindAll("tr.k-master-row"), r => r.TextContent.Contains("Brandt, Ivo")));
-        page.Find(".norrolin-export-csv-button").Click();
+        page.WaitForAssertion(() => page.Find(".norrolin-export-csv-button").Click());
         page.WaitForAssertion(() => file.VerifyInvoke("saveFile"));
         var csv = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String((string)file.VerifyInvoke("saveFile").Arguments[1]!));
         Assert.Contains("Brandt, Ivo", csv);

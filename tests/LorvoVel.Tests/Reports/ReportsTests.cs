@@ -52,7 +52,7 @@ public class ReportsTests : IClassFixture<BackendHost>
 
     private static void Open(IRenderedComponent<TelerikRootComponent> page, string report)
     {
-        page.FindAll("a.general-link").First(a => a.TextContent == report).Click();
+        page.WaitForAssertion(() => page.FindAll("a.general-link").First(a => a.TextContent == report).Click(), Wait);
         page.WaitForAssertion(() => Button(page, "Run Report"), Wait);
         Settle(page);
     }
@@ -82,7 +82,7 @@ public class ReportsTests : IClassFixture<BackendHost>
     {
         var before = Downloads(module).Count;
         Settle(page);
-        Button(page, "Run Report").Click();
+        page.WaitForAssertion(() => Button(page, "Run Report").Click(), Wait);
         page.WaitForAssertion(() => Assert.True(Downloads(module).Count > before), Wait);
     }
 
@@ -112,7 +112,7 @@ public class ReportsTests : IClassFixture<BackendHost>
             Open(page, report);
             if (NeedAnAccount.Contains(report)) PickAccount(page, "RPTA");
             RunAndDownload(page, module);
-            Button(page, "Cancel").Click();
+            page.WaitForAssertion(() => Button(page, "Cancel").Click(), Wait);
         }
 
         var downloads = Downloads(module);
@@ -139,9 +139,9 @@ public class ReportsTests : IClassFixture<BackendHost>
         // Grain sale summary: the percentage to sell is required.
         Open(page, "Grain Sale Summary");
         page.WaitForAssertion(() => { Button(page, "Run Report").Click(); Assert.Contains("Required.", page.Find(".k-window-content").TextContent); }, Wait);
-        page.Find("input#percentage2Sell").Change("50");
+        page.WaitForAssertion(() => page.Find("input#percentage2Sell").Change("50"), Wait);
         RunAndDownload(page, module);
-        Button(page, "Cancel").Click();
+        page.WaitForAssertion(() => Button(page, "Cancel").Click(), Wait);
 
         // Mailer sheet: a named party of the chosen account is required.
         Open(page, "Mailer Sheet");
@@ -149,14 +149,14 @@ public class ReportsTests : IClassFixture<BackendHost>
         PickAccount(page, "RPTB");
         Choose(page, "select#namedparty", "RPTB");
         RunAndDownload(page, module);
-        Button(page, "Cancel").Click();
+        page.WaitForAssertion(() => Button(page, "Cancel").Click(), Wait);
 
         // Fee rates by GL account: an income GL account is required.
         Open(page, "Fee Rates by GL Accounts [GL Account]");
         page.WaitForAssertion(() => { Button(page, "Run Report").Click(); Assert.Contains("GL Account is required.", page.Find(".k-window-content").TextContent); }, Wait);
         Choose(page, "select#farm", "Fees " + tag);
         RunAndDownload(page, module);
-        Button(page, "Cancel").Click();
+        page.WaitForAssertion(() => Button(page, "Cancel").Click(), Wait);
 
         // Real estate tax summary and detail: run only once a tax year (or due date) is chosen.
         foreach (var report in new[] { "Real Estate Tax Summary Report", "Real Estate Tax Detail Report" })
@@ -166,7 +166,7 @@ public class ReportsTests : IClassFixture<BackendHost>
             Assert.True(Button(page, "Run Report").HasAttribute("disabled"));
             Choose(page, "select#budgetYear", DateTime.Today.Year.ToString());
             RunAndDownload(page, module);
-            Button(page, "Cancel").Click();
+            page.WaitForAssertion(() => Button(page, "Cancel").Click(), Wait);
         }
 
         // Ad hoc statements: run once a statement type is chosen.
@@ -174,7 +174,7 @@ public class ReportsTests : IClassFixture<BackendHost>
         Assert.True(Button(page, "Run Report").HasAttribute("disabled"));
         page.WaitForAssertion(() => page.Find("select#reportTypes").Change(new[] { "0" }), Wait);
         RunAndDownload(page, module);
-        Button(page, "Cancel").Click();
+        page.WaitForAssertion(() => Button(page, "Cancel").Click(), Wait);
 
         // Estimated accrued fees: run once a (co-op stock) security has an estimated price.
         Open(page, "Estimated Accrued Fees Report");
@@ -182,7 +182,7 @@ public class ReportsTests : IClassFixture<BackendHost>
         Pick(page, "security", "Coop " + tag);
         page.WaitForAssertion(() => page.Find("input#estimatedPrice").Change("12.5"), Wait);
         RunAndDownload(page, module);
-        Button(page, "Cancel").Click();
+        page.WaitForAssertion(() => Button(page, "Cancel").Click(), Wait);
 
         // End-of-Month statements: run once an officer (a user of the Manager group) is chosen; the officer is notified.
         Open(page, "End of Month (EOM) Statements");
@@ -223,7 +223,7 @@ public class ReportsTests : IClassFixture<BackendHost>
         Assert.True(Button(page, "Run Report").HasAttribute("disabled"));
         page.WaitForAssertion(() => page.Find("input#sendDeliveryToOwner").Change(true), Wait);
         RunAndDownload(page, module);
-        Button(page, "Cancel").Click();
+        page.WaitForAssertion(() => Button(page, "Cancel").Click(), Wait);
 
         // Grain settlement: runs for the checked commitments of the chosen account.
         Open(page, "Grain Settlement Report");
@@ -255,8 +255,8 @@ public class ReportsTests : IClassFixture<BackendHost>
 
         Open(page, "Cash Statement");
         page.WaitForAssertion(() => Assert.Contains("RPTC Second", page.Find(".k-window-content select").TextContent), Wait);
-        Button(page, "Run Report").Click();
-        Assert.Contains("Account is required", page.Find(".k-window-content").TextContent);
+        page.WaitForAssertion(() => Button(page, "Run Report").Click(), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Account is required", page.Find(".k-window-content").TextContent), Wait);
         Assert.Empty(Downloads(module));
 
         foreach (var statement in new[] { "Cash Statement", "Transaction Details", "Asset Statement", "Grain Inventory", "Tax Worksheets" })

@@ -72,7 +72,7 @@ public class ShellTests : IClassFixture<BackendHost>
 
         var table = ctx.Render<NotificationsTable>();
         table.WaitForAssertion(() => Assert.Equal(2, table.FindAll("tr.unread").Count));
-        table.Find("tr.unread").Click();
+        table.WaitForAssertion(() => table.Find("tr.unread").Click());
         table.WaitForAssertion(() => Assert.Single(table.FindAll("tr.unread")));
         Assert.Contains("Detailed View", table.Markup);
         badge.WaitForAssertion(() => Assert.Equal("1", badge.Find(".badge").TextContent));
