@@ -31,17 +31,21 @@ namespace Telerik.Blazor.Components
                 c.AddContent(0, FormValidation);
                 c.OpenElement(1, "div");
                 c.AddAttribute(2, "class", "k-form-layout");
-                c.AddContent(3, FormItems);
+                // Not fixed: each redraw of the form reaches its FormItems (see FormItem.Form).
+                c.OpenComponent<CascadingValue<TelerikForm>>(3);
+                c.AddAttribute(4, "Value", this);
+                c.AddAttribute(5, "ChildContent", FormItems);
+                c.CloseComponent();
                 c.CloseElement();
-                c.OpenElement(4, "div");
-                c.AddAttribute(5, "class", $"k-form-buttons k-buttons-{ButtonsLayout.ToString().ToLowerInvariant()}");
-                if (FormButtons != null) c.AddContent(6, FormButtons);
+                c.OpenElement(6, "div");
+                c.AddAttribute(7, "class", $"k-form-buttons k-buttons-{ButtonsLayout.ToString().ToLowerInvariant()}");
+                if (FormButtons != null) c.AddContent(8, FormButtons);
                 else
                 {
-                    c.OpenElement(7, "button");
-                    c.AddAttribute(8, "type", "submit");
-                    c.AddAttribute(9, "class", "k-button k-form-submit");
-                    c.AddContent(10, "Submit");
+                    c.OpenElement(9, "button");
+                    c.AddAttribute(10, "type", "submit");
+                    c.AddAttribute(11, "class", "k-button k-form-submit");
+                    c.AddContent(12, "Submit");
                     c.CloseElement();
                 }
                 c.CloseElement();
@@ -54,6 +58,8 @@ namespace Telerik.Blazor.Components
     public class FormItem : ComponentBase, IDisposable
     {
         [CascadingParameter] public EditContext EditContext { get; set; }
+        // Redraws the editor with the model's current value whenever the form redraws.
+        [CascadingParameter] public TelerikForm Form { get; set; }
         [Parameter] public string Field { get; set; }
         [Parameter] public string LabelText { get; set; }
         [Parameter] public FormEditorType EditorType { get; set; }

@@ -1,3 +1,4 @@
+using Bunit;
 using LorvoVel.BlazorWasm.Features.GLAccounts;
 using LorvoVel.BlazorWasm.Features.GLAccounts.Validation;
 using LorvoVel.BlazorWasm.Features.GLAccounts.ViewModels;
@@ -14,7 +15,7 @@ public class GLAccountsTests : IClassFixture<BackendHost>
     public GLAccountsTests(BackendHost backend) => _backend = backend;
 
     [Fact]
-    public void GL_account_is_added_through_the_form_and_listed()
+    public void GL_accounts_are_added_through_the_form_and_listed()
     {
         using var ctx = new AppTestContext(_backend);
         var screen = Screen.Render<GLAccountList>(ctx);
@@ -25,8 +26,17 @@ public class GLAccountsTests : IClassFixture<BackendHost>
         screen.Set("#Name", "Seed Expense");
         screen.Set("#glAccountType", "3");
         screen.Set("#nonFarmLevel", "0");
-        screen.Click("Save and Close");
+        screen.Click("Save and Add Another");
+        // The form is cleared for the next account, its Name box too.
         screen.Wait(() => Assert.Contains("Seed Expense", screen.Text(".k-grid")));
+        screen.Wait(() => Assert.Equal("", screen.Page.Find("#Name").GetAttribute("value")));
+
+        screen.Set("#glNumber", "71235");
+        screen.Set("#Name", "Fuel Expense");
+        screen.Set("#glAccountType", "3");
+        screen.Set("#nonFarmLevel", "0");
+        screen.Click("Save and Close");
+        screen.Wait(() => Assert.Contains("Fuel Expense", screen.Text(".k-grid")));
         Assert.Contains("Expense", screen.Text(".k-grid"));
     }
 

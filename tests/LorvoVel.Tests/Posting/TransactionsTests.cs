@@ -25,12 +25,18 @@ public class TransactionsTests : IClassFixture<BackendHost>
         var screen = Screen.Render<Transactions>(ctx);
         screen.Wait(() => Assert.Contains("Not Reversed", screen.Text(".k-grid")));
 
+        // The window reads the totals of the row's sequence: the debit and the credit of 300.
+        decimal[] Totals() => new[] { "DebitTotal", "CreditTotal", "NumberOfTransactions" }
+            .Select(field => decimal.Parse(screen.Page.Find("#" + field).GetAttribute("value")!)).ToArray();
         screen.RowAction("41000 Cash Rent", "Reverse");
+        screen.Wait(() => Assert.Equal(new[] { 300m, 300m, 2m }, Totals()));
         screen.Click("Reverse");
         screen.Wait(() => Assert.DoesNotContain("Not Reversed", screen.Text(".k-grid")));
         Assert.Contains("Reversed", screen.Text(".k-grid"));
 
         screen.RowAction("41000 Cash Rent", "Suppress");
+        // The sequence now holds the reversing entries too.
+        screen.Wait(() => Assert.Equal(new[] { 600m, 600m, 4m }, Totals()));
         screen.Click("Suppress");
         screen.Wait(() => Assert.Empty(screen.Page.FindAll(".k-window")));
         screen.RowAction("41000 Cash Rent", "Unsuppress");
