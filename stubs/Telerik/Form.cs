@@ -107,7 +107,15 @@ namespace Telerik.Blazor.Components
             var extra = AdditionalAttributes?.GetValueOrDefault("class");
             b.AddAttribute(2, "class", $"k-form-field {Class} {extra}".TrimEnd());
             if (ColSpan != null) b.AddAttribute(3, "style", $"grid-column: span {ColSpan}");
-            if (Template != null) b.AddContent(4, Template);
+            if (Template != null)
+            {
+                // A disabled fieldset disables the template's editors; display:contents leaves the layout as it is.
+                b.OpenElement(4, "fieldset");
+                b.AddAttribute(5, "disabled", !Enabled);
+                b.AddAttribute(6, "style", "display:contents");
+                b.AddContent(7, Template);
+                b.CloseElement();
+            }
             else if (EditContext != null && Field != null) RenderEditor(b);
             b.CloseElement();
         }
