@@ -6,6 +6,7 @@ using System.Linq.Expressions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
 using Telerik.DataSource;
 
 namespace Telerik.Blazor.Components
@@ -428,9 +429,11 @@ namespace Telerik.Blazor.Components
                 {
                     b.OpenElement(16, "li");
                     b.AddAttribute(17, "class", "k-list-item");
-                    b.AddAttribute(18, "onclick", EventCallback.Factory.Create(this, () => PickAsync(item)));
-                    if (ItemTemplate != null) b.AddContent(19, ItemTemplate(item));
-                    else b.AddContent(20, MemberPath.Get(item, ValueField)?.ToString());
+                    // Picked on mouse-down, which keeps the focus in the box: a blur would confirm the typed text first.
+                    b.AddAttribute(18, "onmousedown", EventCallback.Factory.Create(this, () => PickAsync(item)));
+                    b.AddEventPreventDefaultAttribute(19, "onmousedown", true);
+                    if (ItemTemplate != null) b.AddContent(20, ItemTemplate(item));
+                    else b.AddContent(21, MemberPath.Get(item, ValueField)?.ToString());
                     b.CloseElement();
                 }
                 b.CloseElement();

@@ -46,12 +46,12 @@ public class Screen
     public void Choose(string selector, string text) =>
         Wait(() => Page.Find(selector).Change(Page.FindAll(selector + " option").First(o => o.TextContent.Trim() == text).GetAttribute("value")));
 
-    // Types into an Autocomplete and picks the suggestion that holds the text.
+    // Types into an Autocomplete and picks the suggestion that holds the text (on mouse-down, as the box does).
     public void Pick(string id, string text)
     {
         Wait(() => Assert.False(Page.Find("#" + id).HasAttribute("disabled")));
         Wait(() => Page.Find("#" + id).Input(text));
-        Wait(() => Page.FindAll(".k-list-item").First(li => li.TextContent.Contains(text)).Click());
+        Wait(() => Page.FindAll(".k-list-item").First(li => li.TextContent.Contains(text)).MouseDown());
     }
 
     // The last table row that holds the text (find it inside Wait).
