@@ -253,6 +253,7 @@ namespace Telerik.Blazor.Components
         public string Class { get; set; }
     }
 
+    // An option shows ItemTemplate (the chosen one ValueTemplate, as the closed list shows it) or the item's text.
     public class TelerikDropDownList<TItem, TValue> : TelerikListInputBase<TItem, TValue, TValue>
     {
         [Parameter] public string DefaultText { get; set; }
@@ -296,7 +297,9 @@ namespace Telerik.Blazor.Components
                 b.AddAttribute(13, "class", args.Class);
                 b.AddAttribute(14, "disabled", args.Class?.Contains("k-disabled") == true);
                 b.AddAttribute(15, "selected", i == selected);
-                b.AddContent(16, TextOf(items[i]));
+                var template = i == selected && ValueTemplate != null ? ValueTemplate : ItemTemplate;
+                if (template != null) b.AddContent(16, template(items[i]));
+                else b.AddContent(17, TextOf(items[i]));
                 b.CloseElement();
             }
             b.CloseElement();
