@@ -214,7 +214,9 @@ namespace Telerik.Blazor.Components
             b.CloseElement();
             b.OpenElement(4, "ul");
             b.AddAttribute(5, "class", $"k-context-menu k-menu-group {Class}");
-            b.AddAttribute(6, "style", FormattableString.Invariant($"position:fixed;left:{p.X}px;top:{p.Y}px;z-index:10000"));
+            // At the click; moved back by as much as it would run past the window's right or bottom edge.
+            b.AddAttribute(6, "style", FormattableString.Invariant(
+                $"position:fixed;left:{p.X}px;top:{p.Y}px;z-index:10000;translate:min(0px,calc(100vw - {p.X}px - 100%)) min(0px,calc(100vh - {p.Y}px - 100%))"));
             foreach (var item in Data ?? Enumerable.Empty<TItem>())
             {
                 var disabled = MemberPath.Get(item, DisabledField) is true;

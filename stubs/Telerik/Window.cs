@@ -28,9 +28,11 @@ namespace Telerik.Blazor.Components
             b.CloseElement();
         }
 
+        // Centred by margins, not by a transform: a transform would make the window the frame that the fixed
+        // context menus inside it are placed in, away from the click that opened them.
         protected string Style(string maxHeight, bool centered) =>
-            (Width != null ? $"width:{Width};" : "") + (Height != null ? $"height:{Height};" : "") + (maxHeight != null ? $"max-height:{maxHeight};" : "")
-            + (centered ? "position:fixed;top:50%;left:50%;transform:translate(-50%,-50%);" : "");
+            (centered ? "position:fixed;inset:0;margin:auto;width:fit-content;height:fit-content;" : "")
+            + (Width != null ? $"width:{Width};" : "") + (Height != null ? $"height:{Height};" : "") + (maxHeight != null ? $"max-height:{maxHeight};" : "");
     }
 
     public class TelerikWindow : PopupBase
