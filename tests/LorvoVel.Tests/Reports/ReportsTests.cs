@@ -65,12 +65,12 @@ public class ReportsTests : IClassFixture<BackendHost>
 
     private static void PickAccount(IRenderedComponent<TelerikRootComponent> page, string tag) => Pick(page, "account", tag);
 
-    // Types into the (first) Autocomplete with the id and clicks the suggestion that holds the text.
+    // Types into the (first) Autocomplete with the id and picks the suggestion that holds the text (on mouse-down, as the box does).
     private static void Pick(IRenderedComponent<TelerikRootComponent> page, string id, string text)
     {
         page.WaitForAssertion(() => Assert.False(page.Find("input#" + id).HasAttribute("disabled")), Wait);
         page.WaitForAssertion(() => page.Find("input#" + id).Input(text), Wait);
-        page.WaitForAssertion(() => page.FindAll($"input#{id} + ul li").First(li => li.TextContent.Contains(text)).Click(), Wait);
+        page.WaitForAssertion(() => page.FindAll($"input#{id} + ul li").First(li => li.TextContent.Contains(text)).MouseDown(), Wait);
     }
 
     // Chooses the option showing the text in a drop-down list.
