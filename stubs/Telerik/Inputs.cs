@@ -6,6 +6,7 @@ using System.Linq.Expressions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
 using Telerik.DataSource;
 
 namespace Telerik.Blazor.Components
@@ -252,6 +253,7 @@ namespace Telerik.Blazor.Components
         public string Class { get; set; }
     }
 
+    // An option shows ItemTemplate (the chosen one ValueTemplate, as the closed list shows it) or the item's text.
     public class TelerikDropDownList<TItem, TValue> : TelerikListInputBase<TItem, TValue, TValue>
     {
         [Parameter] public string DefaultText { get; set; }
@@ -295,7 +297,9 @@ namespace Telerik.Blazor.Components
                 b.AddAttribute(13, "class", args.Class);
                 b.AddAttribute(14, "disabled", args.Class?.Contains("k-disabled") == true);
                 b.AddAttribute(15, "selected", i == selected);
-                b.AddContent(16, TextOf(items[i]));
+                var template = i == selected && ValueTemplate != null ? ValueTemplate : ItemTemplate;
+                if (template != null) b.AddContent(16, template(items[i]));
+                else b.AddContent(17, TextOf(items[i]));
                 b.CloseElement();
             }
             b.CloseElement();
@@ -428,9 +432,11 @@ namespace Telerik.Blazor.Components
                 {
                     b.OpenElement(16, "li");
                     b.AddAttribute(17, "class", "k-list-item");
-                    b.AddAttribute(18, "onclick", EventCallback.Factory.Create(this, () => PickAsync(item)));
-                    if (ItemTemplate != null) b.AddContent(19, ItemTemplate(item));
-                    else b.AddContent(20, MemberPath.Get(item, ValueField)?.ToString());
+                    // Picked on mouse-down, which keeps the focus in the box: a blur would confirm the typed text first.
+                    b.AddAttribute(18, "onmousedown", EventCallback.Factory.Create(this, () => PickAsync(item)));
+                    b.AddEventPreventDefaultAttribute(19, "onmousedown", true);
+                    if (ItemTemplate != null) b.AddContent(20, ItemTemplate(item));
+                    else b.AddContent(21, MemberPath.Get(item, ValueField)?.ToString());
                     b.CloseElement();
                 }
                 b.CloseElement();
