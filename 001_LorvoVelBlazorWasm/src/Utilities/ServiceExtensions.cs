@@ -4,7 +4,11 @@ using Microsoft.Extensions.DependencyInjection.Extensions;
 using BlazorDownloadFile;
 using FluentValidation;
 using LorvoVel.BlazorWasm.Authorization;
+using LorvoVel.BlazorWasm.Features.Accounts.ViewModels;
+using LorvoVel.BlazorWasm.Features.Components.ActualInventory.ViewModels;
 using LorvoVel.BlazorWasm.Features.Components.OFAC.ViewModels;
+using LorvoVel.BlazorWasm.Features.Components.ProjectedYield.ViewModels;
+using LorvoVel.BlazorWasm.Features.TaxableAcreages.ViewModels;
 using LorvoVel.BlazorWasm.Features.Ticklers.Validation;
 using LorvoVel.BlazorWasm.Features.Ticklers.ViewModels;
 using LorvoVel.BlazorWasm.Settings;
@@ -62,6 +66,12 @@ public static class ServiceExtensions
         // Each screen wires the OFAC results window's callbacks (Continue, override, delete) on its own copy:
         // a shared one ran the last screen's Continue (e.g. a manual check's) in the next.
         services.AddTransient<OFACResultsViewModel>();
+        // So does each copy of a grain window (menu, Add Sales Commits, grain sales quick view): shared, the copies
+        // showed stacked. And each visit of a list reads its officers anew (a shared one kept those of the first visit).
+        services.AddTransient<AdjustActualInventoryViewModel>();
+        services.AddTransient<AddAdjustProjectedYieldViewModel>();
+        services.AddTransient<AccountListViewModel>();
+        services.AddTransient<TaxableAcreageListViewModel>();
 
         // The app's classes that components inject, with the app's classes their constructors take,
         // and every FluentValidation validator of the app and of the shared part for its model type

@@ -101,6 +101,12 @@ public class AccountsTests : IClassFixture<BackendHost>
         });
         page.WaitForAssertion(() => Assert.Contains("fallsridge", page.Markup));
         Assert.DoesNotContain("prairierose", page.Markup);
+
+        // The next visit starts from the user's department again and offers a manager added meanwhile.
+        var tag = Guid.NewGuid().ToString("N")[..6];
+        await AddManagerAndSecurityAsync(_backend, tag);
+        var again = ctx.Render<ErrorHandler>(p => p.AddChildContent<AccountList>());
+        again.WaitForAssertion(() => Assert.Contains("Mo Manager" + tag, again.Markup), TimeSpan.FromSeconds(15));
     }
 
     [Fact]

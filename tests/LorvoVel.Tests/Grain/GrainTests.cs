@@ -77,6 +77,8 @@ public class GrainTests : IClassFixture<BackendHost>
         Closed(menu);
 
         Open(menu, "Adjust Actual Inventory", data.Tag, farm: true);
+        // One window: the copy inside the menu's Add Sales Commits window stays hidden.
+        Assert.Single(menu.Page.FindAll(".k-window"));
         menu.Wait(() => Assert.Contains("1,000", menu.Row($"Bin {data.Tag}").TextContent));
         menu.Wait(() => menu.Row($"Bin {data.Tag}").QuerySelector("input[inputmode=decimal]")!.Change("-100"));
         menu.Click("Adjust");
@@ -87,6 +89,11 @@ public class GrainTests : IClassFixture<BackendHost>
         var list = Screen.Render<GrainSaleList>(ctx);
         list.Wait(() => Assert.Contains("900", list.Row($"North {data.Tag}").TextContent));
         Assert.Contains("Actual", list.Row($"North {data.Tag}").TextContent);
+
+        // The quick view's View opens its own window with the row's inventory; the menu's stay hidden.
+        list.RowAction($"North {data.Tag}", "View");
+        list.Wait(() => Assert.Contains("900", list.Row($"Bin {data.Tag}").TextContent));
+        Assert.Empty(menu.Page.FindAll(".k-window"));
     }
 
     [Fact]
