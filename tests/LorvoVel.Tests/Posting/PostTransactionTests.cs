@@ -26,9 +26,12 @@ public class PostTransactionTests : IClassFixture<BackendHost>
         screen.Set("#amount", "125.5");
         screen.Pick("DebitGLAccountId", "10000 Cash");
         screen.Pick("CreditGLAccountId", "41000 Cash Rent");
+        // A description code of the Credit/Debit posting type fills the description.
+        screen.Choose("#description", "HOUSE RENT");
         screen.Click("Post and Close");
 
         screen.Wait(() => Assert.Contains("41000 Cash Rent", screen.Text(".k-grid")));
+        Assert.Contains("title=\"HOUSE RENT\"", screen.Page.Markup);
         Assert.Contains("10000 Cash", screen.Text(".k-grid"));
         Assert.Contains("Hollis Farm", screen.Text(".k-grid"));
     }
