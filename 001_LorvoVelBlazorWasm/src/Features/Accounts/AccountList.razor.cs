@@ -44,7 +44,7 @@ namespace LorvoVel.BlazorWasm.Features.Accounts
                 new()
                 {
                     Title = "Officer",
-                    Field = ClassMembers.GetMemberName((AccountsGridItemViewModel x) => x.Dto.AccountOfficer) ?? ""
+                    Field = ClassMembers.GetMemberName((AccountsGridItemViewModel x) => x.Dto.AccountOfficer.Name) ?? ""
                 },
                 new()
                 {
