@@ -13,6 +13,7 @@ public class FarmOutDto
     public string InternalId { get; set; }
     public string FarmName { get; set; }
     public string ShortName { get; set; }
+    public string ShortNameWithInternalId => $"{ShortName} ({InternalId})";
     public int AccountId { get; set; }
     public AccountOutDto Account { get; set; }
     public FarmOperatorOutDto PrimaryOperator { get; set; }
