@@ -74,19 +74,23 @@ public class WizardStepWindowsTests : IClassFixture<BackendHost>
         screen.Click("Save and Close");
         screen.Wait(() => Assert.Contains("Farm Name is required.", screen.Page.Markup));
 
-        screen.Set("#Farm_FarmName", "South 40");
-        screen.Set("#short-name", "S40" + _tag);
-        screen.Choose("#state", "Iowa");
-        screen.Set("#Farm_County", "Story");
-        screen.Set("#totalAcres", "40");
-        screen.Set("#tillableAcres", "38.5");
-        screen.Set("#totalValue", "250000");
-        screen.Set("#totalValueDate", "2024-03-01");
-        screen.Choose("#farmManager", "Mo Manager" + _tag);
-        screen.Choose("#farmClass", screen.Page.FindAll("#farmClass option").Last().TextContent.Trim());
-        screen.Choose("#openReason", screen.Page.FindAll("#openReason option").Last().TextContent.Trim());
-        screen.Click("Save and Close");
-        screen.Wait(() => Assert.Contains("S40" + _tag.ToUpperInvariant(), Rows(screen)));
+        // Save and Add Another keeps the window open for the next farm, which saves as well.
+        foreach (var (name, save) in new[] { ("S40", "Save and Add Another"), ("N80", "Save and Close") })
+        {
+            screen.Set("#Farm_FarmName", "Farm " + name);
+            screen.Set("#short-name", name + _tag);
+            screen.Choose("#state", "Iowa");
+            screen.Set("#Farm_County", "Story");
+            screen.Set("#totalAcres", "40");
+            screen.Set("#tillableAcres", "38.5");
+            screen.Set("#totalValue", "250000");
+            screen.Set("#totalValueDate", "2024-03-01");
+            screen.Choose("#farmManager", "Mo Manager" + _tag);
+            screen.Choose("#farmClass", screen.Page.FindAll("#farmClass option").Last().TextContent.Trim());
+            screen.Choose("#openReason", screen.Page.FindAll("#openReason option").Last().TextContent.Trim());
+            screen.Click(save);
+            screen.Wait(() => Assert.Contains(name + _tag.ToUpperInvariant(), Rows(screen)));
+        }
         screen.Wait(() => Assert.DoesNotContain("Save and Close", screen.Page.Markup));
     }
 

@@ -184,6 +184,7 @@ public class FarmCreateOrEditViewModel
         {
             DateOpened = _currentProcessingDate,
             TotalValueDate = _currentProcessingDate,
+            StatusId = Statuses.FirstOrDefault()?.Id ?? 0,
         };
 
         if (accountId.HasValue)
