@@ -13,7 +13,7 @@ public enum TransactionStatusCode
 
 public enum LookupCode
 {
-    TransactionStatus_OutstandingEntry = TransactionStatusEnum.PendingTransaction,
+    TransactionStatus_OutstandingEntry = TransactionStatusEnum.PostedTransaction,
     BankTransactionType_GrainSaleSettlement = OperationTypeCode.GrainSaleSettlement
 }
 

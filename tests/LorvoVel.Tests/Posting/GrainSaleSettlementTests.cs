@@ -32,6 +32,8 @@ public class GrainSaleSettlementTests : IClassFixture<BackendHost>
         screen.Pick("SecurityId", "Yellow Corn");
         screen.Pick("AccountId", "Brandt Grain");
         screen.Pick("farm", "Brandt South");
+        // Today's settlement is posted now, as the other kinds are.
+        Assert.DoesNotContain("Transaction will be posted in the future", screen.Page.Markup);
         foreach (var elevator in new[] { "Heartland Co-op", "River Grain" })
             screen.Wait(() => screen.Row(elevator).QuerySelector("input.k-checkbox")!.Change(true));
         screen.Click("Settle");
@@ -48,5 +50,6 @@ public class GrainSaleSettlementTests : IClassFixture<BackendHost>
         var rows = screen.Page.FindAll(".k-grid tbody tr").Where(r => r.TextContent.Contains("Grain Sale Settlement")).Select(r => r.TextContent).ToList();
         Assert.Contains(rows, r => r.Contains("10000") && r.Contains("4,450.00"));
         Assert.Contains(rows, r => r.Contains("40000") && r.Contains("4,500.00"));
+        Assert.All(rows, r => Assert.Contains("Posted", r));
     }
 }
