@@ -145,8 +145,6 @@ public class TaxBillPaymentTests : IClassFixture<BackendHost>
         });
         foreach (var (number, name) in new[] { (10000, "Cash"), (60500, "Real Estate Taxes") })
             await Screen.AddAsync(_backend, "glAccount", new { number, name, typeId = 1, nonFarmLevelId = 1 });
-        // A description code of the Tax Bill posting type, as /system-tables adds it.
-        await Screen.ApiAsync(_backend, "lookup-add", new { lookupType = "PostingCode", data = new { name = "RE TAX", enabled = true, postingTypeId = 3, postingDescription = "REAL ESTATE TAX" } });
         using var ctx = new AppTestContext(_backend);
         var screen = Screen.Render<Transactions>(ctx);
 
@@ -155,11 +153,12 @@ public class TaxBillPaymentTests : IClassFixture<BackendHost>
         screen.Pick("CountyPartyId", "Story County Treasurer");
         screen.Wait(() => screen.Page.FindAll(".k-window .k-grid tbody tr").First(r => r.TextContent.Contains("Haugen East")).QuerySelector("input.k-checkbox")!.Change(true));
         screen.Wait(() => Assert.Contains("812.40", screen.Text(".k-window .k-grid")));
-        screen.Choose("#description", "RE TAX");
+        // A description code of the Tax Bill posting type.
+        screen.Choose("#description", "Year in Full");
         screen.Click("Post and Close");
 
         screen.Wait(() => Assert.Equal(2, screen.Page.FindAll(".k-grid tbody tr").Count(r => r.TextContent.Contains("Tax Bill Payment"))));
         Assert.Contains(screen.Page.FindAll(".k-grid tbody tr"), r => r.TextContent.Contains("60500") && r.TextContent.Contains("Haugen Land"));
-        Assert.Contains("title=\"REAL ESTATE TAX\"", screen.Page.Markup);
+        Assert.Contains("title=\"Year in Full\"", screen.Page.Markup);
     }
 }
