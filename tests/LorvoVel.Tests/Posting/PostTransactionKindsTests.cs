@@ -146,9 +146,12 @@ public class TaxBillPaymentTests : IClassFixture<BackendHost>
         screen.Pick("CountyPartyId", "Story County Treasurer");
         screen.Wait(() => screen.Page.FindAll(".k-window .k-grid tbody tr").First(r => r.TextContent.Contains("Haugen East")).QuerySelector("input.k-checkbox")!.Change(true));
         screen.Wait(() => Assert.Contains("812.40", screen.Text(".k-window .k-grid")));
+        // A description code of the Tax Bill posting type.
+        screen.Choose("#description", "Year in Full");
         screen.Click("Post and Close");
 
         screen.Wait(() => Assert.Equal(2, screen.Page.FindAll(".k-grid tbody tr").Count(r => r.TextContent.Contains("Tax Bill Payment"))));
         Assert.Contains(screen.Page.FindAll(".k-grid tbody tr"), r => r.TextContent.Contains("60500") && r.TextContent.Contains("Haugen Land"));
+        Assert.Contains("title=\"Year in Full\"", screen.Page.Markup);
     }
 }
