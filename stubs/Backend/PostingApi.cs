@@ -62,12 +62,16 @@ public static class PostingApi
         }
         int? Q(HttpRequest r, string name) => int.TryParse(r.Query[name], out var v) ? v : null;
         string PartyName(JsonNode p) => p == null ? null : Str(p, "displayName") ?? Str(p, "orgName") ?? $"{Str(p, "lastName")}, {Str(p, "firstName")}";
-        api.MapGet("/glAccount/autocomplete", (HttpRequest r) => Pick(store.All("glAccount"), g => $"{Str(g, "number")} {Str(g, "name")}", r, (g, item) =>
+        IResult GLPick(IEnumerable<JsonObject> rows, HttpRequest r) => Pick(rows, g => $"{Str(g, "number")} {Str(g, "name")}", r, (g, item) =>
         {
             item.GlAccountNumber = Int(g, "number");
             item.GlAccountTypeId = Int(g, "typeId");
             item.GlAccountNonFarmLevel = Int(g, "nonFarmLevelId");
-        }));
+        });
+        api.MapGet("/glAccount/autocomplete", (HttpRequest r) => GLPick(store.All("glAccount"), r));
+        // A security's GL accounts: with ?inventory=True the inventory accounts, with ?income=True the income ones.
+        api.MapGet("/glAccount/security/autocomplete", (HttpRequest r) => GLPick(store.All("glAccount").Where(g => (r.Query["inventory"] != "True" || Flag(g, "inventory"))
+            && (r.Query["income"] != "True" || Int(g, "typeId") == 3)), r));
         api.MapGet("/farm/autocomplete", (HttpRequest r) => Pick(store.All("farm").Where(f => Q(r, "accountId") is not { } a || Int(f, "accountId") == a),
             f => $"{Str(f, "shortName") ?? Str(f, "farmName")} ({Str(f, "internalId")})", r));
         api.MapGet("/namedParty/autocomplete", (HttpRequest r) => Pick(store.All("namedparty"), PartyName, r));

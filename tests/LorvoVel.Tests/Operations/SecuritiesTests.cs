@@ -11,7 +11,7 @@ public class SecuritiesTests : IClassFixture<BackendHost>
     public SecuritiesTests(BackendHost backend) => _backend = backend;
 
     [Fact]
-    public async Task Security_is_listed_and_the_add_form_requires_a_name()
+    public async Task Security_is_listed_and_added_through_the_form_with_its_GL_accounts()
     {
         await Screen.AddAsync(_backend, "security", new { name = "Soybeans 2025", departmentId = 1, typeId = 3, cropYear = 2025, unitPrice = 11.5 });
 
@@ -22,5 +22,15 @@ public class SecuritiesTests : IClassFixture<BackendHost>
         screen.Click("Add Security");
         screen.Click("Save and Close");
         screen.Wait(() => Assert.Contains("Security Name is required", screen.Page.Markup));
+
+        // A money market security takes an inventory GL account and an income GL account.
+        await Screen.AddAsync(_backend, "glAccount", new { number = 12010, name = "MM Holdings", typeId = 1, nonFarmLevelId = 1, inventory = true });
+        await Screen.AddAsync(_backend, "glAccount", new { number = 38120, name = "MM Interest", typeId = 3, nonFarmLevelId = 1 });
+        screen.Set("#Name", "Prairie MM Fund");
+        screen.Choose("#securityType", "Money Market Instrument");
+        screen.Pick("glAccount", "MM Holdings");
+        screen.Pick("incomeGLAccount", "MM Interest");
+        screen.Click("Save and Close");
+        screen.Wait(() => Assert.Contains(screen.Page.FindAll(".k-grid tbody tr"), r => r.TextContent.Contains("Prairie MM Fund") && r.TextContent.Contains("12010")));
     }
 }
