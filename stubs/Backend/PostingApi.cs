@@ -75,6 +75,9 @@ public static class PostingApi
         api.MapGet("/farm/autocomplete", (HttpRequest r) => Pick(store.All("farm").Where(f => Q(r, "accountId") is not { } a || Int(f, "accountId") == a),
             f => $"{Str(f, "shortName") ?? Str(f, "farmName")} ({Str(f, "internalId")})", r));
         api.MapGet("/namedParty/autocomplete", (HttpRequest r) => Pick(store.All("namedparty"), PartyName, r));
+        // The parties a customer portal user can be tied to: those owning an account or interested in one.
+        api.MapGet("/namedparty/customer-portal/autocomplete", (HttpRequest r) => Pick(store.All("namedparty").Where(p =>
+            store.All("owner").Any(o => Int(o, "ownerPartyId") == Int(p, "id")) || store.All("interestedparty").Any(i => Int(i, "namedPartyId") == Int(p, "id"))), PartyName, r));
         // Counties: with ?withTaxableAcreage=true only those some taxable acreage lies in.
         api.MapGet("/namedParty/countyVendors/autocomplete", (HttpRequest r) => Pick(store.All("namedparty").Where(p => r.Query["withTaxableAcreage"] != "True"
             || store.All("taxableacreage").Any(t => Int(t, "countyPartyId") == Int(p, "id"))), PartyName, r));

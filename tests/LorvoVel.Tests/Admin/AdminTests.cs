@@ -32,16 +32,22 @@ public class AdminTests : IClassFixture<BackendHost>
         cut.WaitForAssertion(() => cut.FindAll("button").Last(e => e.TextContent.Trim() == text).Click());
 
     [Fact]
-    public void User_is_added_through_the_form_and_listed()
+    public async Task User_is_added_through_the_form_and_listed()
     {
+        // A customer user is tied to a party that owns an account.
+        var party = await Screen.AddAsync(_backend, "namedparty", new { firstName = "Cora", lastName = "Customerly", statusId = 1 });
+        await Screen.AddAsync(_backend, "owner", new { accountId = await Screen.AddAsync(_backend, "account", new { accountName = "Cora Trust" }), ownerPartyId = party, ownership = 100 });
         using var ctx = new AppTestContext(_backend);
-        var page = Render<Users>(ctx);
+        var screen = Screen.Render<Users>(ctx);
+        var page = screen.Page;
         page.WaitForAssertion(() => Assert.Contains("admin@lorvovel.local", page.Markup));
         Click(page, "Add User");
         Click(page, "Save and Close");
         page.WaitForAssertion(() => Assert.Contains("FirstName is required.", page.Markup));
 
-        page.Find("#userGroup").Change("0");
+        var groups = page.Find("#userGroup");
+        groups.Change(groups.QuerySelectorAll("option").First(o => o.TextContent.Contains("Customer")).GetAttribute("value"));
+        screen.Pick("party-autocomplete", "Customerly, Cora");
         page.Find("#Dto_FirstName").Change("Nora");
         page.Find("#Dto_LastName").Change("Vance");
         page.Find("#Dto_Email").Change("nora@lorvovel.local");
