@@ -14,6 +14,8 @@ public static class AccountsApi
     // The records an account holds (owners, interested parties, farms with their operators, taxable acreages,
     // ticklers), shaped by OperationsApi, which sets this; the single account's answer carries them (Review step).
     public static Func<int, JsonObject> Holdings { get; set; } = _ => new JsonObject();
+    // A security with its display name and nested records, shaped by OperationsApi, which sets this.
+    public static Func<JsonObject, JsonObject> Security { get; set; } = security => security;
 
     public static void Map(RouteGroupBuilder api, EntityStore store, SignIn signIn)
     {
@@ -31,7 +33,7 @@ public static class AccountsApi
             account["internalId"] = $"{(int)account["id"]:000000}";
             account["department"] = Entity("department", account["departmentId"]);
             account["accountOfficer"] = Entity("user", account["accountOfficerId"]);
-            account["security"] = Entity("security", account["moneyMarketSecurityId"]);
+            account["security"] = Entity("security", account["moneyMarketSecurityId"]) is JsonObject security ? Security(security) : null;
             account["accountStatus"] = Lookup("accountStatuses", account["statusId"]);
             account["accountType"] = Lookup("accountTypes", account["accountTypeId"]);
             account["investmentPower"] = Lookup("investmentPowers", account["investmentPowerTypeId"]);
@@ -101,7 +103,7 @@ public static class AccountsApi
 
         api.MapGet("/farm/{accountId:int}/farms/count", (int accountId) => Api.Ok(store.All("farm").Count(f => (int?)f["accountId"] == accountId)));
         api.MapGet("/tickler/{accountId:int}/ticklers/count", (int accountId) => Api.Ok(store.All("tickler").Count(t => (int?)t["accountId"] == accountId)));
-        api.MapGet("/security/type/{typeId:int}", (int typeId) => Api.Ok(store.All("security").Where(s => (int?)s["typeId"] == typeId)));
+        api.MapGet("/security/type/{typeId:int}", (int typeId) => Api.Ok(store.All("security").Where(s => (int?)s["typeId"] == typeId).Select(Security)));
 
         // OFAC: a check stores one result per party (and owner or operator); an override is recorded on the result.
         string PartyName(JsonObject party) => party == null ? "" : (string)party["orgName"] is { Length: > 0 } org ? org : $"{party["lastName"]}, {party["firstName"]}";

@@ -114,6 +114,7 @@ public static class OperationsApi
             security["shortName"] ??= security["name"]?.DeepClone();
             return security;
         }
+        AccountsApi.Security = Security;
         api.MapGet("/security/{id:int}", (int id) => store.Get("security", id) is { } s ? Api.Ok(Security(s)) : Api.Error($"Security {id} not found", 404));
         api.MapPost("/security/search", (SearchRequest search) =>
         {

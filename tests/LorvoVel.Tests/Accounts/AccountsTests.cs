@@ -31,7 +31,7 @@ public class AccountsTests : IClassFixture<BackendHost>
             firstName = "Mo", lastName = "Manager" + tag, email = $"mo{tag}@lorvovel.local", isEnabled = true, departmentId = 1,
             userGroupId = (int)groups!["items"]!.AsArray().Single(g => (string)g!["name"] == "Manager")!["id"]!
         });
-        var security = await Screen.AddAsync(backend, "security", new { typeId = 1, displayName = "MM Fund " + tag, departmentId = 1 });
+        var security = await Screen.AddAsync(backend, "security", new { typeId = 1, name = "MM Fund " + tag, departmentId = 1 });
         return (manager, security);
     }
 
@@ -63,7 +63,11 @@ public class AccountsTests : IClassFixture<BackendHost>
         page.Find("#ShortName").Change("hollowcreek");
         var officers = page.Find("#accountOfficer");
         officers.Change(officers.QuerySelectorAll("option").First(o => o.TextContent == "Mo Manager" + tag).GetAttribute("value"));
-        page.Find("#moneyMarketSecurity").Change("0");
+        page.WaitForAssertion(() =>
+        {
+            var securities = page.Find("#moneyMarketSecurity");
+            securities.Change(securities.QuerySelectorAll("option").First(o => o.TextContent == "MM Fund " + tag).GetAttribute("value"));
+        });
         Click(page, "Next");
         var nav = ctx.Services.GetRequiredService<NavigationManager>();
         page.WaitForAssertion(() => Assert.Matches(@"/account/\d+/create/owners$", nav.Uri), TimeSpan.FromSeconds(15));
@@ -142,7 +146,8 @@ public class AccountsTests : IClassFixture<BackendHost>
     public async Task Wizard_steps_follow_one_another_to_the_review()
     {
         using var ctx = new AppTestContext(_backend);
-        var (managerId, securityId) = await AddManagerAndSecurityAsync(_backend, Guid.NewGuid().ToString("N")[..6]);
+        var tag = Guid.NewGuid().ToString("N")[..6];
+        var (managerId, securityId) = await AddManagerAndSecurityAsync(_backend, tag);
         var account = await ctx.Services.GetRequiredService<AccountService>()
             .CreateAsync(new AccountCreateDto
             {
@@ -166,5 +171,6 @@ public class AccountsTests : IClassFixture<BackendHost>
         page.WaitForAssertion(() => Assert.Contains("elmhollow", page.Markup));
         // The review lists what the account holds.
         page.WaitForAssertion(() => Assert.Contains("CREEK80", page.Markup));
+        Assert.Contains("MM Fund " + tag, page.Markup);
     }
 }
