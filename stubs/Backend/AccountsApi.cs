@@ -79,6 +79,7 @@ public static class AccountsApi
             op["farm"] = Entity("farm", op["farmId"]);
             op["party"] = Entity("namedparty", op["partyId"]);
             op["arrangementCode"] = Lookup("arrangementCodes", op["arrangementCodeId"]);
+            op["ofacAccountInfo"] = store.All("ofacaccountinfo").LastOrDefault(r => (int?)r["farmOperatorId"] == (int)op["id"]) is { } result ? Result(result) : null;
             return op;
         }).Where(o => (int?)EntityStore.Read(o, "farm.accountId") == accountId).ToList();
         api.MapGet("/farmOperator/{accountId:int}/farmOperators", (int accountId) => Api.Ok(Operators(accountId)));

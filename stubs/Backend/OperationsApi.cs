@@ -57,6 +57,9 @@ public static class OperationsApi
             foreach (var key in new[] { "ownerParty", "namedParty", "party" })
                 if (Entity("namedparty", role[key + "Id"]) is JsonObject party) role[key] = Party(party);
             if (Entity("farm", role["farmId"]) is JsonObject farm) role["farm"] = Farm(farm);
+            // An owner's or farm operator's latest OFAC check.
+            foreach (var (partyKey, key) in new[] { ("ownerPartyId", "ownerId"), ("partyId", "farmOperatorId") })
+                if (role[partyKey] != null) role["ofacAccountInfo"] = store.All("ofacaccountinfo").LastOrDefault(o => (int?)o[key] == (int)role["id"])?.DeepClone();
             return role;
         }
         foreach (var entity in new[] { "owner", "interestedparty", "farmOperator" })

@@ -140,6 +140,11 @@ public class AccountsTests : IClassFixture<BackendHost>
         Assert.True(info.IsOverridden);
         Assert.Equal("Different person, checked by phone", info.OverrideMessage);
         Assert.False(otherScreensContinueRan);
+
+        // The owners grid shows the override and offers its details.
+        using var again = new AppTestContext(_backend);
+        var owners = RenderWizard(again, $"/account/{account.Id}/edit/owners", account.Id, "edit");
+        owners.WaitForAssertion(() => Assert.Contains("Overriden: Different person, checked by phone", owners.Markup), TimeSpan.FromSeconds(15));
     }
 
     [Fact]
