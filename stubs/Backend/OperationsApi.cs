@@ -7,6 +7,7 @@ using LorvoVel.Shared.Dtos;
 using LorvoVel.Shared.Dtos.InvestDto;
 using LorvoVel.Shared.Dtos.LandDtos;
 using LorvoVel.Shared.Queries;
+using LorvoVel.Shared.Utilities;
 
 namespace LorvoVel.Backend;
 
@@ -33,6 +34,8 @@ public static class OperationsApi
             var vendorTypeIds = (party["vendorTypeIds"] as JsonArray ?? new JsonArray()).Select(v => (int)v + 1).ToList();
             party["internalId"] = $"P{id:00000}";
             party["displayName"] = (string)party["orgName"] is { Length: > 0 } org ? org : $"{party["lastName"]}, {party["firstName"]}".Trim(',', ' ');
+            // The texts the name and address column filters search, as 002's NamedParty and Address build them.
+            party["partyContactSearchValue"] = $"{new PartyName((string)party["firstName"], (string)party["lastName"], (string)party["orgName"]).OrganizationAndNameWithCommaInParentheses} {party["mobilePhone"]}";
             party["status"] = Lookup("partyStatuses", party["statusId"]);
             party["types"] = new JsonArray(partyTypes.Where(t => (int)t["id"] == 1 || vendorTypeIds.Contains((int)t["id"])).Select(t => t.DeepClone()).ToArray());
             party["ownersIds"] = new JsonArray(IdsOf("owner", "ownerPartyId", id).Select(i => (JsonNode)i).ToArray());
@@ -42,6 +45,9 @@ public static class OperationsApi
             {
                 address["state"] = Lookup("states", address["stateId"]);
                 address["country"] = Lookup("countries", address["countryId"]);
+                var line2 = (string)address["addressLine2"] is { } l2 ? l2 + " " : "";
+                address["gridCellSearchValue"] = $"{address["addressLine1"]} {line2}{address["city"]}, {address["country"]?["name"]} " +
+                    $"{(string)address["state"]?["code"] ?? (string)address["province"]} {(string)address["zipCode"] ?? (string)address["postalCode"]} {address["addressLine3"]}";
             }
             return party;
         }
