@@ -314,7 +314,7 @@ public static class BalancingApi
                 return new JsonObject
                 {
                     ["id"] = budget == null ? 0 : Id(budget, "id"), ["glAccountId"] = glId, ["glAccountNumber"] = Id(gl, "number"), ["glAccountName"] = (string)gl["name"],
-                    ["glAccountType"] = Id(gl, "glAccountTypeId") ?? Id(gl, "typeId"), ["statementLine"] = Id(gl, "statementLine") ?? Id(gl, "statementLineId"),
+                    ["glAccountType"] = Id(gl, "glAccountTypeId") ?? Id(gl, "typeId"), ["statementLine"] = Id(gl, "statementLine") ?? Id(gl, "statementLineId") ?? 0,
                     ["budgetAmount"] = budget == null ? 0 : Dec(budget, "budgetAmount"),
                     ["priorYear1"] = prior[0], ["priorYear2"] = prior[1], ["priorYear3"] = prior[2], ["threeYearsAvg"] = Math.Round(prior.Average(), 2)
                 };

@@ -43,7 +43,7 @@ public class BudgetingTests : IClassFixture<BackendHost>
         screen.Wait(() => Assert.Contains("5.2500", screen.Text(".k-window .k-grid")));
     }
 
-    // An edited line is updated and a line of a GL account without a budget (List All GLs) is added.
+    // An edited line is updated and a line of a GL account without a budget (List All GLs, here one with no statement line) is added.
     [Fact]
     public async Task Grid_updates_an_existing_budget_line_and_adds_a_missing_one()
     {
@@ -51,7 +51,7 @@ public class BudgetingTests : IClassFixture<BackendHost>
         await Screen.AddAsync(_backend, "account", new { shortName = $"Acct {tag}", internalId = $"A-{tag}", departmentId = 1, statusId = 1 });
         await Screen.AddAsync(_backend, "glAccount", new { number = 5200, name = $"Seed {tag}", typeId = 4, statementLineId = 2 });
         await Screen.ApiAsync(_backend, "budgeting/budget", new { departmentId = 1, budgetYear = DateTime.Today.Year + 1 });
-        await Screen.AddAsync(_backend, "glAccount", new { number = 5300, name = $"Fuel {tag}", typeId = 4, statementLineId = 3 });
+        await Screen.AddAsync(_backend, "glAccount", new { number = 5300, name = $"Fuel {tag}", typeId = 4 });
         using var ctx = new AppTestContext(_backend);
         var screen = Screen.Render<BudgetList>(ctx);
         screen.Wait(() => Assert.NotEmpty(screen.Page.FindAll(".summary-item")));   // the page's filters are set up
