@@ -30,7 +30,6 @@ public static class AccountsApi
         JsonObject Account(JsonObject stored)
         {
             var account = stored.DeepClone().AsObject();
-            account["internalId"] = $"{(int)account["id"]:000000}";
             account["department"] = Entity("department", account["departmentId"]);
             account["accountOfficer"] = Entity("user", account["accountOfficerId"]);
             account["security"] = Entity("security", account["moneyMarketSecurityId"]) is JsonObject security ? Security(security) : null;
@@ -54,7 +53,7 @@ public static class AccountsApi
         api.MapPost("/account", (JsonObject item) =>
         {
             item["accountCreateState"] = -1;
-            return Api.Ok(Account(store.Add("account", item)));
+            return Api.Ok(Account(Api.Numbered("account", store.Add("account", item))));
         });
         api.MapGet("/account/{id:int}", Found);
         api.MapPost("/account/search", (SearchRequest search) =>

@@ -18,6 +18,17 @@ public static class Api
     public static IResult Error(string message, int status = 400) =>
         Results.Json(new ApiResponse<object> { Code = 2, Data = status == 400 ? message : null, Messages = { new ApiMessage(message, "error") } }, statusCode: status);
 
+    /// <summary>
+    /// Gives a created account, farm or owner the internal id the server numbers it with, where none was given.
+    /// </summary>
+    public static JsonObject Numbered(string entity, JsonObject item)
+    {
+        var id = (int)item["id"];
+        var internalId = entity.ToLowerInvariant() switch { "account" => $"{id:000000}", "farm" => $"F{id:00000}", "owner" => $"O{id:00000}", _ => null };
+        if (internalId != null && (string)item["internalId"] is not { Length: > 0 }) item["internalId"] = internalId;
+        return item;
+    }
+
     public static void Map(WebApplication app, EntityStore store, SignIn signIn, JsonObject lookups)
     {
         var api = app.MapGroup("/api/v1");
@@ -53,7 +64,7 @@ public static class Api
             return Ok(new ListResultDto<JsonObject> { Items = items, TotalItemCount = total });
         });
         api.MapGet("/{entity}/{id:int}", (string entity, int id) => store.Get(entity, id) is { } item ? Ok(item) : Error($"{entity} {id} not found", 404));
-        api.MapPost("/{entity}", (string entity, JsonObject item) => Ok(store.Add(entity, item)));
+        api.MapPost("/{entity}", (string entity, JsonObject item) => Ok(Numbered(entity, store.Add(entity, item))));
         api.MapPut("/{entity}", (string entity, int id, JsonObject item) => store.Update(entity, id, item) ? Ok(true) : Error($"{entity} {id} not found", 404));
         api.MapDelete("/{entity}", (string entity, int id) => store.Delete(entity, id) ? Ok(true) : Error($"{entity} {id} not found", 404));
     }

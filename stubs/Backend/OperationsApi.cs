@@ -84,7 +84,6 @@ public static class OperationsApi
         JsonObject Farm(JsonObject stored)
         {
             var farm = stored.DeepClone().AsObject();
-            farm["internalId"] = $"F{(int)farm["id"]:00000}";
             farm["account"] = Account(farm["accountId"]);
             farm["farmManager"] = Entity("user", farm["farmManagerId"]);
             foreach (var (key, list) in new[] { ("state", "states"), ("status", "accountStatuses"), ("farmClass", "farmClasses"), ("openReason", "openReasons"), ("closeReason", "closeReasons") })
