@@ -201,7 +201,8 @@ public static class BalancingApi
         });
 
         // The fee schedule: an account's own GL balances (one per GL account) or one farm's, each
-        // opened at zero when first asked for. A rate set on the account's balance applies to its farms' too.
+        // opened with no fee rate when first asked for. A rate set on the account's balance applies to its farms' too.
+        // The current balance is what posted rows (the farm's, or all the account's) debited to the GL account less what they credited.
         JsonObject GlBalance(int accountId, int? farmId, JsonObject glAccount)
         {
             var glAccountId = (int)glAccount["id"]!;
@@ -209,9 +210,11 @@ public static class BalancingApi
                 ?? store.Add("glbalance", new JsonObject
                 {
                     ["departmentId"] = Id(store.Get("account", accountId), "departmentId") ?? 0, ["accountId"] = accountId, ["farmId"] = farmId,
-                    ["glAccountId"] = glAccountId, ["feeRate"] = 0, ["currentBalance"] = 0
+                    ["glAccountId"] = glAccountId, ["feeRate"] = 0
                 });
             var answer = row.DeepClone().AsObject();
+            answer["currentBalance"] = store.All("transaction").Where(t => Id(t, "accountId") == accountId && (farmId == null || Id(t, "farmId") == farmId)
+                && Id(t, "glAccountId") == glAccountId && Id(t, "transactionStatusId") == 1).Sum(t => Id(t, "transactionTypeId") == 1 ? Dec(t, "amount") : -Dec(t, "amount"));
             answer["glAccount"] = glAccount.DeepClone();
             answer["farm"] = farmId is int id ? store.Get("farm", id)?.DeepClone() : null;
             return answer;

@@ -137,7 +137,8 @@ public class BalancingTests : IDisposable
     {
         var accountId = (int)(await Api(HttpMethod.Post, "account", new { shortName = "Smith Farms", departmentId = 1 }))!["id"]!;
         await Api(HttpMethod.Post, "farm", new { accountId, shortName = "Home 80" });
-        await Api(HttpMethod.Post, "glAccount", new { number = 4100, name = "Crop Sales" });
+        var glAccountId = (int)(await Api(HttpMethod.Post, "glAccount", new { number = 4100, name = "Crop Sales" }))!["id"]!;
+        await Api(HttpMethod.Post, "transaction", new { accountId, glAccountId, amount = 250m, transactionTypeId = 1, transactionStatusId = 1 });
         using var ctx = new AppTestContext(_backend);
         var viewModel = ctx.Services.GetRequiredService<FeeScheduleListViewModel>();
         await viewModel.LoadAsync(accountId);
@@ -149,6 +150,7 @@ public class BalancingTests : IDisposable
 
         var balance = (await Api(HttpMethod.Post, "fee-schedule/review", new { accountId }))!.AsArray().Single();
         Assert.Equal(1.5m, (decimal)balance!["feeRate"]!);
+        Assert.Equal(250m, (decimal)balance["currentBalance"]!);
     }
 
     [Fact]
