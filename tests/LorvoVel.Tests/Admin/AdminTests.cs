@@ -137,7 +137,7 @@ public class AdminTests : IClassFixture<BackendHost>
         api.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", await _backend.SignInAsync(AppTestContext.Admin));
         var party = await (await api.PostAsJsonAsync("/api/v1/namedparty", new { firstName = "Ivo", lastName = "Brandt", m1099 = true, taxId = "123456789", taxFlagId = 2 }))
             .Content.ReadFromJsonAsync<JsonObject>();
-        await api.PostAsJsonAsync("/api/v1/transaction", new { vendorId = (int)party!["data"]!["id"]!, departmentId = 1, amount = -1250.5m, effectiveDate = DateTime.Today });
+        await api.PostAsJsonAsync("/api/v1/transaction/post/debit-credit", new { vendorId = (int)party!["data"]!["id"]!, departmentId = 1, amount = 1250.5m, effectiveDate = DateTime.Today });
 
         using var ctx = new AppTestContext(_backend);
         var file = ctx.JSInterop.SetupModule("./_content/Telerik/telerik-stand-in.js");
