@@ -269,12 +269,14 @@ public static class OperationsApi
             var stored = store.All("invest").FirstOrDefault(i => (int?)i["farmId"] == invest.FarmId);
             return stored == null ? Api.Ok(store.Add("invest", record)) : Api.Ok(store.Update("invest", (int)stored["id"], record));
         });
-        // A farm without a record starts from its total value.
+        // A farm without a record starts from its total value (unchanged at the end), per acre too.
         api.MapGet("/invests/{farmId:int}", (int farmId) =>
         {
             if (store.Get("farm", farmId) is not { } farm) return Api.Error($"Farm {farmId} not found", 404);
+            var (value, acres) = ((decimal?)farm["totalValue"] ?? 0, (decimal?)farm["totalAcres"] ?? 0);
             var invest = store.All("invest").FirstOrDefault(i => (int?)i["farmId"] == farmId)?.DeepClone().AsObject()
-                ?? new JsonObject { ["farmId"] = farmId, ["beginValueYear1"] = farm["totalValue"]?.DeepClone() ?? 0 };
+                ?? new JsonObject { ["farmId"] = farmId, ["beginValueYear1"] = value, ["endValue"] = value,
+                    ["currentBeginValuePerAcre"] = acres == 0 ? 0 : value / acres, ["currentEndValuePerAcre"] = acres == 0 ? 0 : value / acres };
             invest["totalAcres"] = farm["totalAcres"]?.DeepClone() ?? 0;
             invest["totalValue"] = farm["totalValue"]?.DeepClone() ?? 0;
             return Api.Ok(invest);

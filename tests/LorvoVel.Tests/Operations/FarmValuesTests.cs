@@ -53,7 +53,11 @@ public class FarmValuesTests : IClassFixture<BackendHost>
         screen.Pick("account", "ELDER TRUST " + tag);
         screen.Pick("farm", "EF" + tag);
         // The farm's value is the beginning value; 5 % more is the end value, per acre too.
-        screen.Wait(() => Assert.Equal(200000m, decimal.Parse(screen.Page.Find("label[for=BeginValueYear1] + input").GetAttribute("value")!)));
+        screen.Wait(() =>
+        {
+            Assert.Equal(200000m, decimal.Parse(screen.Page.Find("label[for=BeginValueYear1] + input").GetAttribute("value")!));
+            Assert.Equal(2000m, decimal.Parse(screen.Page.Find("label[for=CurrentBeginValuePerAcre] + input").GetAttribute("value")!));
+        });
         screen.Set("label[for=PercentChangeInValue] + span input", "5");
         screen.Wait(() =>
         {
