@@ -26,13 +26,14 @@ public class PartiesTests : IClassFixture<BackendHost>
         screen.Set("#LastName", "Quill" + tag);
         screen.Set("#short-name", "quill" + tag);
         screen.Set("#address-city", "Nevada" + tag);
+        screen.Choose("#country", "United States");
         // The short name's uniqueness is checked through the API; its message goes once the answer is in.
         screen.Wait(() => Assert.DoesNotContain("Short Name is required", screen.Page.Markup));
         screen.Click("Save and Close");
         screen.Wait(() => Assert.Contains(screen.Page.FindAll(".k-grid tbody tr"), r => r.TextContent.Contains($"Quill{tag}, Rosa")));
 
         // The name and address column filters find it.
-        foreach (var (column, text) in new[] { ("Party Name", "Quill" + tag), ("Address", "Nevada" + tag) })
+        foreach (var (column, text) in new[] { ("Party Name", "Quill" + tag), ("Address", $"Nevada{tag}, United States") })
         {
             screen.Wait(() => screen.Page.FindAll(".k-grid th").First(th => th.TextContent.Contains(column)).QuerySelector(".k-grid-filter")!.Click());
             screen.Set(".k-filter-menu input", text);

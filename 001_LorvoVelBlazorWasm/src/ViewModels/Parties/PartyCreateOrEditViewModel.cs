@@ -170,6 +170,7 @@ namespace LorvoVel.BlazorWasm.ViewModels.Parties
             party.M1099 = M1099;
             party.Address ??= new();
             party.Address.Country = Address.CountryId.HasValue ? Countries.First(c => c.Id == Address.CountryId) : null;
+            party.Address.CountryId = Address.CountryId;
             party.Address.AddressLine1 = Address.AddressLine1;
             party.Address.AddressLine2 = Address.AddressLine2;
             party.Address.AddressLine3 = Address.AddressLine3;
