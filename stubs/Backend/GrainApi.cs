@@ -96,11 +96,13 @@ public static class GrainApi
         });
         api.MapGet("/inventory/list", (int accountId, int securityId, int farmId) => Api.Ok(Of("inventory", farmId, securityId).Select(i =>
         {
-            var committed = Of("commitment", farmId, securityId).Where(c => Int(c, "locationId") == Int(i, "locationId")).Sum(c => Dec(c, "bushels"));
+            var commitments = Of("commitment", farmId, securityId).Where(c => Int(c, "locationId") == Int(i, "locationId")).ToList();
+            var committed = commitments.Sum(c => Dec(c, "bushels"));
             return new JsonObject
             {
                 ["id"] = Int(i, "id"), ["locationId"] = Int(i, "locationId"), ["location"] = PartyName(Int(i, "locationId")), ["beginningInventory"] = Dec(i, "bushels"),
-                ["currentInventory"] = Dec(i, "bushels"), ["committed"] = committed, ["unpriced"] = Dec(i, "bushels") - committed, ["settled"] = 0
+                ["currentInventory"] = Dec(i, "bushels"), ["committed"] = committed, ["unpriced"] = Dec(i, "bushels") - committed,
+                ["settled"] = commitments.Where(c => c["settledSequence"] != null).Sum(c => Dec(c, "bushels"))
             };
         }).ToList()));
 
@@ -114,7 +116,8 @@ public static class GrainApi
         }
         api.MapPost("/commitment", (JsonArray rows) => Api.Ok(rows.OfType<JsonObject>()
             .Select(row => { var c = row.DeepClone().AsObject(); c["createdDate"] = DateTime.Now; return CommitmentOut(store.Add("commitment", c)); }).ToList()));
-        api.MapGet("/commitment", (HttpRequest r) => Api.Ok(store.All("commitment").Where(c =>
+        // The open commitments: a grain sale settlement marks those it settles with its sequence.
+        api.MapGet("/commitment", (HttpRequest r) => Api.Ok(store.All("commitment").Where(c => c["settledSequence"] == null &&
             (Q(r, "farmId") == 0 || Int(c, "farmId") == Q(r, "farmId")) && (Q(r, "securityId") == 0 || Int(c, "securityId") == Q(r, "securityId"))
             && (Q(r, "accountId") == 0 || Int(store.Get("farm", Int(c, "farmId")), "accountId") == Q(r, "accountId"))).Select(CommitmentOut).ToList()));
         api.MapGet("/commitment/farms", (int accountId, int securityId) => Api.Ok(store.All("farm")

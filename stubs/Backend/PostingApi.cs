@@ -290,8 +290,17 @@ public static class PostingApi
                 .Append(Line(GL(40000) ?? GL(10000), Dec(f, "checkAmount") + deductions.Sum(d => Dec(f, d)), 2, farm))
                 .Where(l => l.Item6 != 0);
         }
-        api.MapPost("/settlement/create", (HttpRequest r, JsonObject f) => Posted(Post(r, 6, "grainSaleSettlementTransactionDto", f, Settlement(f))));
-        api.MapPut("/settlement/update", (HttpRequest r, JsonObject f) => Posted(Post(r, 6, "grainSaleSettlementTransactionDto", f, Settlement(f))));
+        // The settled commitments are marked with the settlement's sequence; those an edit dropped are free again.
+        List<JsonObject> Settle(List<JsonObject> rows, JsonObject f)
+        {
+            foreach (var c in store.All("commitment").Where(c => Int(c, "settledSequence") == Int(f, "sequence")))
+                store.Update("commitment", Int(c, "id")!.Value, new JsonObject { ["settledSequence"] = null });
+            foreach (var settlement in f["settlements"] as JsonArray ?? new JsonArray())
+                store.Update("commitment", Int(settlement, "commitmentId") ?? 0, new JsonObject { ["settledSequence"] = Int(f, "sequence") });
+            return rows;
+        }
+        api.MapPost("/settlement/create", (HttpRequest r, JsonObject f) => Posted(Settle(Post(r, 6, "grainSaleSettlementTransactionDto", f, Settlement(f)), f)));
+        api.MapPut("/settlement/update", (HttpRequest r, JsonObject f) => Posted(Settle(Post(r, 6, "grainSaleSettlementTransactionDto", f, Settlement(f)), f)));
 
         // Pending sequences are posted on demand; reversing adds the opposite rows; suppressing hides them from statements.
         IResult Change(int sequence, Func<List<JsonObject>, string> change)
