@@ -7,6 +7,7 @@ using LorvoVel.Shared.Dtos;
 using LorvoVel.Shared.Dtos.InvestDto;
 using LorvoVel.Shared.Dtos.LandDtos;
 using LorvoVel.Shared.Queries;
+using LorvoVel.Shared.Utilities;
 
 namespace LorvoVel.Backend;
 
@@ -33,6 +34,8 @@ public static class OperationsApi
             var vendorTypeIds = (party["vendorTypeIds"] as JsonArray ?? new JsonArray()).Select(v => (int)v + 1).ToList();
             party["internalId"] = $"P{id:00000}";
             party["displayName"] = (string)party["orgName"] is { Length: > 0 } org ? org : $"{party["lastName"]}, {party["firstName"]}".Trim(',', ' ');
+            // The texts the name and address column filters search, as 002's NamedParty and Address build them.
+            party["partyContactSearchValue"] = $"{new PartyName((string)party["firstName"], (string)party["lastName"], (string)party["orgName"]).OrganizationAndNameWithCommaInParentheses} {party["mobilePhone"]}";
             party["status"] = Lookup("partyStatuses", party["statusId"]);
             party["types"] = new JsonArray(partyTypes.Where(t => (int)t["id"] == 1 || vendorTypeIds.Contains((int)t["id"])).Select(t => t.DeepClone()).ToArray());
             party["ownersIds"] = new JsonArray(IdsOf("owner", "ownerPartyId", id).Select(i => (JsonNode)i).ToArray());
@@ -42,6 +45,9 @@ public static class OperationsApi
             {
                 address["state"] = Lookup("states", address["stateId"]);
                 address["country"] = Lookup("countries", address["countryId"]);
+                var line2 = (string)address["addressLine2"] is { } l2 ? l2 + " " : "";
+                address["gridCellSearchValue"] = $"{address["addressLine1"]} {line2}{address["city"]}, {address["country"]?["name"]} " +
+                    $"{(string)address["state"]?["code"] ?? (string)address["province"]} {(string)address["zipCode"] ?? (string)address["postalCode"]} {address["addressLine3"]}";
             }
             return party;
         }
@@ -57,6 +63,9 @@ public static class OperationsApi
             foreach (var key in new[] { "ownerParty", "namedParty", "party" })
                 if (Entity("namedparty", role[key + "Id"]) is JsonObject party) role[key] = Party(party);
             if (Entity("farm", role["farmId"]) is JsonObject farm) role["farm"] = Farm(farm);
+            // An owner's or farm operator's latest OFAC check.
+            foreach (var (partyKey, key) in new[] { ("ownerPartyId", "ownerId"), ("partyId", "farmOperatorId") })
+                if (role[partyKey] != null) role["ofacAccountInfo"] = store.All("ofacaccountinfo").LastOrDefault(o => (int?)o[key] == (int)role["id"])?.DeepClone();
             return role;
         }
         foreach (var entity in new[] { "owner", "interestedparty", "farmOperator" })
@@ -75,7 +84,6 @@ public static class OperationsApi
         JsonObject Farm(JsonObject stored)
         {
             var farm = stored.DeepClone().AsObject();
-            farm["internalId"] = $"F{(int)farm["id"]:00000}";
             farm["account"] = Account(farm["accountId"]);
             farm["farmManager"] = Entity("user", farm["farmManagerId"]);
             foreach (var (key, list) in new[] { ("state", "states"), ("status", "accountStatuses"), ("farmClass", "farmClasses"), ("openReason", "openReasons"), ("closeReason", "closeReasons") })
@@ -114,6 +122,7 @@ public static class OperationsApi
             security["shortName"] ??= security["name"]?.DeepClone();
             return security;
         }
+        AccountsApi.Security = Security;
         api.MapGet("/security/{id:int}", (int id) => store.Get("security", id) is { } s ? Api.Ok(Security(s)) : Api.Error($"Security {id} not found", 404));
         api.MapPost("/security/search", (SearchRequest search) =>
         {
@@ -260,12 +269,14 @@ public static class OperationsApi
             var stored = store.All("invest").FirstOrDefault(i => (int?)i["farmId"] == invest.FarmId);
             return stored == null ? Api.Ok(store.Add("invest", record)) : Api.Ok(store.Update("invest", (int)stored["id"], record));
         });
-        // A farm without a record starts from its total value.
+        // A farm without a record starts from its total value (unchanged at the end), per acre too.
         api.MapGet("/invests/{farmId:int}", (int farmId) =>
         {
             if (store.Get("farm", farmId) is not { } farm) return Api.Error($"Farm {farmId} not found", 404);
+            var (value, acres) = ((decimal?)farm["totalValue"] ?? 0, (decimal?)farm["totalAcres"] ?? 0);
             var invest = store.All("invest").FirstOrDefault(i => (int?)i["farmId"] == farmId)?.DeepClone().AsObject()
-                ?? new JsonObject { ["farmId"] = farmId, ["beginValueYear1"] = farm["totalValue"]?.DeepClone() ?? 0 };
+                ?? new JsonObject { ["farmId"] = farmId, ["beginValueYear1"] = value, ["endValue"] = value,
+                    ["currentBeginValuePerAcre"] = acres == 0 ? 0 : value / acres, ["currentEndValuePerAcre"] = acres == 0 ? 0 : value / acres };
             invest["totalAcres"] = farm["totalAcres"]?.DeepClone() ?? 0;
             invest["totalValue"] = farm["totalValue"]?.DeepClone() ?? 0;
             return Api.Ok(invest);

@@ -62,15 +62,22 @@ public static class PostingApi
         }
         int? Q(HttpRequest r, string name) => int.TryParse(r.Query[name], out var v) ? v : null;
         string PartyName(JsonNode p) => p == null ? null : Str(p, "displayName") ?? Str(p, "orgName") ?? $"{Str(p, "lastName")}, {Str(p, "firstName")}";
-        api.MapGet("/glAccount/autocomplete", (HttpRequest r) => Pick(store.All("glAccount"), g => $"{Str(g, "number")} {Str(g, "name")}", r, (g, item) =>
+        IResult GLPick(IEnumerable<JsonObject> rows, HttpRequest r) => Pick(rows, g => $"{Str(g, "number")} {Str(g, "name")}", r, (g, item) =>
         {
             item.GlAccountNumber = Int(g, "number");
             item.GlAccountTypeId = Int(g, "typeId");
             item.GlAccountNonFarmLevel = Int(g, "nonFarmLevelId");
-        }));
+        });
+        api.MapGet("/glAccount/autocomplete", (HttpRequest r) => GLPick(store.All("glAccount"), r));
+        // A security's GL accounts: with ?inventory=True the inventory accounts, with ?income=True the income ones.
+        api.MapGet("/glAccount/security/autocomplete", (HttpRequest r) => GLPick(store.All("glAccount").Where(g => (r.Query["inventory"] != "True" || Flag(g, "inventory"))
+            && (r.Query["income"] != "True" || Int(g, "typeId") == 3)), r));
         api.MapGet("/farm/autocomplete", (HttpRequest r) => Pick(store.All("farm").Where(f => Q(r, "accountId") is not { } a || Int(f, "accountId") == a),
             f => $"{Str(f, "shortName") ?? Str(f, "farmName")} ({Str(f, "internalId")})", r));
         api.MapGet("/namedParty/autocomplete", (HttpRequest r) => Pick(store.All("namedparty"), PartyName, r));
+        // The parties a customer portal user can be tied to: those owning an account or interested in one.
+        api.MapGet("/namedparty/customer-portal/autocomplete", (HttpRequest r) => Pick(store.All("namedparty").Where(p =>
+            store.All("owner").Any(o => Int(o, "ownerPartyId") == Int(p, "id")) || store.All("interestedparty").Any(i => Int(i, "namedPartyId") == Int(p, "id"))), PartyName, r));
         // Counties: with ?withTaxableAcreage=true only those some taxable acreage lies in.
         api.MapGet("/namedParty/countyVendors/autocomplete", (HttpRequest r) => Pick(store.All("namedparty").Where(p => r.Query["withTaxableAcreage"] != "True"
             || store.All("taxableacreage").Any(t => Int(t, "countyPartyId") == Int(p, "id"))), PartyName, r));
@@ -283,8 +290,17 @@ public static class PostingApi
                 .Append(Line(GL(40000) ?? GL(10000), Dec(f, "checkAmount") + deductions.Sum(d => Dec(f, d)), 2, farm))
                 .Where(l => l.Item6 != 0);
         }
-        api.MapPost("/settlement/create", (HttpRequest r, JsonObject f) => Posted(Post(r, 6, "grainSaleSettlementTransactionDto", f, Settlement(f))));
-        api.MapPut("/settlement/update", (HttpRequest r, JsonObject f) => Posted(Post(r, 6, "grainSaleSettlementTransactionDto", f, Settlement(f))));
+        // The settled commitments are marked with the settlement's sequence; those an edit dropped are free again.
+        List<JsonObject> Settle(List<JsonObject> rows, JsonObject f)
+        {
+            foreach (var c in store.All("commitment").Where(c => Int(c, "settledSequence") == Int(f, "sequence")))
+                store.Update("commitment", Int(c, "id")!.Value, new JsonObject { ["settledSequence"] = null });
+            foreach (var settlement in f["settlements"] as JsonArray ?? new JsonArray())
+                store.Update("commitment", Int(settlement, "commitmentId") ?? 0, new JsonObject { ["settledSequence"] = Int(f, "sequence") });
+            return rows;
+        }
+        api.MapPost("/settlement/create", (HttpRequest r, JsonObject f) => Posted(Settle(Post(r, 6, "grainSaleSettlementTransactionDto", f, Settlement(f)), f)));
+        api.MapPut("/settlement/update", (HttpRequest r, JsonObject f) => Posted(Settle(Post(r, 6, "grainSaleSettlementTransactionDto", f, Settlement(f)), f)));
 
         // Pending sequences are posted on demand; reversing adds the opposite rows; suppressing hides them from statements.
         IResult Change(int sequence, Func<List<JsonObject>, string> change)

@@ -32,16 +32,22 @@ public class AdminTests : IClassFixture<BackendHost>
         cut.WaitForAssertion(() => cut.FindAll("button").Last(e => e.TextContent.Trim() == text).Click());
 
     [Fact]
-    public void User_is_added_through_the_form_and_listed()
+    public async Task User_is_added_through_the_form_and_listed()
     {
+        // A customer user is tied to a party that owns an account.
+        var party = await Screen.AddAsync(_backend, "namedparty", new { firstName = "Cora", lastName = "Customerly", statusId = 1 });
+        await Screen.AddAsync(_backend, "owner", new { accountId = await Screen.AddAsync(_backend, "account", new { accountName = "Cora Trust" }), ownerPartyId = party, ownership = 100 });
         using var ctx = new AppTestContext(_backend);
-        var page = Render<Users>(ctx);
+        var screen = Screen.Render<Users>(ctx);
+        var page = screen.Page;
         page.WaitForAssertion(() => Assert.Contains("admin@lorvovel.local", page.Markup));
         Click(page, "Add User");
         Click(page, "Save and Close");
         page.WaitForAssertion(() => Assert.Contains("FirstName is required.", page.Markup));
 
-        page.WaitForAssertion(() => page.Find("#userGroup").Change("0"));
+        page.WaitForAssertion(() => page.Find("#userGroup").Change(
+            page.FindAll("#userGroup option").First(o => o.TextContent.Contains("Customer")).GetAttribute("value")));
+        screen.Pick("party-autocomplete", "Customerly, Cora");
         page.WaitForAssertion(() => page.Find("#Dto_FirstName").Change("Nora"));
         page.WaitForAssertion(() => page.Find("#Dto_LastName").Change("Vance"));
         page.WaitForAssertion(() => page.Find("#Dto_Email").Change("nora@lorvovel.local"));
@@ -135,7 +141,7 @@ public class AdminTests : IClassFixture<BackendHost>
         api.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", await _backend.SignInAsync(AppTestContext.Admin));
         var party = await (await api.PostAsJsonAsync("/api/v1/namedparty", new { firstName = "Ivo", lastName = "Brandt", m1099 = true, taxId = "123456789", taxFlagId = 2 }))
             .Content.ReadFromJsonAsync<JsonObject>();
-        await api.PostAsJsonAsync("/api/v1/transaction", new { vendorId = (int)party!["data"]!["id"]!, departmentId = 1, amount = -1250.5m, effectiveDate = DateTime.Today });
+        await api.PostAsJsonAsync("/api/v1/transaction/post/debit-credit", new { vendorId = (int)party!["data"]!["id"]!, departmentId = 1, amount = 1250.5m, effectiveDate = DateTime.Today });
 
         using var ctx = new AppTestContext(_backend);
         var file = ctx.JSInterop.SetupModule("./_content/Telerik/telerik-stand-in.js");
