@@ -22,19 +22,20 @@ public class GLAccountsTests : IClassFixture<BackendHost>
         screen.Click("Add GL Account");
         screen.Wait(() => Assert.Contains("Expense", screen.Text("#glAccountType")));
 
-        screen.Set("#glNumber", "71234");
-        screen.Set("#Name", "Seed Expense");
-        screen.Set("#glAccountType", "3");
-        screen.Set("#nonFarmLevel", "0");
+        void Fill(string number, string name)
+        {
+            screen.Set("#glNumber", number);
+            screen.Set("#Name", name);
+            screen.Set("#glAccountType", "3");
+            screen.Set("#nonFarmLevel", "0");
+        }
+        Fill("71234", "Seed Expense");
         screen.Click("Save and Add Another");
         // The form is cleared for the next account, its Name box too.
         screen.Wait(() => Assert.Contains("Seed Expense", screen.Text(".k-grid")));
         screen.Wait(() => Assert.Equal("", screen.Page.Find("#Name").GetAttribute("value")));
 
-        screen.Set("#glNumber", "71235");
-        screen.Set("#Name", "Fuel Expense");
-        screen.Set("#glAccountType", "3");
-        screen.Set("#nonFarmLevel", "0");
+        Fill("71235", "Fuel Expense");
         screen.Click("Save and Close");
         screen.Wait(() => Assert.Contains("Fuel Expense", screen.Text(".k-grid")));
         Assert.Contains("Expense", screen.Text(".k-grid"));

@@ -76,7 +76,8 @@ namespace LorvoVel.BlazorWasm.Features.Components.Grids
 
         public virtual void Rebind()
         {
-            Grid.Rebind();
+            // A wrapper's grid is captured when the wrapper first renders, which reads the data anyway.
+            Grid?.Rebind();
         }
 
         public virtual void ClearAllFilters()
