@@ -48,10 +48,10 @@ public class AdminTests : IClassFixture<BackendHost>
         page.WaitForAssertion(() => page.Find("#userGroup").Change(
             page.FindAll("#userGroup option").First(o => o.TextContent.Contains("Customer")).GetAttribute("value")));
         screen.Pick("party-autocomplete", "Customerly, Cora");
-        page.WaitForAssertion(() => page.Find("#Dto_FirstName").Change("Nora"));
-        page.WaitForAssertion(() => page.Find("#Dto_LastName").Change("Vance"));
-        page.WaitForAssertion(() => page.Find("#Dto_Email").Change("nora@lorvovel.local"));
-        page.WaitForAssertion(() => page.Find("#department").Change("0"));
+        screen.Set("#Dto_FirstName", "Nora");
+        screen.Set("#Dto_LastName", "Vance");
+        screen.Set("#Dto_Email", "nora@lorvovel.local");
+        screen.Set("#department", "0");
         Click(page, "Save and Close");
         page.WaitForAssertion(() => Assert.Contains(page.FindAll("tr.k-master-row"), r => r.TextContent.Contains("nora@lorvovel.local")));
         Assert.Empty(page.FindAll(".k-window"));
