@@ -139,11 +139,12 @@ public static class AdminApi
 
         // 1099 export: per 1099 party and account, the amounts of the transactions paid to it in the
         // period (post date, else effective date) and department, within the amount range. A posting's
-        // credit rows (type 2) repeat its debit's vendor and amount, so each payment counts once.
+        // credit rows (type 2) repeat its debit's vendor and amount, so each payment counts once. A reversed
+        // payment's rows and its reversal's rows (both flagged reversed, 2) do not count.
         api.MapGet("/namedparty/export-1099", (DateTime startDate, DateTime endDate, int? departmentId, decimal? minAmount, decimal? maxAmount) =>
         {
             var rows = store.All("transaction")
-                .Where(t => t["vendorId"] != null && (int?)t["transactionTypeId"] != 2 && (departmentId == null || (int?)t["departmentId"] == departmentId))
+                .Where(t => t["vendorId"] != null && (int?)t["transactionTypeId"] != 2 && (int?)t["reversalFlagId"] != 2 && (departmentId == null || (int?)t["departmentId"] == departmentId))
                 .Where(t => DateTime.TryParse((string)(t["postDate"] ?? t["effectiveDate"]), out var date) && date.Date >= startDate.Date && date.Date <= endDate.Date)
                 .GroupBy(t => ((int)t["vendorId"], (int?)t["accountId"]))
                 .Select(g => (Party: store.Get("namedparty", g.Key.Item1), Account: Clone("account", g.Key.Item2), Amount: Math.Abs(g.Sum(t => (decimal)t["amount"]))))

@@ -201,16 +201,18 @@ public static class BalancingApi
         });
 
         // The fee schedule: an account's own GL balances (one per GL account) or one farm's, each
-        // opened with no fee rate when first asked for. A rate set on the account's balance applies to its farms' too.
+        // opened when first asked for with the rate of the account's balance for that GL account, where there is one, else none.
+        // A rate set on the account's balance applies to its farms' too.
         // The current balance is what posted rows (the farm's, or all the account's) debited to the GL account less what they credited.
         JsonObject GlBalance(int accountId, int? farmId, JsonObject glAccount)
         {
             var glAccountId = (int)glAccount["id"]!;
-            var row = store.All("glbalance").FirstOrDefault(b => Id(b, "accountId") == accountId && Id(b, "farmId") == farmId && Id(b, "glAccountId") == glAccountId)
+            JsonObject Find(int? farm) => store.All("glbalance").FirstOrDefault(b => Id(b, "accountId") == accountId && Id(b, "farmId") == farm && Id(b, "glAccountId") == glAccountId);
+            var row = Find(farmId)
                 ?? store.Add("glbalance", new JsonObject
                 {
                     ["departmentId"] = Id(store.Get("account", accountId), "departmentId") ?? 0, ["accountId"] = accountId, ["farmId"] = farmId,
-                    ["glAccountId"] = glAccountId, ["feeRate"] = 0
+                    ["glAccountId"] = glAccountId, ["feeRate"] = farmId != null && Find(null) is { } accountRow ? Dec(accountRow, "feeRate") : 0
                 });
             var answer = row.DeepClone().AsObject();
             answer["currentBalance"] = store.All("transaction").Where(t => Id(t, "accountId") == accountId && (farmId == null || Id(t, "farmId") == farmId)

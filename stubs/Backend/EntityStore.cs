@@ -10,6 +10,7 @@ namespace LorvoVel.Backend;
 public class EntityStore
 {
     private readonly Dictionary<string, SortedDictionary<int, JsonObject>> _entities = new(StringComparer.OrdinalIgnoreCase);
+    private readonly Dictionary<string, int> _lastIds = new(StringComparer.OrdinalIgnoreCase);
     private readonly object _lock = new();
 
     public EntityStore(string seedFile)
@@ -31,14 +32,16 @@ public class EntityStore
     }
 
     /// <summary>
-    /// Stores the object under its own id, or under a new one where it has none (0 or missing).
+    /// Stores the object under its own id, or under a new one where it has none (0 or missing);
+    /// a new id is never one that the entity has given before, even where that row was deleted.
     /// </summary>
     public JsonObject Add(string entity, JsonObject item)
     {
         lock (_lock)
         {
             if (!_entities.TryGetValue(entity, out var rows)) _entities[entity] = rows = new SortedDictionary<int, JsonObject>();
-            var id = Read(item, "id") is JsonValue v && v.TryGetValue<int>(out var given) && given > 0 ? given : rows.Keys.DefaultIfEmpty(0).Max() + 1;
+            var id = Read(item, "id") is JsonValue v && v.TryGetValue<int>(out var given) && given > 0 ? given : _lastIds.GetValueOrDefault(entity) + 1;
+            _lastIds[entity] = Math.Max(_lastIds.GetValueOrDefault(entity), id);
             item["id"] = id;
             rows[id] = item;
             return item;

@@ -148,6 +148,11 @@ public class AccountsTests : IClassFixture<BackendHost>
         using var again = new AppTestContext(_backend);
         var owners = RenderWizard(again, $"/account/{account.Id}/edit/owners", account.Id, "edit");
         owners.WaitForAssertion(() => Assert.Contains("Overriden: Different person, checked by phone", owners.Markup), TimeSpan.FromSeconds(15));
+
+        // Once the owner is deleted, the next owner added gets neither its id nor its OFAC result.
+        Assert.True(await ctx.Services.GetRequiredService<OwnerService>().DeleteAsync((int)owner["id"]));
+        var next = await Post(client, "owner", new JsonObject { ["accountId"] = account.Id, ["ownerPartyId"] = (int)party["id"], ["ownership"] = 100, ["typeId"] = 1, ["managementCapacityId"] = 1 });
+        Assert.Empty(await ctx.Services.GetRequiredService<OFACService>().LoadOwnersInfoAsync(account.Id, [(int)next["id"]]));
     }
 
     [Fact]

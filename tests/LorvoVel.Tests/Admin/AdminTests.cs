@@ -142,8 +142,12 @@ public class AdminTests : IClassFixture<BackendHost>
         var party = await (await api.PostAsJsonAsync("/api/v1/namedparty", new { firstName = "Ivo", lastName = "Brandt", m1099 = true, taxId = "123456789", taxFlagId = 2 }))
             .Content.ReadFromJsonAsync<JsonObject>();
         await api.PostAsJsonAsync("/api/v1/transaction/post/debit-credit", new { vendorId = (int)party!["data"]!["id"]!, departmentId = 1, amount = 1250.5m, effectiveDate = DateTime.Today });
+        var reversed = await (await api.PostAsJsonAsync("/api/v1/transaction/post/debit-credit", new { vendorId = (int)party["data"]!["id"]!, departmentId = 1, amount = 461.78m, effectiveDate = DateTime.Today }))
+            .Content.ReadFromJsonAsync<JsonObject>();
 
         using var ctx = new AppTestContext(_backend);
+        // A reversed payment counts neither itself nor its reversal.
+        Assert.True(await ctx.Services.GetRequiredService<TransactionsService>().ReverseTransaction((int)reversed!["data"]!["items"]![0]!["sequence"]!));
         var file = ctx.JSInterop.SetupModule("./_content/Telerik/telerik-stand-in.js");
         var page = Render<Grid>(ctx);
         page.WaitForAssertion(() => Assert.Contains(page.FindAll("tr.k-master-row"), r => r.TextContent.Contains("Brandt, Ivo")));

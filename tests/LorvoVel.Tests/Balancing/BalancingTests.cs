@@ -136,7 +136,7 @@ public class BalancingTests : IDisposable
     public async Task Fee_schedule_lists_the_accounts_GL_balances_and_saves_a_typed_fee_rate()
     {
         var accountId = (int)(await Api(HttpMethod.Post, "account", new { shortName = "Smith Farms", departmentId = 1 }))!["id"]!;
-        await Api(HttpMethod.Post, "farm", new { accountId, shortName = "Home 80" });
+        var farmId = (int)(await Api(HttpMethod.Post, "farm", new { accountId, shortName = "Home 80" }))!["id"]!;
         var glAccountId = (int)(await Api(HttpMethod.Post, "glAccount", new { number = 4100, name = "Crop Sales" }))!["id"]!;
         await Api(HttpMethod.Post, "transaction", new { accountId, glAccountId, amount = 250m, transactionTypeId = 1, transactionStatusId = 1 });
         using var ctx = new AppTestContext(_backend);
@@ -151,6 +151,9 @@ public class BalancingTests : IDisposable
         var balance = (await Api(HttpMethod.Post, "fee-schedule/review", new { accountId }))!.AsArray().Single();
         Assert.Equal(1.5m, (decimal)balance!["feeRate"]!);
         Assert.Equal(250m, (decimal)balance["currentBalance"]!);
+        // The account's rate, set for all farms, is the farm's too when its balance is first asked for.
+        var farmBalance = (await Api(HttpMethod.Post, "fee-schedule/review", new { accountId, farmId }))!.AsArray().Single();
+        Assert.Equal(1.5m, (decimal)farmBalance!["feeRate"]!);
     }
 
     [Fact]
