@@ -22,6 +22,7 @@ public class AccountListViewModel
     private readonly ErrorHandler _errorHandler;
     private readonly OrgService _orgService;
     private int _selectedDepartment;
+    private Task _officersUpdate = Task.CompletedTask;
     private UserOutDto? _currentUser;
 
     public IEnumerable<BankDto> Departments { get; private set; } = new List<BankDto>();
@@ -48,7 +49,7 @@ public class AccountListViewModel
         {
             _selectedDepartment = value;
             SelectedOfficer = 0;
-            UpdateOfficersList();
+            _officersUpdate = UpdateOfficersList();
         }
     }
     public int SelectedOfficer { get; set; }
@@ -95,6 +96,7 @@ public class AccountListViewModel
     {
         if (_currentUser == null)
             await InitializeGlobalFilters();
+        await _officersUpdate;
 
         var searchRequest = args.Request.ToSearchRequest();
         AppendGlobalFilters(searchRequest);
@@ -118,7 +120,7 @@ public class AccountListViewModel
     {
         _currentUser = await _usersService.GetCurrentUser();
         SelectedDepartment = _currentUser.Department.Id;
-        await UpdateOfficersList();
+        await _officersUpdate;
 
         if (_currentUser.UserGroup.Name == "Manager")
             SelectedOfficer = _currentUser.Id;
