@@ -239,7 +239,7 @@ namespace LorvoVel.BlazorWasm.Features.Budgeting
 
         private void BuildAccountItem(RenderTreeBuilder item)
         {
-            item.AddMarkupContent(0, "<label class=\"k-label k-form-label\" for=\"department\">Account *</label>");
+            item.AddMarkupContent(0, "<label class=\"k-label k-form-label\" for=\"account\">Account *</label>");
             item.OpenComponent<Autocomplete>(1);
             item.AddAttribute(2, "RouteEntity", "account");
             item.AddAttribute(3, "Id", "account");
@@ -313,7 +313,7 @@ namespace LorvoVel.BlazorWasm.Features.Budgeting
                     editor.OpenComponent<TelerikNumericTextBox<decimal>>(0);
                     editor.AddAttribute(1, "Min", 0m);
                     editor.AddAttribute(2, "Decimals", 3);
-                    editor.AddAttribute(3, "Format", "C3");
+                    editor.AddAttribute(3, "Format", "#,##0.000");
                     editor.AddAttribute(4, "Value", income.OwnerShare);
                     editor.AddAttribute(5, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => income.OwnerShare = value));
                     editor.AddAttribute(6, "ValueExpression", (Expression<Func<decimal>>)(() => income.OwnerShare));
