@@ -169,8 +169,8 @@ public class BudgetList : ComponentBase
         __builder.AddAttribute(143, "class", "budget-list-footer");
         __builder.AddAttribute(144, "b-c51po5azeq");
         __builder.OpenComponent<Telerik.Blazor.Components.TelerikButton>(145);
-        __builder.AddAttribute(146, "OnClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => {
-            _modifyBudgetCropIncomeWindow.OpenAsync(ViewModel.SelectedDepartment, 
+        __builder.AddAttribute(146, "OnClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, async () => {
+            await _modifyBudgetCropIncomeWindow.OpenAsync(ViewModel.SelectedDepartment, 
                                                  ViewModel.SelectedOfficer,
                                                  ViewModel.AccountId, 
                                                  ViewModel.SelectedFarm,
