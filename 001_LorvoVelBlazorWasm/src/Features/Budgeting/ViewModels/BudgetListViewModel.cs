@@ -63,7 +63,7 @@ public class BudgetListViewModel
                 _departmentId = value;
                 AccountId = 0;
                 SelectedOfficer = null;
-                UpdateOfficersList();
+                UpdateOfficersListAndRender();
             }
         }
     }
@@ -133,7 +133,7 @@ public class BudgetListViewModel
     public bool HasActiveFilters { get; set; }
     public Action GlobalFilterChangedAction => GlobalFilterChanged;
 
-    public bool CancelEnabled => _changedBudgetAmounts.Any();
+    public bool CancelEnabled => _changedBudgetAmounts.Any() || _addedBudgets.Any();
     public bool SaveEnabled => _changedBudgetAmounts.Any() || _addedBudgets.Any();
 
     public int MinYear => 1900;
@@ -142,7 +142,7 @@ public class BudgetListViewModel
     public void ClearAllFilters()
     {
         SelectedDepartment = null;
-        SelectedOfficer = 0;
+        SelectedOfficer = null;
 
         AccountId = 0;
 
@@ -331,7 +331,7 @@ public class BudgetListViewModel
         }
     }
 
-    private void GlobalFilterChanged()
+    private async void GlobalFilterChanged()
     {
         _gridItems.Clear();
         _changedBudgetAmounts.Clear();
@@ -340,10 +340,11 @@ public class BudgetListViewModel
         if (Grid != null)
         {
             Grid.CurrentPage = 1;
-            Grid.RebindAsync();
+            await Grid.RebindAsync();
         }
 
-        RefreshSummary();
+        await RefreshSummary();
+        StateHasChanged?.Invoke();
     }
 
     private void OfficerUpdated()
@@ -355,6 +356,12 @@ public class BudgetListViewModel
     {
         SelectedFarm = null;
         StateHasChanged();
+    }
+
+    private async void UpdateOfficersListAndRender()
+    {
+        await UpdateOfficersList();
+        StateHasChanged?.Invoke();
     }
 
     private async Task UpdateOfficersList()
