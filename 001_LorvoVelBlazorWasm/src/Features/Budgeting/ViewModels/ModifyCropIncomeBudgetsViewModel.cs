@@ -299,12 +299,14 @@ public class ModifyCropIncomeBudgetsViewModel : INotifyPropertyChanged
                 _ = RefreshGrid();
                 break;
             case (nameof(AccountId)):
+                _changedItems.Clear();
                 _ = AccountUpdated();
                 break;
             case (nameof(SelectedFarm)):
                 _ = RefreshGrid();
                 break;
             case (nameof(BudgetYear)):
+                _changedItems.Clear();
                 _ = RefreshGrid();
                 break;
         }
