@@ -121,18 +121,25 @@ public class CheckViewModel
     public async Task ValidateChecksAsync()
     {
         _loaderAccessor.Loader.Show("");
-        await _ofacService.ValidateChecksAsync(DepartmentId);
+        try
+        {
+            await _ofacService.ValidateChecksAsync(DepartmentId);
 
-        var results = await _ofacService.LoadChecksInfoAsync(DepartmentId);
+            var results = await _ofacService.LoadChecksInfoAsync(DepartmentId);
 
-        _loaderAccessor.Loader.Hide();
+            _loaderAccessor.Loader.Hide();
 
-        OFACResultsViewModel.OnOFACResultsUpdated = OnOFACResultsUpdated;
-        OFACResultsViewModel.OnOFACDeleteAsync = OnOFACDeleteAsync;
-        OFACResultsViewModel.OnOverrideNamedPartyAsync = OnOverrideNamedPartyAsync;
-        OFACResultsViewModel.OnNext = OnNext;
-        OFACResultsViewModel.SetItems(results, OFACResultsViewModel.ResultsType.NamedParty);
-        OFACResultsViewModel.OnVisibleChanged(true);
+            OFACResultsViewModel.OnOFACResultsUpdated = OnOFACResultsUpdated;
+            OFACResultsViewModel.OnOFACDeleteAsync = OnOFACDeleteAsync;
+            OFACResultsViewModel.OnOverrideNamedPartyAsync = OnOverrideNamedPartyAsync;
+            OFACResultsViewModel.OnNext = OnNext;
+            OFACResultsViewModel.SetItems(results, OFACResultsViewModel.ResultsType.NamedParty);
+            OFACResultsViewModel.OnVisibleChanged(true);
+        }
+        finally
+        {
+            _loaderAccessor.Loader.Hide();
+        }
     }
 
     public OFACResultsViewModel OFACResultsViewModel
