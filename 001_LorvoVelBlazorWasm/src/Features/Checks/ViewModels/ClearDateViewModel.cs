@@ -21,15 +21,22 @@ public class ClearDateViewModel
 
     public async void Apply()
     {
-        if (EditContext.Validate())
+        try
         {
-            var response = await _checkService.ClearAsync(CheckNumber, DateCleared);
-
-            if (response is not null)
+            if (EditContext.Validate())
             {
-                await CompleteActionAsync();
-                Close();
+                var response = await _checkService.ClearAsync(CheckNumber, DateCleared);
+
+                if (response is not null)
+                {
+                    await CompleteActionAsync();
+                    Close();
+                }
             }
+        }
+        catch (Exception ex)
+        {
+            Console.Error.WriteLine(ex);
         }
     }
 
