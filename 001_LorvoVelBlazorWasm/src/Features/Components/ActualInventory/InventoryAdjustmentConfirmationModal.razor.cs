@@ -108,10 +108,10 @@ public class InventoryAdjustmentConfirmationModal : ComponentBase
         builder.AddAttribute(5, "ChildContent", (RenderFragment)(content => content.AddContent(0, "Cancel")));
         builder.CloseComponent();
         builder.OpenComponent<TelerikButton>(6);
-        builder.AddAttribute(7, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+        builder.AddAttribute(7, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, async () =>
         {
             Visible = false;
-            OnConfirm.Invoke();
+            await OnConfirm.Invoke();
         }));
         builder.AddAttribute(8, "ThemeColor", "primary");
         builder.AddAttribute(9, "class", "k-rounded-full primary-button");
