@@ -285,12 +285,14 @@ public class AddActualInventoryViewModel : INotifyPropertyChanged
                 SelectedAccount = 0;
                 SelectedFarm = 0;
                 InventoryList.Clear();
+                OnInventoryListChanged();
                 break;
             case nameof(SecurityId):
                 OnAccountsFilterChanged();
                 SelectedAccount = 0;
                 SelectedFarm = 0;
                 InventoryList.Clear();
+                OnInventoryListChanged();
                 break;
             case nameof(SelectedOfficer):
                 OnAccountsFilterChanged();
