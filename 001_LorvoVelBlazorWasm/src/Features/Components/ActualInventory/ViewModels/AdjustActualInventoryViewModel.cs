@@ -43,6 +43,7 @@ public class AdjustActualInventoryViewModel : INotifyPropertyChanged
     private int _selectedAccount = 0;
     private int _selectedOfficer = 0;
     private int _selectedFarm = 0;
+    private int _inventoryLoadVersion = 0;
     private UserOutDto _currentUser = new();
 
     public bool IsVisible { get; set; } = false;
@@ -219,11 +220,17 @@ public class AdjustActualInventoryViewModel : INotifyPropertyChanged
     {
         // Only the success message depends on the result; a false result leaves the rows and
         // selections unchanged.
+        await SubmitAdjustments();
+    }
+
+    private async Task<bool> SubmitAdjustments()
+    {
         var result = await _inventoryService.AdjustBatchAsync(InventoryAdjustments);
         if (result)
         {
             _errorHandler.ShowSuccessMessage("Values Updated");
         }
+        return result;
     }
 
     public void SetDefaults()
@@ -264,10 +271,13 @@ public class AdjustActualInventoryViewModel : INotifyPropertyChanged
         InventoryAdjustments.Clear();
 
         // Nothing is submitted until the dialog invokes the callback. On confirm, the batch is
-        // sent, the parent is notified, the modal is hidden and all selections reset.
+        // sent and, if it succeeds, the parent is notified, the modal is hidden and all selections reset.
         AdjustmentPreviewDialog!.Show(GenerateInventoryToConfirm(), async () =>
         {
-            await AdjustInventory();
+            if (!await SubmitAdjustments())
+            {
+                return;
+            }
             await InventoryUpdated.InvokeAsync(true);
             IsVisible = false;
             SetDefaults();
@@ -277,11 +287,15 @@ public class AdjustActualInventoryViewModel : INotifyPropertyChanged
 
     public async Task OnAdjustAndAddAnotherInventory()
     {
+        InventoryAdjustments.Clear();
         // Confirming keeps the current selections and scrolls back to the account field. It then
         // reloads the rows so the grid shows the updated quantities with blank adjustments.
         AdjustmentPreviewDialog!.Show(GenerateInventoryToConfirm(), async () =>
         {
-            await AdjustInventory();
+            if (!await SubmitAdjustments())
+            {
+                return;
+            }
             await InventoryUpdated.InvokeAsync(true);
             await _JSHelper.ScrollToElement(_scrollToElement);
             await GetInventories();
@@ -360,12 +374,17 @@ public class AdjustActualInventoryViewModel : INotifyPropertyChanged
 
     private async Task GetInventories()
     {
+        var loadVersion = ++_inventoryLoadVersion;
         InventoryList.Clear();
         // Loads only when account, security and farm are all positive; otherwise the list stays
         // empty.
         if (SelectedAccount > 0 && SecurityId > 0 && SelectedFarm > 0)
         {
             var response = await _inventoryService.GetInventoriesList(SelectedAccount, SecurityId, SelectedFarm);
+            if (loadVersion != _inventoryLoadVersion)
+            {
+                return;
+            }
 
             if (response is not null)
             {
