@@ -48,6 +48,8 @@ namespace LorvoVel.BlazorWasm.Features.Components
 
         private int _selectedId;
 
+        private bool _populatePending;
+
         [Parameter]
         public int SelectedId
         {
@@ -60,7 +62,7 @@ namespace LorvoVel.BlazorWasm.Features.Components
                 }
 
                 _selectedId = value;
-                Task.Run(PopulateValue);
+                _populatePending = true;
             }
         }
 
@@ -234,6 +236,15 @@ namespace LorvoVel.BlazorWasm.Features.Components
 
             if (AutopopulateValue)
             {
+                await PopulateValue();
+            }
+        }
+
+        protected override async Task OnParametersSetAsync()
+        {
+            if (_populatePending)
+            {
+                _populatePending = false;
                 await PopulateValue();
             }
         }
