@@ -52,7 +52,7 @@ namespace LorvoVel.BlazorWasm.Features.Components.Filters
             var gte = Context.FilterDescriptor.FilterDescriptors[0] as FilterDescriptor;
             gte.Value = MinValue?.Date;
             gte.Operator = FilterOperator.IsGreaterThanOrEqualTo;
-            DateTime? maxValue = MaxValue?.Date.AddHours(23).AddMinutes(59);
+            DateTime? maxValue = MaxValue?.Date.AddDays(1).AddTicks(-1);
             var lte = new FilterDescriptor(gte.Member, FilterOperator.IsLessThanOrEqualTo, maxValue);
             lte.MemberType = typeof(DateTime);
             if (Context.FilterDescriptor.FilterDescriptors.Count > 1)
