@@ -28,9 +28,9 @@ public class InterestRatesValidator : AbstractValidator<InterestRatesViewModel>
             .Must((model, val) => DateOnly.FromDateTime(val!.Value) <= model.CurrentProcessingDate)
             .WithMessage("Date To should not exceed current Date. ")
             .When(x => x.DateTo.HasValue == true, ApplyConditionTo.CurrentValidator)
-            .LessThan(x => x.DateFrom!.Value.AddDays(35))
+            .LessThanOrEqualTo(x => x.DateFrom!.Value.AddDays(35))
             .WithMessage($"Date To should be at most {35} days after Date From. ")
-            .When(x => x.DateFrom.HasValue == true && x.DateTo.HasValue == true);
+            .When(x => x.DateFrom.HasValue == true && x.DateTo.HasValue == true, ApplyConditionTo.CurrentValidator);
 
         RuleFor(x => x.ChosenUnit)
             .NotEmpty().WithMessage(ValidationMessages.RequiredFieldMessage("Units"));
