@@ -254,8 +254,8 @@ public class InterestRatesViewModel : INotifyPropertyChanged
             new(nameof(InterestRateOutDto.SecurityId), "eq", ChosenSecurityId)
         };
 
-        // Asks for the first page of at most 35 rows, newest day first.
-        var searchDto = new SearchRequest(0, 35, sorts, filters);
+        // Asks for one page large enough to hold every day in the range, newest day first.
+        var searchDto = new SearchRequest(0, Math.Max(35, max.DayNumber - min.DayNumber + 1), sorts, filters);
 
         var searchResult = await _interestRateService.SearchAsync(searchDto);
 
