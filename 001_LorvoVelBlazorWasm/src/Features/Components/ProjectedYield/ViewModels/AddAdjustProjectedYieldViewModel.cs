@@ -48,6 +48,7 @@ public class AddAdjustProjectedYieldViewModel : INotifyPropertyChanged
     private int _securityId;
     private int _selectedOfficer;
     private int _selectedAccount;
+    private int _searchVersion;
     private UserOutDto _currentUser;
     /// <summary>
     /// Element id that the page scrolls to after a successful save with addAnother set.
@@ -314,7 +315,7 @@ public class AddAdjustProjectedYieldViewModel : INotifyPropertyChanged
         PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
     }
 
-    private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+    private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
     {
         switch (args.PropertyName)
         {
@@ -331,7 +332,7 @@ public class AddAdjustProjectedYieldViewModel : INotifyPropertyChanged
             case nameof(SelectedAccount):
             case nameof(SecurityId):
                 // Any change of account or security reloads the rows for the new pair.
-                OnYieldProjectionFiltersChanged();
+                await OnYieldProjectionFiltersChanged();
                 break;
         }
     }
@@ -372,11 +373,17 @@ public class AddAdjustProjectedYieldViewModel : INotifyPropertyChanged
     {
         // Clearing comes first, so with either filter at 0 the grid ends up empty. For example,
         // SecurityId 5 and SelectedAccount 0 make no service call and rebind an empty grid.
+        var version = ++_searchVersion;
         ClearProjections();
 
         if (SecurityId != 0 && SelectedAccount != 0)
         {
             var farmsWithProjection = await _yieldProjectionService.GetFarmsWithYields(SelectedAccount, SecurityId);
+            if (version != _searchVersion)
+            {
+                return;
+            }
+
             YieldProjections = _mapper.Map<List<YieldProjectionViewModel>>(farmsWithProjection);
             
             // Rows with a nonzero Id already have a saved projection and form the baseline for the
