@@ -697,7 +697,7 @@ public class AddSalesCommitmentsModal : ComponentBase
                     item.AddAttribute(6, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => ViewModel.PayMonth = value));
                     item.AddAttribute(7, "ValueExpression", (Expression<Func<DateTime>>)(() => ViewModel.PayMonth));
                     item.CloseComponent();
-                    AddValidationMessage(item, 8, () => ViewModel.DeliveryMonth);
+                    AddValidationMessage(item, 8, () => ViewModel.PayMonth);
                 }));
                 group.CloseComponent();
             }));
@@ -819,20 +819,20 @@ public class AddSalesCommitmentsModal : ComponentBase
                 // can tell the three outputs apart when a row switches branches.
                 if (item.LocationId > 0)
                 {
-                    // The list chosen depends on the currently selected farm's IsProjected flag
-                    // and applies to every row. Projected looks the id up as a NamedPartyId in
-                    // Locations, and actual looks it up as a LocationId in Inventories. First
-                    // throws when the id is missing from the chosen list.
-                    if (ViewModel.SelectedFarm.IsProjected)
+                    // The list chosen depends on the IsProjected flag of the row's own farm.
+                    // Projected looks the id up as a NamedPartyId in
+                    // Locations, and actual looks it up as a LocationId in Inventories, which holds the
+                    // selected farm's rows only. An id missing from the chosen list shows no name.
+                    if (ViewModel.FarmsForCommitment.FirstOrDefault(farm => farm.FarmId == item.FarmId)?.IsProjected == true)
                     {
                         cell.OpenElement(0, "span");
-                        cell.AddContent(1, ViewModel.Locations.First(location => location.NamedPartyId == item.LocationId).Name);
+                        cell.AddContent(1, ViewModel.Locations.FirstOrDefault(location => location.NamedPartyId == item.LocationId)?.Name);
                         cell.CloseElement();
                         return;
                     }
 
                     cell.OpenElement(2, "span");
-                    cell.AddContent(3, ViewModel.Inventories.First(inventory => inventory.LocationId == item.LocationId).Location);
+                    cell.AddContent(3, ViewModel.Inventories.FirstOrDefault(inventory => inventory.LocationId == item.LocationId)?.Location);
                     cell.CloseElement();
                     return;
                 }
