@@ -425,20 +425,20 @@ public class AdjustSalesCommitmentsViewModel : ViewModelBase
 
     #region Property Change Handlers
 
-    private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+    private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
     {
         switch (args.PropertyName)
         {
             case nameof(DepartmentId):
             {
                 SelectedAccountId = 0;
-                SecurityId = 0;
+                SecurityId = null;
                 break;
             }
 
             case nameof(SelectedCommitment):
                 OnSelectedCommitmentChanged(SelectedCommitment);
-                LoadInventories();
+                await LoadInventories();
                 break;
         }
     }
