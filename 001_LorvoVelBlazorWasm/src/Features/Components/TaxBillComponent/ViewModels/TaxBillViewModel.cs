@@ -305,9 +305,9 @@ public class TaxBillViewModel : INotifyPropertyChanged
                 // list.
                 if (FarmId is not null)
                 {
-                    // The returned task is not awaited, so the handler returns before the list is
+                    // The reload is not awaited, so the handler returns before the list is
                     // refilled.
-                    UpdateTaxableAcreagesList();
+                    ReloadTaxableAcreages();
                 }
                 else
                 {
@@ -338,12 +338,18 @@ public class TaxBillViewModel : INotifyPropertyChanged
     private async Task UpdateTaxableAcreagesList()
     {
         // Filters the acreages on FarmId equal to the current _farmId, then replaces the list
-        // wholesale; a null result leaves it empty.
+        // wholesale unless the farm changed meanwhile; a null result leaves it empty.
+        var farmId = _farmId;
         var res = await _taxableAcreageService.SearchAsync(new SearchRequest(0, 0, null,
-            new List<QueryFilter> { new("FarmId", "eq", _farmId) }));
+            new List<QueryFilter> { new("FarmId", "eq", farmId) }));
+        if (farmId != _farmId) return;
         TaxableAcreages.Clear();
         if (res is not null)
             TaxableAcreages.AddRange(res.Items);
+    }
+    private async void ReloadTaxableAcreages()
+    {
+        await UpdateTaxableAcreagesList();
     }
     private string VendorName(TaxableAcreageOutDto? taxableAcreage)
     {
