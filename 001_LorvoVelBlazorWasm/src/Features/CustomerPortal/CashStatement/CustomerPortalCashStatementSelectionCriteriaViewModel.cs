@@ -150,7 +150,7 @@ public class CustomerPortalCashStatementSelectionCriteriaViewModel : ReportSelec
         PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
     }
 
-    private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+    private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
     {
         switch (args.PropertyName)
         {
@@ -158,7 +158,7 @@ public class CustomerPortalCashStatementSelectionCriteriaViewModel : ReportSelec
                 // Notifying the EditContext lets validation run for the account field even when
                 // the value is set in code.
                 EditContext?.NotifyFieldChanged(new FieldIdentifier(this, nameof(AccountId)));
-                OnAccountUpdate();
+                await OnAccountUpdate();
                 break;
             case nameof(StartDate):
                 OnStartDateUpdate();
