@@ -142,7 +142,7 @@ public class CustomerPortalTaxWorksheetSelectionCriteriaViewModel : ReportSelect
 	protected override async Task<(bool, string, byte[]?)> GenerateReport(string format)
 	{
 		DateTime? endDatetime = null;
-		if (!AccountOutDto.TaxYearEndMonth.HasValue)
+		if (AccountOutDto?.TaxYearEndMonth is null)
 		{
 			throw new ValidationException("Account Tax Year End Month is not set");
 		}
@@ -169,7 +169,10 @@ public class CustomerPortalTaxWorksheetSelectionCriteriaViewModel : ReportSelect
 			return;
 		}
 
-		var owners = await _ownerService.GetUserRelatedOwners(AccountId);
+		var accountId = AccountId;
+		OwnerId = 0;
+		var owners = await _ownerService.GetUserRelatedOwners(accountId);
+		if (accountId != AccountId) return;
 		if (owners != null)
 		{
 			var accountOwners = owners.Select(i => new AccountOwner(i.Id,
@@ -178,11 +181,13 @@ public class CustomerPortalTaxWorksheetSelectionCriteriaViewModel : ReportSelect
 			Owners.Clear();
 			Owners.AddRange(accountOwners);
 
-			// Only a lone owner is preselected; with several, OwnerId keeps its previous value.
+			// Only a lone owner is preselected; with several, OwnerId stays unselected.
 			if (Owners.Count == 1) OwnerId = Owners.First().Id;
 		}
 
-		AccountOutDto = await _accountService.GetAsync(AccountId)!;
+		var accountOutDto = await _accountService.GetAsync(accountId)!;
+		if (accountId != AccountId) return;
+		AccountOutDto = accountOutDto;
 		if (AccountOutDto != null)
 		{
 			// Defaults to the opening year when it is after 2021, otherwise 2021; an account
