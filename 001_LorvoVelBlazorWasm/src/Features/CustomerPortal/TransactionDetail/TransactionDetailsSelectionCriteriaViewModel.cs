@@ -179,7 +179,14 @@ namespace LorvoVel.BlazorWasm.Features.CustomerPortal.TransactionDetail
                 return;
             }
 
-            AccountOutDto = await _accountService.GetAsync(AccountId);
+            var requestedAccountId = AccountId;
+            var accountOutDto = await _accountService.GetAsync(requestedAccountId);
+            // A newer selection may have been made while this fetch was running.
+            if (requestedAccountId != AccountId)
+            {
+                return;
+            }
+            AccountOutDto = accountOutDto;
 
             // The start date is derived from the account's tax year end month, its open date and
             // the current clock time.
