@@ -125,14 +125,14 @@ namespace LorvoVel.BlazorWasm.Features.DepartmentBalancing
             => DropDownDisableHelper.OnDropDownChange(ViewModel, valueId, nameof(ViewModel.ChosenDepartmentId), nameof(ViewModel.Departments));
 
         /// <summary>
-        /// With permission, emits the sheet from top to bottom: header, cash management, income,
-        /// expenses, misc adjustments, balances, fee details, per-security details, then the
-        /// actions. Without permission, it emits the access-denied text only after loading has
+        /// With permission, once loading has finished and the balancing is there, emits the sheet
+        /// from top to bottom: header, cash management, income, expenses, misc adjustments,
+        /// balances, fee details, per-security details, then the actions. Without permission, it emits the access-denied text only after loading has
         /// finished.
         /// </summary>
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            if (IsUserHavePermissions)
+            if (IsUserHavePermissions && !IsLoading && ViewModel.Balancing != null)
             {
                 builder.OpenElement(0, "div");
                 builder.AddAttribute(1, "class", "px-xl-3");
@@ -268,7 +268,7 @@ namespace LorvoVel.BlazorWasm.Features.DepartmentBalancing
 
             // Skipping this while IsLoading is true keeps the denial message from flashing during
             // the permission check.
-            if (!IsLoading)
+            if (!IsLoading && !IsUserHavePermissions)
                 builder.AddMarkupContent(50, "<div class=\"content ml-3 mt-3\"><span>Access denied. You don't have a permission.</span></div>");
         }
 
@@ -420,7 +420,7 @@ namespace LorvoVel.BlazorWasm.Features.DepartmentBalancing
             builder.AddAttribute(33, "class", "col text-right");
             // Here T is inferred as decimal; the cost is shown with the C2 currency format and may
             // be negative.
-            RenderNumericTextBox(builder, 34, -MaxAmount, MaxAmount, 3, "0.00", "C2",
+            RenderNumericTextBox(builder, 34, -MaxAmount, MaxAmount, 2, "0.00", "C2",
                 ViewModel.Balancing.AssetBalance.TodayMiscCost,
                 value => ViewModel.Balancing.AssetBalance.TodayMiscCost = value,
                 () => ViewModel.Balancing.AssetBalance.TodayMiscCost);
