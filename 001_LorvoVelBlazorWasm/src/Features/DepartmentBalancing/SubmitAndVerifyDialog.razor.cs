@@ -1,6 +1,6 @@
 /*
  * Confirmation window: Show stores the callback and opens the window, and Submit hides it, clears
- * the checkbox and calls the callback without awaiting its Task.
+ * the checkbox, awaits the callback's Task and then re-renders.
  */
 using Microsoft.AspNetCore.Components;
 
@@ -20,13 +20,15 @@ namespace LorvoVel.BlazorWasm.Features.DepartmentBalancing
             StateHasChanged();
         }
 
-        public void Submit()
+        public async Task Submit()
         {
             IsVisible = false;
 
             IsSelected = false;
 
-            OnConfirm();
+            await OnConfirm();
+
+            StateHasChanged();
         }
     }
 }
