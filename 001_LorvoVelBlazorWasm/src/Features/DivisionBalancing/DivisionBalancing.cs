@@ -169,7 +169,11 @@ namespace LorvoVel.BlazorWasm.Features.DivisionBalancing
         private async Task Confirm()
         {
             LoaderAccessor.Loader.Show("");
-            await Save();
+            if (!await Save())
+            {
+                LoaderAccessor.Loader.Hide();
+                return;
+            }
             await DivisionBalancingService.ConfirmAsync();
             await LoadAsync();
             LoaderAccessor.Loader.Hide();
