@@ -318,7 +318,7 @@ namespace LorvoVel.BlazorWasm.Features.Farms
 
         private async Task OnFarmAddedAsync()
         {
-             _grid.RebindAsync();
+             await _grid.RebindAsync();
         }
 
         private async Task TriggerCsvExport()
