@@ -72,12 +72,13 @@ public class FarmListViewModel
         if (_currentUser == null)
             await InitializeGlobalFilters();
 
+        if (!args.Request.Sorts.Any())
+            args.Request.Sorts.Add(new() { Member = $"{nameof(FarmOutDto.Account)}.{nameof(FarmOutDto.Account.ShortName)}" });
+
         var request = args.Request.ToSearchRequest();
         AppendGlobalFilters(request);
         HasActiveFilters = request.Filters != null && request.Filters.Any();
 
-        if (!args.Request.Sorts.Any())
-            args.Request.Sorts.Add(new() { Member = $"{nameof(FarmOutDto.Account)}.{nameof(FarmOutDto.Account.ShortName)}" });
         var response = await _farmService.SearchAsync(request);
 
         if (response != default)
@@ -98,10 +99,13 @@ public class FarmListViewModel
     private async Task UpdateOfficersList()
     {
         IEnumerable<UserOutDto> officers;
-        if (SelectedDepartment == 0)
+        var department = SelectedDepartment;
+        if (department == 0)
             officers = await _usersService.GetUsersAsync("Manager");
         else
-            officers = await _usersService.GetUsersAsync(SelectedDepartment, "Manager");
+            officers = await _usersService.GetUsersAsync(department, "Manager");
+        if (department != SelectedDepartment)
+            return;
         Officers.Clear();
         Officers.AddRange(officers);
     }
