@@ -56,7 +56,7 @@ namespace LorvoVel.BlazorWasm.Features.GLAccounts
             builder.AddAttribute(17, "HasEmptyStateTemplate", false);
             builder.AddAttribute(18, "OnReadItems", ViewModel.ReadItemsAction);
             builder.AddAttribute(19, "ExportColumns", ExportColumns);
-            builder.AddAttribute(20, "SpreadsheetExportFileName", "gl-chart_" + DateTime.Now.ToShortDateString());
+            builder.AddAttribute(20, "SpreadsheetExportFileName", "gl-chart_" + DateTime.Now.ToString("yyyy-MM-dd"));
             builder.AddAttribute(21, "Columns", (RenderFragment)(columns =>
             {
                 columns.OpenComponent<GLAccountsGridColumns>(22);
