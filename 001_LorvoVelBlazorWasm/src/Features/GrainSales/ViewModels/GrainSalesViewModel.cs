@@ -44,7 +44,7 @@ public class GrainSalesViewModel
             _departmentId = value;
             OfficerId = null;
             SecurityId = null;
-            UpdateOfficersList();
+            RefreshOfficersList();
             GlobalFilterChanged();
         }
     }
@@ -160,6 +160,11 @@ public class GrainSalesViewModel
         Officers.AddRange(officers);
     }
 
+    private async void RefreshOfficersList()
+    {
+        await UpdateOfficersList();
+    }
+
     public void ClearAllFilters()
     {
         DepartmentId = null;
@@ -223,12 +228,12 @@ public class GrainSalesViewModel
             request.Filters?.Add(new QueryFilter("TargetPercentage", "eq", TargetPercentage));
     }
 
-    private void GlobalFilterChanged()
+    private async void GlobalFilterChanged()
     {
         if (Grid is not null)
         {
             Grid.CurrentPage = 1;
-            Grid.RebindAsync();
+            await Grid.RebindAsync();
         }
     }
 }
