@@ -243,12 +243,12 @@ namespace LorvoVel.BlazorWasm.Features.InvestmentReturnAnalysis.ViewModels
             // and every change would then be handled twice.
             PropertyChanged += new PropertyChangedEventHandler(PropertyChangedHandler);
             CurrentUser = await _usersService.GetCurrentUser();
+            Departments = await _orgService.GetBanksAsync() ?? Enumerable.Empty<BankDto>();
+            DepartmentId = CurrentUser.DepartmentId;
             // Managers are fixed to their own officer id; the assignment fires the OfficerId case,
             // which clears any selection.
             if (CurrentUser.UserGroup.Name == "Manager")
                 OfficerId = CurrentUser.Id;
-            Departments = await _orgService.GetBanksAsync() ?? Enumerable.Empty<BankDto>();
-            DepartmentId = CurrentUser.DepartmentId;
             // Fills Officers for the user's department.
             await OfficerListHelper.UpdateOfficersList(this, CurrentUser, DepartmentId, _usersService);
         }
@@ -336,7 +336,7 @@ namespace LorvoVel.BlazorWasm.Features.InvestmentReturnAnalysis.ViewModels
             // Clears the displayed text and passes null to the component's change callback.
             AutoCompleteRef.Value = "";
             await AutoCompleteRef.OnChanged(null!);
-            SelectedFarm = default;
+            _selectedFarm = default;
             StateHasChanged.Invoke();
             await ScrollToElement(_scrollToElement);
         }
