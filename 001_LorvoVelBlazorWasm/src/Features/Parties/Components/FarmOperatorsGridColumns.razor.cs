@@ -51,7 +51,7 @@ namespace LorvoVel.BlazorWasm.Features.Parties.Components
                 __builder2.CloseComponent();
                 __builder2.AddMarkupContent(11, "\n            <br>\n            ");
                 __builder2.OpenElement(12, "span");
-                __builder2.AddContent(13, item.Farm?.Account.InternalId);
+                __builder2.AddContent(13, item.Farm?.Account?.InternalId);
                 __builder2.CloseElement();
             }));
             __builder.CloseComponent();
