@@ -76,10 +76,10 @@ namespace LorvoVel.BlazorWasm.Features.Parties
             await ViewModel.InitializeAsync(PartyId);
             // A null id list counts as empty because ?.Any() != true is true for null. For
             // example, no vendors, OwnersIds null and the other two lists empty gives true.
-            ShowNoAssignedRolesBlock = !ViewModel.Vendors.Any()
-                                       && ViewModel.Dto.OwnersIds?.Any() != true
-                                       && ViewModel.Dto.InterestedPartiesIds?.Any() != true
-                                       && ViewModel.Dto.FarmOperatorsIds?.Any() != true;
+            ShowNoAssignedRolesBlock = ViewModel.Vendors?.Any() != true
+                                       && ViewModel.Dto?.OwnersIds?.Any() != true
+                                       && ViewModel.Dto?.InterestedPartiesIds?.Any() != true
+                                       && ViewModel.Dto?.FarmOperatorsIds?.Any() != true;
         }
 
         private async Task OnInterestedPartiesReadItems(GridReadEventArgs args)
