@@ -57,9 +57,10 @@ public partial class PostTransactionAdd : ComponentBase
             }
             catch (Exception)
             {
-                // Any initialization failure clears the loading flag so the loader is replaced by
-                // the form branch.
+                // Any initialization failure clears the loading flag, then propagates so the error
+                // is reported instead of showing the form on an incomplete view model.
                 ViewModel.IsLoading = false;
+                throw;
             }
 
             StateHasChanged();
