@@ -37,7 +37,7 @@ public class MoneyMarketInterestTransactionValidator : AbstractValidator<MoneyMa
                 {
                     var lastInterestFactorDate = model.SecurityId.HasValue
                         ? await moneyMarketService.GetDateToAsync(model.SecurityId.Value)
-                        : DateOnly.MinValue;
+                        : DateOnly.MaxValue;
 
                     return DateOnly.FromDateTime(model.DateTo) <= lastInterestFactorDate;
                 })
