@@ -482,9 +482,25 @@ public class DebitCreditTransactionAddViewModel : TransactionAddViewModelBase
             return;
         }
 
-        var namedParty = await _namedPartyService.GetAsync(vendorId.Value);
-        var address = new Address(namedParty?.Address).ToString();
-        VendorToolTip = string.IsNullOrEmpty(address) ? this._emptyVendorToolTip : address;
+        try
+        {
+            var namedParty = await _namedPartyService.GetAsync(vendorId.Value);
+            if (vendorId != _vendorId)
+            {
+                return;
+            }
+            var address = new Address(namedParty?.Address).ToString();
+            VendorToolTip = string.IsNullOrEmpty(address) ? this._emptyVendorToolTip : address;
+        }
+        catch (Exception ex)
+        {
+            Console.Error.WriteLine(ex);
+            if (vendorId != _vendorId)
+            {
+                return;
+            }
+            VendorToolTip = _emptyVendorToolTip;
+        }
         this.StateHasChanged();
     }
 
