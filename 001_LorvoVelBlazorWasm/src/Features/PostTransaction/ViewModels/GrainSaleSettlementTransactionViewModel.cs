@@ -170,11 +170,12 @@ namespace LorvoVel.BlazorWasm.Features.PostTransaction.ViewModels
         }
 
         /// <summary>
-        /// Recomputes the gross total, then gives the first grid an empty selection when that grid
-        /// exists.
+        /// Clears the kept selection, recomputes the gross total, then gives the first grid an empty
+        /// selection when that grid exists.
         /// </summary>
         private void ResetSelectedCommits()
         {
+            _selectedGrainSaleSettlementItems = new List<GrainSaleSettlementItemViewModel>();
             CalculateTotalGrossSale();
             if (GrainSaleSettlementListGrid is not null)
             {
@@ -605,6 +606,7 @@ namespace LorvoVel.BlazorWasm.Features.PostTransaction.ViewModels
 
             CalculateTotalGrossSale();
             _editItems = new List<GrainSaleSettlementItemViewModel>();
+            _selectedGrainSaleSettlementItems = new List<GrainSaleSettlementItemViewModel>();
 
             await this.JSHelper.ScrollToElement(_scrollToElement);
         }
