@@ -157,15 +157,19 @@ public class MoneyMarketInterestTransactionViewModel : TransactionAddViewModelBa
         if (EditContext.Validate())
         {
             _loaderAccessor.Loader.Show("Calculating Interests...");
-            
-            var result = await _moneyMarketService.GetMoneyMarketInterestAsync(SecurityId.Value,
-                DateOnly.FromDateTime(DateFrom), 
-                DateOnly.FromDateTime(DateTo),
-                ActualInterest);
-            UpdateAccountInterests(result.AccountInterests);
-            await Grid.RebindAsync();
-            
-            _loaderAccessor.Loader.Hide();
+            try
+            {
+                var result = await _moneyMarketService.GetMoneyMarketInterestAsync(SecurityId.Value,
+                    DateOnly.FromDateTime(DateFrom), 
+                    DateOnly.FromDateTime(DateTo),
+                    ActualInterest);
+                UpdateAccountInterests(result.AccountInterests);
+                await Grid.RebindAsync();
+            }
+            finally
+            {
+                _loaderAccessor.Loader.Hide();
+            }
         }
     }
 
@@ -243,8 +247,9 @@ public class MoneyMarketInterestTransactionViewModel : TransactionAddViewModelBa
     private async Task OnSecurityChangedAsync(int? securityId)
     {
         var dateFrom = securityId.HasValue ? await _moneyMarketService.GetDateFromAsync(securityId.Value) : DateOnly.MinValue;
-        DateFrom = dateFrom.ToDateTime();
         var dateTo = securityId.HasValue ? await _moneyMarketService.GetDateToAsync(securityId.Value) : DateOnly.MinValue;
+        if (securityId != _securityId) return;
+        DateFrom = dateFrom.ToDateTime();
         DateTo = dateTo.ToDateTime();
         ActualInterest = null;
         EstimatedInterest = 0;
@@ -254,7 +259,7 @@ public class MoneyMarketInterestTransactionViewModel : TransactionAddViewModelBa
         _gridItems = new List<MoneyMarketInterestGridItemViewModel>();
         
         StateHasChanged();
-        await Grid.RebindAsync();
+        if (Grid is not null) await Grid.RebindAsync();
     }
     
     public void UpdateFrom(MoneyMarketInterestTransactionDto transaction, ModalMode mode, int sequenceNumber)
