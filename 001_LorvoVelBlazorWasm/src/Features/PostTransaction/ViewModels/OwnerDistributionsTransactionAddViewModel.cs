@@ -277,23 +277,25 @@ namespace LorvoVel.BlazorWasm.Features.PostTransaction.ViewModels
             }
         }
         /// <summary>
-        /// Every owner gets one row per saved distribution, carrying that distribution's amount and
-        /// description; two owners and two saved rows yield four rows.
+        /// Every owner gets one row, carrying the amount and description of the saved distribution
+        /// at the same position; two owners and two saved rows yield two rows.
         /// </summary>
         void SetOwnerDistributionsWithoutOwnerId(OwnerDistributionsTransactionDto transaction, ICollection<OwnerOutDto>? owners)
         {
             OwnerDistributions = new List<OwnerDistributionViewModel>();
             if (owners != null && owners.Any())
             {
+                int index = 0;
                 foreach (var owner in owners)
                 {
-                    foreach (var distributionDto in transaction.OwnerDistributions)
+                    var distributionDto = transaction.OwnerDistributions.ElementAtOrDefault(index++);
+                    var item = new OwnerDistributionViewModel(owner);
+                    if (distributionDto != null)
                     {
-                        var item = new OwnerDistributionViewModel(owner);
                         item.CheckAmount = distributionDto.CheckAmount;
                         item.Description = TransactionDescriptionHelper.GetDescriptionWithoutGLName(distributionDto.Description);
-                        OwnerDistributions.Add(item);
                     }
+                    OwnerDistributions.Add(item);
                 }
             }
         }
