@@ -116,7 +116,13 @@ public class PatronageTransactionAddViewModel : TransactionAddViewModelBase
         set
         {
             _vendorId = value;
-            Task.Run(async () => await OnVendorChanged(_vendorId));
+            Task.Run(async () => await OnVendorChanged(_vendorId))
+                .ContinueWith(t =>
+                {
+                    Console.Error.WriteLine(t.Exception);
+                    VendorToolTip = _emptyVendorToolTip;
+                    StateHasChanged();
+                }, TaskContinuationOptions.OnlyOnFaulted);
         }
     }
     public int? FarmId
