@@ -298,6 +298,8 @@ namespace LorvoVel.BlazorWasm.Features.PostTransaction.ViewModels
         private async Task OnOperationTypeChangedAsync()
         {
             IsLoading = true;
+            try
+            {
             if (OperationTypeId == DebitCreditTransactionAddViewModel.OperationTypeId)
             {
                 await DebitCreditTransactionAddViewModel.InitializeAsync(_currentUser, ModalMode.Add);
@@ -322,8 +324,16 @@ namespace LorvoVel.BlazorWasm.Features.PostTransaction.ViewModels
             {
                 await MoneyMarketInterestTransactionViewModel.InitializeAsync();
             }
+            }
+            catch (Exception ex)
+            {
+                Console.Error.WriteLine(ex);
+            }
+            finally
+            {
             IsLoading = false;
             StateHasChanged();
+            }
         }
     }
 }
