@@ -378,7 +378,8 @@ namespace LorvoVel.BlazorWasm.Features.PostTransaction.ViewModels
             {
                 if (x.DatePaid == "-")
                 {
-                    return true;
+                    return x.Dto.TransactionSequenceNumber == null ||
+                        (Mode == ModalMode.Edit && x.Dto.TransactionSequenceNumber == TransactionSequenceNumber);
                 }
 
                 // Paid rows can be selected only in edit mode when they belong to this transaction
@@ -444,7 +445,7 @@ namespace LorvoVel.BlazorWasm.Features.PostTransaction.ViewModels
                 request.Filters?.Add(new QueryFilter(nameof(TaxYear), "eq", TaxYear));
             }
 
-            if (DepartmentId != default(int))
+            if (DepartmentId.HasValue && DepartmentId != default(int))
             {
                 request.Filters?.Add(new QueryFilter(nameof(DepartmentId), "eq", DepartmentId));
             }
@@ -492,10 +493,25 @@ namespace LorvoVel.BlazorWasm.Features.PostTransaction.ViewModels
                 return;
             }
 
-            var countyParty = await _namedPartyService.GetAsync(countyId.Value);
-            var address = new Address(countyParty?.Address).ToString();
+            try
+            {
+                var countyParty = await _namedPartyService.GetAsync(countyId.Value);
+                if (_countyPartyId != countyId)
+                {
+                    return;
+                }
 
-            CountyToolTip = string.IsNullOrEmpty(address) ? _emptyCountyToolTip : address;
+                var address = new Address(countyParty?.Address).ToString();
+
+                CountyToolTip = string.IsNullOrEmpty(address) ? _emptyCountyToolTip : address;
+            }
+            catch (Exception)
+            {
+                if (_countyPartyId == countyId)
+                {
+                    CountyToolTip = _emptyCountyToolTip;
+                }
+            }
 
             StateHasChanged();
         }
