@@ -161,7 +161,7 @@ public class GrainSalePositionReportSelectionCriteria : ComponentBase
         group.AddAttribute(56, "ColSpan", 2);
         group.AddAttribute(57, "Template", (RenderFragment)(template =>
         {
-            template.AddMarkupContent(58, "<label class=\"k-label k-form-label\" for=\"accountOfficer\">Farm</label>");
+            template.AddMarkupContent(58, "<label class=\"k-label k-form-label\" for=\"farm\">Farm</label>");
 
             template.OpenComponent<Autocomplete>(59);
             template.AddAttribute(60, "RouteEntity", "farm");
