@@ -149,7 +149,7 @@ public class TotalAcresByCropReportSelectionCriteria : ComponentBase
                 builder2.AddAttribute(82, "Enabled", ViewModel.FarmsEnabled);
                 builder2.AddAttribute(83, "Template", (RenderFragment)((builder3) =>
                 {
-                    builder3.AddMarkupContent(84, "<label class=\"k-label k-form-label\" for=\"accountOfficer\">Farm</label>\n                        ");
+                    builder3.AddMarkupContent(84, "<label class=\"k-label k-form-label\" for=\"farm\">Farm</label>\n                        ");
                     builder3.OpenComponent<Autocomplete>(85);
                     builder3.AddAttribute(86, "RouteEntity", "farm");
                     builder3.AddAttribute(87, "Id", "farm");
