@@ -136,7 +136,7 @@ public class AccountTransactionReportSelectionCriteriaViewModel : AccountBasedRe
                 break;
             case nameof(AccountId):
                 FarmId = null;
-                UpdateStartDate();
+                RunUpdateStartDate();
                 break;
         }
     }
@@ -162,16 +162,22 @@ public class AccountTransactionReportSelectionCriteriaViewModel : AccountBasedRe
         return result;
     }
 
+    private async void RunUpdateStartDate()
+    {
+        await UpdateStartDate();
+    }
+
     private async Task UpdateStartDate()
     {
         StartDate = new DateTime(DateTime.Today.Year, 1, 1);
 
-        if (AccountId == 0)
+        var accountId = AccountId;
+        if (accountId == 0)
             return;
 
-        var account = await _accountService.GetAsync(AccountId);
+        var account = await _accountService.GetAsync(accountId);
 
-        if (account == null)
+        if (account == null || accountId != AccountId)
             return;
 
         var dateRange = GetAccountFiscalYearStart(account, EndDate);
