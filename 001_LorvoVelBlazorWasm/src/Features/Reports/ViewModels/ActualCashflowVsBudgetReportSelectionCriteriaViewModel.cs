@@ -122,21 +122,21 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             return await _reportService.GetActualCashFlowVsBudgetReport(new ActualCashFlowVsBudgetReport(condition, CurrentProcessingDate, "MM/dd/yyyy") { Options = new ReportsOptions(format) });
         }
 
-        private void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
+        private async void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
         {
             switch (args.PropertyName)
             {
                 case nameof(DepartmentId):
                     AccountId = 0;
                     OfficerId = null;
-                    OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                    await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                     break;
                 case nameof(OfficerId):
                     AccountId = 0;
                     break;
                 case nameof(AccountId):
                     FarmId = null;
-                    _ = UpdateStartDate();
+                    await UpdateStartDate();
                     break;
             }
         }
@@ -157,8 +157,9 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
 
             if (!AccountSpecified) return;
 
-            AccountOutDto? account = await _accountService.GetAsync(AccountId);
-            if (account == null) return;
+            var requestedAccountId = AccountId;
+            AccountOutDto? account = await _accountService.GetAsync(requestedAccountId);
+            if (account == null || AccountId != requestedAccountId) return;
 
             DateTime? accountOpenDate = account!.OpenDate.ToLocalDateTime();
             if (accountOpenDate != null && DateTime.Today.Year == accountOpenDate.Value.Year)
