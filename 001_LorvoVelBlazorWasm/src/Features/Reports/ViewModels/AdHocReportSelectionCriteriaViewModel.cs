@@ -135,7 +135,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             return AdoptFileName(await GetDownloadedFileNameAsync()) + (AccountId > 0 ? string.Empty : ".zip");
         }
 
-        private void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
+        private async void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
         {
             switch (args.PropertyName)
             {
@@ -143,8 +143,8 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                     OfficerId = null;
                     AccountId = 0;
                     FarmId = null;
-                    OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                     ResetRecipientsLists();
+                    await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                     break;
                 case nameof(OfficerId):
                     AccountId = 0;
@@ -153,7 +153,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                     break;
                 case nameof(AccountId):
                     FarmId = null;
-                    UpdateRecipientsList();
+                    await UpdateRecipientsList();
                     break;
             }
         }
@@ -170,8 +170,11 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             EditContext = new Microsoft.AspNetCore.Components.Forms.EditContext(this);
         }
 
+        private int _recipientsRequestVersion;
+
         private void ResetRecipientsLists()
         {
+            _recipientsRequestVersion++;
             SelectedRecipients?.Clear();
             ExternalRecipients.Clear();
         }
@@ -179,7 +182,18 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
         private async Task UpdateRecipientsList()
         {
             ResetRecipientsLists();
+            int version = _recipientsRequestVersion;
+            if (AccountId == 0)
+            {
+                return;
+            }
+
             List<AutocompleteItemDto> ownerInterestedParties = await _accountService.GetAccountOwnersInterestedParties(AccountId);
+            if (version != _recipientsRequestVersion)
+            {
+                return;
+            }
+
             ExternalRecipients!.AddRange(ownerInterestedParties);
         }
     }
