@@ -42,6 +42,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
         private DateTime _endDate;
         private int? _userWhoMadeChange;
         private int? _farmId;
+        private Task _departmentListsReload = Task.CompletedTask;
 
         /// <summary>
         /// Each list is replaced as a whole through its setter and joined with commas when the
@@ -369,7 +370,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
 
         #region Property Changes
 
-        private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+        private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
         {
             switch (args.PropertyName)
             {
@@ -380,10 +381,10 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                 case nameof(DepartmentId):
                     this.OfficerId = default(int?);
                     this.UserWhoMadeChange = default(int?);
-                    OfficerListHelper.UpdateOfficersList<AuditLogReportSelectionCriteriaViewModel>(this, _currentUser, DepartmentId, _usersService);
-                    UpdateUsersWhoMakeChangesList(_currentUser, DepartmentId, _usersService);
+                    var reload = _departmentListsReload = ReloadDepartmentListsAsync(_departmentListsReload, DepartmentId);
                     this.AccountId = default(int);
                     this.FarmId = default(int?);
+                    await reload;
                     break;
                 // A new officer invalidates the chosen account and farm.
                 case nameof(OfficerId):
@@ -395,6 +396,24 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                     this.FarmId = default(int?);
                     break;
             }
+        }
+
+        // Reloads run one after another; a reload whose department is no longer selected is skipped.
+        private async Task ReloadDepartmentListsAsync(Task previous, int? departmentId)
+        {
+            try
+            {
+                await previous;
+            }
+            catch (Exception)
+            {
+                // The earlier reload's failure is raised by its own handler.
+            }
+
+            if (departmentId != DepartmentId) return;
+
+            await OfficerListHelper.UpdateOfficersList<AuditLogReportSelectionCriteriaViewModel>(this, _currentUser, departmentId, _usersService);
+            await UpdateUsersWhoMakeChangesList(_currentUser, departmentId, _usersService);
         }
 
         #endregion Property Changes
