@@ -1,8 +1,8 @@
 /*
  * Holds the End-of-Month statements selection, which needs both a department and an officer before
  * CanRun allows a run. Changing DepartmentId clears OfficerId and reloads the officer list through
- * the PropertyChanged handler. GenerateReport requests the zipped statements and then sends the
- * end-of-month notification for the same condition. GetFileNameAsync gives the download a .zip
+ * the PropertyChanged handler. GenerateReport requests the zipped statements and, when that
+ * succeeds, sends the end-of-month notification for the same condition. GetFileNameAsync gives the download a .zip
  * name, and OnDownloadedAsync marks the follow-up for the chosen department and officer as
  * processed through the ticklers service.
  */
@@ -130,8 +130,9 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                     Options = new ReportsOptions(format)
                 });
             // The notification uses the same condition object as the request and is sent only
-            // after the zip call returns. If that call throws, no notification is sent.
-            await _notificationService.SendEndOfMonthNotification(reportCondition);
+            // after the zip call returns without an error. If that call throws, no notification is sent.
+            if (report.Item1)
+                await _notificationService.SendEndOfMonthNotification(reportCondition);
             return report;
         }
 
@@ -149,14 +150,14 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
         /// </summary>
         protected override Task OnDownloadedAsync() => _ticklersService.SetProcessedAsync(DepartmentId.Value, OfficerId.Value);
 
-        private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+        private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
         {
             // Clearing OfficerId raises its own PropertyChanged, which this handler ignores, and
             // then the officer list is reloaded for the new department.
             if (args.PropertyName == nameof(DepartmentId))
             {
                 OfficerId = null;
-                OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
             }
         }
 
