@@ -172,7 +172,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
 
         protected async override Task<(bool, string, byte[])> GenerateReport(string format)
         {
-            DateTime to = EndDate.Value.Date.AddDays(1).AddTicks(-1);
+            DateTime? to = EndDate?.Date.AddDays(1).AddTicks(-1);
 
             var conditions = Type;
 
@@ -202,7 +202,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             );
         }
 
-        void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+        async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
         {
             switch (args.PropertyName)
             {
@@ -210,11 +210,11 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                     AccountId = 0;
                     GLAccountId = null;
                     OfficerId = null;
-                    _ = OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                    await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                     break;
                 case nameof(AccountId):
                     GLAccountId = null;
-                    _ = UpdateStartDate();
+                    await UpdateStartDate();
                     break;
                 case nameof(OfficerId):
                     AccountId = 0;
@@ -236,7 +236,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
         async Task UpdateStartDate()
         {
             StartDate = DateTime.SpecifyKind(
-                new DateTime(DateTime.Today.Year, 1, 1),
+                new DateTime(CurrentProcessingDate.Year, 1, 1),
                 DateTimeKind.Unspecified
             );
 
@@ -245,9 +245,10 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                 return;
             }
 
-            var account = await _accountService.GetAsync(AccountId);
+            var accountId = AccountId;
+            var account = await _accountService.GetAsync(accountId);
 
-            if (account is null)
+            if (account is null || accountId != AccountId)
             {
                 return;
             }
