@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Threading.Tasks;
 using Blazored.FluentValidation;
 using BlazorDownloadFile;
@@ -40,6 +41,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
         private readonly IReportingDashboardViewModel _parent;
         private int? _departmentId;
         private int? _officerId;
+        private readonly SemaphoreSlim _officersReloadLock = new SemaphoreSlim(1, 1);
 
         /// <summary>
         /// Filled by OfficerListHelper through the IHaveOfficers interface, and reloaded on every
@@ -110,7 +112,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             await base.InitializeAsync(null);
             // Officers load for whatever DepartmentId holds at this point, and Reset runs only
             // afterwards.
-            await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+            await ReloadOfficersAsync();
             IsLoading = false;
             Reset();
         }
@@ -152,14 +154,27 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             yield return OfficerId.ReturnN(id => $"Ofc-{id}")!;
         }
 
-        private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+        private async Task ReloadOfficersAsync()
+        {
+            await _officersReloadLock.WaitAsync();
+            try
+            {
+                await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+            }
+            finally
+            {
+                _officersReloadLock.Release();
+            }
+        }
+
+        private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
         {
             if (args.PropertyName == nameof(DepartmentId))
             {
                 // Clears an officer that may not belong to the new department; this raises an
                 // OfficerId event, which the check above ignores.
                 OfficerId = null;
-                OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                await ReloadOfficersAsync();
             }
         }
 
