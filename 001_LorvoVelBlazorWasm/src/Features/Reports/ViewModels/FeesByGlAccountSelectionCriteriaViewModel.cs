@@ -129,14 +129,14 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                 : await _reportService.GetFeeDetailsReport(new FeesByGlAccountReport(CurrentProcessingDate, "MM/dd/yyyy", con) { Options = new ReportsOptions(format) });
         }
 
-        private void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
+        private async void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
         {
             if (args.PropertyName == nameof(DepartmentId))
             {
                 // Reset officer id because officer is now invalid
                 OfficerId = 0;
                 AccountId = 0;
-                this.UpdateOfficersList(_currentUser, DepartmentId,_usersService);
+                await this.UpdateOfficersList(_currentUser, DepartmentId,_usersService);
                 return;
             }
 
@@ -150,8 +150,8 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                 return;
 
             RefreshReportType();
-            UpdateStartDate();
             FarmId = null;
+            await UpdateStartDate();
 
         }
 
@@ -187,16 +187,20 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             DepartmentId = _currentUser.Department.Id;
             if (_currentUser.UserGroup.Name == "Manager")
                 OfficerId = _currentUser.Id;
-            StartDate = new(DateTime.Today.Year, DateTime.Today.Month, 1);
-            EndDate = DateTime.SpecifyKind(DateTime.Today, DateTimeKind.Unspecified);
+            var today = DateTime.Today;
+            StartDate = new(today.Year, today.Month, 1);
+            EndDate = DateTime.SpecifyKind(today, DateTimeKind.Unspecified);
             EditContext = new EditContext(this);
         }
 
         private async Task UpdateStartDate()
         {
-            var account = await _accountService.GetAsync(AccountId);
-            if (account == null) return;
+            var accountId = AccountId;
+            if (accountId == 0) return;
+            var account = await _accountService.GetAsync(accountId);
+            if (account == null || accountId != AccountId) return;
             StartDate = GetAccountFiscalYearStart(account).StartDate;
+            OnPropertyChanged(nameof(StartDate));
         }
     }
 }
