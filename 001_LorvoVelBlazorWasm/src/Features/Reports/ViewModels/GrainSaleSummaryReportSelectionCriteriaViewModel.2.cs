@@ -149,7 +149,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             await base.InitializeAsync(null);
             // Fills the officer list for the starting report type once the base has loaded its
             // data.
-            ResetDataOnReportTypeSwitch();
+            await ResetDataOnReportTypeSwitch();
             IsLoading = false;
             // Runs last, so the new EditContext wraps this instance with SecurityId already
             // cleared.
