@@ -188,7 +188,7 @@ public class GrainSettlementReportSelectionCriteriaViewModel : AccountBasedRepor
             {
                 // A new list: CommitmentItems itself would hold every reloaded row, checking them all.
                 l.SelectedItems = new List<CommitmentOutDto>();
-                Task.Run(l.RebindAsync);
+                Task.Run(l.RebindAsync).ContinueWith(t => Console.Error.WriteLine(t.Exception), TaskContinuationOptions.OnlyOnFaulted);
             });
         }
     }
