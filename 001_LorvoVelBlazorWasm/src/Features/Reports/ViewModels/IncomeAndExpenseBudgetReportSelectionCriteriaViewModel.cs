@@ -104,14 +104,14 @@ public class IncomeAndExpenseBudgetReportSelectionCriteriaViewModel : AccountBas
         return await _reportService.GetIncomeAndExpenseBudgetReport(incomeAndExpenseBudgetReport);
     }
 
-    private void PropertyChangedHandler(object? sender, System.ComponentModel.PropertyChangedEventArgs args)
+    private async void PropertyChangedHandler(object? sender, System.ComponentModel.PropertyChangedEventArgs args)
     {
         switch (args.PropertyName)
         {
             case nameof(DepartmentId):
                 AccountId = 0;
                 OfficerId = null;
-                OfficerListHelper.UpdateOfficersList(this, _currentUser!, DepartmentId!, _usersService);
+                await OfficerListHelper.UpdateOfficersList(this, _currentUser!, DepartmentId!, _usersService);
                 break;
             case nameof(AccountId):
                 FarmId = null;
