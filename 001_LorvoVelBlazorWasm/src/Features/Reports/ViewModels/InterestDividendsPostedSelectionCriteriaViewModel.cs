@@ -171,22 +171,22 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             );
         }
 
-        private void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
+        private async void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
         {
             // Only DepartmentId is handled, so clearing OfficerId below raises an OfficerId change
             // that this handler ignores, and there is no loop.
             if (args.PropertyName == nameof(DepartmentId))
             {
                 OfficerId = null;
-                OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
             }
         }
 
         private void Reset()
         {
-            // StartDate is January 1 of the client's current year while EndDate is the processing
-            // date, so a processing date from an earlier year makes CanRun false.
-            StartDate = new DateTime(DateTime.Today.Year, 1, 1);
+            // StartDate is January 1 of the processing date's year while EndDate is the processing
+            // date, so the default range is always valid.
+            StartDate = new DateTime(CurrentProcessingDate.Year, 1, 1);
             EndDate = CurrentProcessingDate;
             IsDiscReport = false;
             // A new EditContext over this instance replaces the previous one, so validation state
