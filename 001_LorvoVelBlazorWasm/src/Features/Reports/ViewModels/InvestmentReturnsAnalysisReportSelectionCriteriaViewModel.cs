@@ -194,7 +194,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
         private void Reset()
         {
             AccountId = 0;
-            DepartmentId = 0;
+            DepartmentId = _currentUser.DepartmentId;
             FarmId = null;
             FarmClassId = null;
             EditContext = new(this);
