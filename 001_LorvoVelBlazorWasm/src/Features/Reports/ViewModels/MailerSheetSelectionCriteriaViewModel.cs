@@ -119,7 +119,13 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                 // the new ones load.
                 AccountParties.Clear();
 
-                var x = await _accountService.GetAccountOwnersInterestedParties(_accountId);
+                var accountId = _accountId;
+                var x = await _accountService.GetAccountOwnersInterestedParties(accountId);
+
+                if (accountId != _accountId)
+                {
+                    return;
+                }
 
                 AccountParties.AddRange(x);
                 // The property name sent here is the method's name, so none of the cases in
