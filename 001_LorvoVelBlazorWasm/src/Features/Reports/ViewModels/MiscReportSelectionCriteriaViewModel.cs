@@ -262,9 +262,10 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             {
                 return;
             }
-            var account = await _accountService.GetAsync(AccountId);
+            var requestedAccountId = AccountId;
+            var account = await _accountService.GetAsync(requestedAccountId);
 
-            if (account == null)
+            if (account == null || requestedAccountId != AccountId)
             {
                 return;
             }
