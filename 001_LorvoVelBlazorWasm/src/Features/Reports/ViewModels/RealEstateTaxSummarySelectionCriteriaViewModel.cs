@@ -66,6 +66,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
 
         private int? _departmentId;
         private int? _officerId;
+        private Task _officerListUpdate = Task.CompletedTask;
 
         public override int? DepartmentId
         {
@@ -148,13 +149,29 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+        private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
         {
             if (args.PropertyName != nameof(DepartmentId))
                 return;
 
             OfficerId = null;
-            OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+            var update = UpdateOfficersAfterAsync(_officerListUpdate);
+            _officerListUpdate = update;
+            await update;
+        }
+
+        private async Task UpdateOfficersAfterAsync(Task previous)
+        {
+            try
+            {
+                await previous;
+            }
+            catch
+            {
+                // The earlier handler awaits its own update and surfaces its error.
+            }
+
+            await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
         }
 
         protected override async Task<(bool, string, byte[])> GenerateReport(string format)
