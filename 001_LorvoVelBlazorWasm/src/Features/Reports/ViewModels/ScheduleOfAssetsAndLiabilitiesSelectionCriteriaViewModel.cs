@@ -106,20 +106,20 @@ public class ScheduleOfAssetsAndLiabilitiesSelectionCriteriaViewModel : AccountB
         _parent.Cancel();
     }
 
-    private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+    private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
     {
         switch (args.PropertyName)
         {
             case nameof(DepartmentId):
                 OfficerId = null;
                 AccountId = 0;
-                OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                 break;
             case nameof(OfficerId):
                 AccountId = 0;
                 break;
             case nameof(AccountId):
-                UpdateStartDate();
+                await UpdateStartDate();
                 break;
         }
     }
@@ -142,8 +142,9 @@ public class ScheduleOfAssetsAndLiabilitiesSelectionCriteriaViewModel : AccountB
 
         if (AccountId > 0)
         {
-            var account = await _accountService.GetAsync(AccountId);
-            if (account is not null)
+            var accountId = AccountId;
+            var account = await _accountService.GetAsync(accountId);
+            if (account is not null && accountId == AccountId)
             {
                 StartDate = GetAccountFiscalYearStart(account, CurrentProcessingDate).StartDate;
                 OnPropertyChanged(nameof(StartDate));
