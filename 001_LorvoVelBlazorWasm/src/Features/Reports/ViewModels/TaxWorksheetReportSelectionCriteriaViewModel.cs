@@ -144,8 +144,9 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             {
                 return;
             }
-            AccountOutDto? account = await _accountService.GetAsync(AccountId);
-            if (account == null)
+            int accountId = AccountId;
+            AccountOutDto? account = await _accountService.GetAsync(accountId);
+            if (account == null || accountId != AccountId)
             {
                 return;
             }
@@ -173,7 +174,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+        private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
         {
             switch (args.PropertyName)
             {
@@ -189,7 +190,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                     break;
                 case nameof(AccountId):
                     FarmId = null;
-                    UpdateStartDate();
+                    await UpdateStartDate();
                     break;
             }
         }
