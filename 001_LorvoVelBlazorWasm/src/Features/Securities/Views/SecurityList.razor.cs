@@ -159,7 +159,7 @@ namespace LorvoVel.BlazorWasm.Features.Securities.Views
             builder.AddAttribute(48, "HasEmptyStateTemplate", false);
             builder.AddAttribute(49, "OnReadItems", ViewModel.ReadItemsAction);
             builder.AddAttribute(50, "ExportColumns", ExportColumns);
-            builder.AddAttribute(51, "SpreadsheetExportFileName", "securities_" + DateTime.Now.ToShortDateString());
+            builder.AddAttribute(51, "SpreadsheetExportFileName", "securities_" + DateTime.Now.ToString("yyyy-MM-dd"));
             builder.AddAttribute(52, "Columns", (RenderFragment)(columnsBuilder =>
             {
                 columnsBuilder.OpenComponent<SecuritiesGridColumns>(53);
