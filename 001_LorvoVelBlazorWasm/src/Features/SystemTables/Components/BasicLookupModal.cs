@@ -5,7 +5,7 @@
  * into the form fields and switches ActionName between "Add" and "Edit". SaveOrEdit sends those
  * fields to LookupService as an update or an add, chosen by ActionName; on success it hides the
  * window, resets the fields and invokes LookupChanged. Cancel, the title-bar close and an overlay
- * click reset the fields through SetDefault without notifying the parent.
+ * click reset the fields through SetDefault and then invoke LookupChanged with false.
  */
 namespace LorvoVel.BlazorWasm.Features.SystemTables.Components;
 
@@ -189,8 +189,12 @@ public class BasicLookupModal : ComponentBase, System.ComponentModel.INotifyProp
         builder.AddAttribute(7, "Height", "450px");
         builder.AddAttribute(8, "Visible", IsModalVisible);
         // The window's close action and overlay click arrive here through OnVisibleChange, which
-        // also clears the form.
-        builder.AddAttribute(9, "VisibleChanged", EventCallback.Factory.Create<bool>(this, OnVisibleChange));
+        // also clears the form; the parent is then told through LookupChanged.
+        builder.AddAttribute(9, "VisibleChanged", EventCallback.Factory.Create<bool>(this, async visible =>
+        {
+            OnVisibleChange(visible);
+            await LookupChanged.InvokeAsync(visible);
+        }));
         builder.AddAttribute(10, "WindowTitle", (RenderFragment)(title => title.AddMarkupContent(11, "System Table")));
         builder.AddAttribute(12, "WindowActions", (RenderFragment)(actions =>
         {
@@ -266,9 +270,13 @@ public class BasicLookupModal : ComponentBase, System.ComponentModel.INotifyProp
         content.OpenElement(61, "div");
         content.AddAttribute(62, "class", "modal-form-footer");
 
-        // Cancel goes to OnClose, which resets and hides the form without invoking LookupChanged.
+        // Cancel goes to OnClose, which resets and hides the form, and then invokes LookupChanged.
         content.OpenComponent<NavLink>(63);
-        content.AddAttribute(64, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, OnClose));
+        content.AddAttribute(64, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, async () =>
+        {
+            OnClose();
+            await LookupChanged.InvokeAsync(false);
+        }));
         content.AddAttribute(65, "class", "btn btn-link primary-link");
         content.AddAttribute(66, "ChildContent", (RenderFragment)(link => link.AddContent(67, "Cancel")));
         content.CloseComponent();
@@ -291,8 +299,8 @@ public class BasicLookupModal : ComponentBase, System.ComponentModel.INotifyProp
     }
 
     /// <summary>
-    /// Cancel path: the fields return to their reset state and the window hides, but the parent is
-    /// not notified.
+    /// Cancel path: the fields return to their reset state and the window hides; the Cancel link
+    /// and the window's close then tell the parent through LookupChanged.
     /// </summary>
     public void OnClose()
     {
