@@ -28,7 +28,15 @@ namespace LorvoVel.BlazorWasm.Features.SystemTables
 				OnVisibilityChange(false);
 			}
 			_lookupService.LoadedLookups = null;
-			LoadedLookups = await _lookupService.GetLookupsAsync();
+			try
+			{
+				LoadedLookups = await _lookupService.GetLookupsAsync();
+			}
+			catch (Exception ex)
+			{
+				ErrorHandler.ErrorHandler.ShowErrorMessage(ex.Message);
+				return;
+			}
 			Data = new Dictionary<string, IDictionary<string, Action>>()
 			{
 				{ "Account And Farm", new Dictionary<string, Action>()
