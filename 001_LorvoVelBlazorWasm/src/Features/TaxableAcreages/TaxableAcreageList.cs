@@ -223,7 +223,7 @@ namespace LorvoVel.BlazorWasm.Features.TaxableAcreages
             builder.AddAttribute(52, "Columns", (RenderFragment)(columnsBuilder =>
             {
                 columnsBuilder.OpenComponent<TaxableAcreageGridColumns>(53);
-                columnsBuilder.AddAttribute(54, "OnItemEdit", new Action<object>(x => ViewModel.OnEditTaxableAcreageClicked(x).ConfigureAwait(false)));
+                columnsBuilder.AddAttribute(54, "OnItemEdit", new Action<object>(async x => await ViewModel.OnEditTaxableAcreageClicked(x)));
                 columnsBuilder.AddAttribute(55, "OnItemDelete", new Action<object>(ViewModel.OnItemDelete));
                 columnsBuilder.AddAttribute(56, "OnAddTaxBill", new Action<object>(OnAddTaxBill));
                 columnsBuilder.AddAttribute(57, "States", ViewModel.StatesFilter);
@@ -268,7 +268,7 @@ namespace LorvoVel.BlazorWasm.Features.TaxableAcreages
             builder.OpenComponent<TelerikButton>(78);
             builder.AddAttribute(79, "Rounded", "full");
             builder.AddAttribute(80, "ThemeColor", "primary");
-            builder.AddAttribute(81, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(() => ViewModel.OnAddTaxableAcreageClicked().ConfigureAwait(false))));
+            builder.AddAttribute(81, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => ViewModel.OnAddTaxableAcreageClicked())));
             builder.AddAttribute(82, "ChildContent", (RenderFragment)(textBuilder =>
             {
                 textBuilder.AddContent(83, "Add Taxable Acreage");
