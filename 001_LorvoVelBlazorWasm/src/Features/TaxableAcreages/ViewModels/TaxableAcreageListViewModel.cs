@@ -58,7 +58,7 @@ public class TaxableAcreageListViewModel
         {
             _selectedDepartment = value;
             SelectedOfficer = 0;
-            UpdateOfficersList();
+            _ = UpdateOfficersList().ContinueWith(t => Console.Error.WriteLine(t.Exception), TaskContinuationOptions.OnlyOnFaulted);
         }
     }
     public int SelectedOfficer { get; set; }
@@ -194,9 +194,12 @@ public class TaxableAcreageListViewModel
 
     private async Task UpdateOfficersList()
     {
-        var users = SelectedDepartment == 0 ?
+        var department = SelectedDepartment;
+        var users = department == 0 ?
             await _usersService.GetUsersAsync("Manager") :
-            await _usersService.GetUsersAsync(SelectedDepartment, "Manager");
+            await _usersService.GetUsersAsync(department, "Manager");
+
+        if (department != SelectedDepartment) return;
 
 
         Officers.Clear();
