@@ -60,7 +60,7 @@ namespace LorvoVel.BlazorWasm.Features.Ticklers.Components
                 "Remove Tickler?",
                 $"Are you sure you want to Remove the tickler {tickler.Dto.Id}? " +
                 "This action cannot be undone.",
-                () => { ViewModel.OnItemDeleteAsync(tickler); return Task.CompletedTask; },
+                async () => { await ViewModel.OnItemDeleteAsync(tickler); },
                 "Delete",
                 "Cancel"
             );
