@@ -94,7 +94,13 @@ namespace LorvoVel.BlazorWasm.Features.Ticklers.Services
 
         public async Task SetProcessedAsync(int departmentId, int officerId)
         {
-            await HttpClient.PostAsync($"{ApiPathPrefix}/{EntityEndpoint}/set-processed?departmentId={departmentId}&officerId={officerId}", null);
+            var response = await HttpClient.PostAsync($"{ApiPathPrefix}/{EntityEndpoint}/set-processed?departmentId={departmentId}&officerId={officerId}", null);
+
+            if (!response.IsSuccessStatusCode)
+            {
+                var err = await response.Content.ReadFromJsonAsync<ApiResponse<object>>();
+                ErrorHandler?.ProcessApiError(err);
+            }
         }
     }
 }
