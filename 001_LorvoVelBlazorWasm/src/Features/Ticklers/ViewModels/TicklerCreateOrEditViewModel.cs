@@ -206,13 +206,20 @@ namespace LorvoVel.BlazorWasm.Features.Ticklers.ViewModels
 
         private async void OnSetAccount(bool isLoading = false)
         {
-            ExternalRecipients = await _accountService.GetAccountOwnersInterestedParties(AccountId);
-            await TransactionViewModel.OnAccountChangedAsync(AccountId);
+            try
+            {
+                ExternalRecipients = await _accountService.GetAccountOwnersInterestedParties(AccountId);
+                await TransactionViewModel.OnAccountChangedAsync(AccountId);
 
-            if (!isLoading)
-                FarmId = null;
+                if (!isLoading)
+                    FarmId = null;
 
-            _editableView.UpdateView();
+                _editableView.UpdateView();
+            }
+            catch (Exception ex)
+            {
+                Console.Error.WriteLine(ex);
+            }
         }
 
         private void SetFrequencyTerm(bool isLoading = false)
