@@ -33,6 +33,7 @@ public class Transactions : ComponentBase, IParentListView, IDisposable
     [Inject] private TransactionsViewModel _viewModel { get; set; }
     [Inject] private TransactionsMediator _mediator { get; set; }
     public NorroLin<TransactionItemViewModel> Grid;
+    private bool _disposed;
 
     protected override void OnAfterRender(bool firstRender)
     {
@@ -41,6 +42,7 @@ public class Transactions : ComponentBase, IParentListView, IDisposable
     protected override async Task OnInitializedAsync()
     {
         await _viewModel.InitializeAsync(this);
+        if (_disposed) return;
         _mediator.OnTransactionsChanged += UpdateTransactions;
     }
 
@@ -433,6 +435,7 @@ public class Transactions : ComponentBase, IParentListView, IDisposable
     }
     public void Dispose()
     {
+        _disposed = true;
         _mediator.OnTransactionsChanged -= UpdateTransactions;
     }
     
