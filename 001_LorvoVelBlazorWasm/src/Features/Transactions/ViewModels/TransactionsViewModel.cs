@@ -53,7 +53,7 @@ public class TransactionsViewModel
         {
             _selectedDepartment = value;
             SelectedOfficer = 0;
-            UpdateOfficersList();
+            RefreshOfficersList();
         }
     }
     public int SelectedOfficer { get; set; }
@@ -153,17 +153,23 @@ public class TransactionsViewModel
         OnSuppressTransactionModalVisibleChanged(true);
     }
 
-    public void PostTransaction(object data)
+    public async void PostTransaction(object data)
     {
         if (data is not TransactionItemViewModel item)
             return;
 
-        Task.Run(async () =>
+        await Task.Run(async () =>
         {
             _loaderAccessor.Loader.Show();
-            if (await _transactionsService.PostTransaction(item.Dto.Sequence))
-                _view!.GridRebind();
-            _loaderAccessor.Loader.Hide();
+            try
+            {
+                if (await _transactionsService.PostTransaction(item.Dto.Sequence))
+                    _view!.GridRebind();
+            }
+            finally
+            {
+                _loaderAccessor.Loader.Hide();
+            }
         });
     }
 
@@ -196,11 +202,16 @@ public class TransactionsViewModel
             SelectedOfficer = _currentUser.Id;
     }
 
+    private async void RefreshOfficersList() => await UpdateOfficersList();
+
     private async Task UpdateOfficersList()
     {
-        var officers = SelectedDepartment == 0
+        var department = SelectedDepartment;
+        var officers = department == 0
             ? await _usersService.GetUsersAsync(@"Manager")
-            : await _usersService.GetUsersAsync(SelectedDepartment, @"Manager");
+            : await _usersService.GetUsersAsync(department, @"Manager");
+        if (department != SelectedDepartment)
+            return;
         Officers.Clear();
         Officers.AddRange(officers);
     }
