@@ -69,10 +69,9 @@ public partial class Users : ComponentBase, IParentListView
         StatusChangeConfirmationDialog.Show(
             $"{verb} User?",
             $"Are you sure you want to {verb} the user {user.Dto.Name}?",
-            () =>
+            async () =>
             {
-                _viewModel.OnStatusChangeAsync(user, !user.Dto.IsEnabled);
-                return Task.CompletedTask;
+                await _viewModel.OnStatusChangeAsync(user, !user.Dto.IsEnabled);
             },
             verb,
             "Cancel"
