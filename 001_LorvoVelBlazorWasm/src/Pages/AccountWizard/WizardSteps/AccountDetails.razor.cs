@@ -136,7 +136,7 @@ namespace LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps
             }, field: "OpenDateDate");
             AddTemplateItem(builder, 11, item =>
             {
-                AddLabel(item, 0, "openDate", "Management Agreement Date");
+                AddLabel(item, 0, "managementAgreementDate", "Management Agreement Date");
                 AddDatePicker(item, 1, "managementAgreementDate", ViewModel.ManagementAgreementDateDate,
                     value => ViewModel.ManagementAgreementDateDate = value, () => ViewModel.ManagementAgreementDateDate);
             }, field: "ManagementAgreementDateDate");
@@ -149,7 +149,7 @@ namespace LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps
             });
             AddTemplateItem(builder, 13, item =>
             {
-                AddLabel(item, 0, "accountOpenReason", "Status");
+                AddLabel(item, 0, "status", "Status");
                 AddDropDownList<LookupDto>(item, 1, "status", ViewModel.Statuses, "Name", "Id",
                     ViewModel.StatusId, value => ViewModel.StatusId = value, () => ViewModel.StatusId);
             });
