@@ -93,7 +93,15 @@ public class FarmOperatorsViewModel : IAccountWizardStepViewModel, IItemsUpdatab
             PrimaryOperator = dto.PrimaryOperator
         };
 
-        CurrentFarmOperator = await _farmOperatorsViewModelFactory.CreateAddOrEditViewModelAsync(modalWindowActions, AccountDto, farmOperatorUpdateDto);
+        try
+        {
+            CurrentFarmOperator = await _farmOperatorsViewModelFactory.CreateAddOrEditViewModelAsync(modalWindowActions, AccountDto, farmOperatorUpdateDto);
+        }
+        catch (Exception ex)
+        {
+            _errorHandler.ShowErrorMessage(ex.Message);
+            return;
+        }
         CurrentFarmOperator.IsEdit = true;
         OnAddFarmOperatorVisibleChanged(true);
     }
