@@ -134,7 +134,7 @@ public partial class Farms : IItemsUpdatable
             {
                 var id = farm.Dto.Id;
                 await FarmService.DeleteAsync(id);
-                await ViewModel.UpdateHasItems();
+                await UpdateHasItems();
                 _farmsGrid.RebindAsync();
             }, 
             "Delete",
