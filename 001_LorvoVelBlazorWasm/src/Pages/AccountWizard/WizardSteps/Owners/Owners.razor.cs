@@ -154,7 +154,7 @@ public class Owners : ComponentBase
 
         builder.OpenComponent<OwnersGrid>(9);
         builder.AddAttribute(10, "AdditionalFilters", _gridAdditionalFilters);
-        builder.AddAttribute(11, "OnItemAdd", new Action(() => OnAddOwnerClicked().ConfigureAwait(false)));
+        builder.AddAttribute(11, "OnItemAdd", new Action(async () => await OnAddOwnerClicked()));
         builder.AddAttribute(12, "HasEmptyStateTemplate", true);
         builder.AddAttribute(13, "Columns", new RenderFragment(columnsBuilder =>
         {
@@ -170,7 +170,7 @@ public class Owners : ComponentBase
             emptyBuilder.OpenComponent<EmptyGrid>(20);
             emptyBuilder.AddAttribute(21, "Description", "No owners added yet");
             emptyBuilder.AddAttribute(22, "ButtonTitle", "Add Owner");
-            emptyBuilder.AddAttribute(23, "OnClick", new Action(() => OnAddOwnerClicked().ConfigureAwait(false)));
+            emptyBuilder.AddAttribute(23, "OnClick", new Action(async () => await OnAddOwnerClicked()));
             emptyBuilder.CloseComponent();
         }));
         builder.AddComponentReferenceCapture(24, value => _grid = (OwnersGrid)value);
