@@ -20,7 +20,7 @@ public class ReviewStep : ComponentBase
         builder.AddMarkupContent(2, "<h1>Review</h1>\n    ");
 
         builder.OpenComponent<AccountDetailsReview>(3);
-        builder.AddAttribute(4, "OnEdit", new Action(() => { ViewModel.AccountReview.Edit().ConfigureAwait(false); }));
+        builder.AddAttribute(4, "OnEdit", new Action(async () => { await ViewModel.AccountReview.Edit(); StateHasChanged(); }));
         builder.AddAttribute(5, "AccountReview", ViewModel.AccountReview);
         builder.AddAttribute(6, "IsCollapsed", ViewModel.IsReviewSectionCollapsed("Account Details"));
         builder.CloseComponent();
@@ -43,7 +43,7 @@ public class ReviewStep : ComponentBase
         builder.OpenComponent<FeeScheduleDetailsReview>(12);
         builder.AddAttribute(13, "FeeScheduleReview", ViewModel.AccountReview.FeeScheduleReview);
         builder.AddAttribute(14, "IsCollapsed", ViewModel.IsReviewSectionCollapsed(ViewModel.AccountReview.FeeScheduleReview.Title));
-        builder.AddAttribute(15, "OnEdit", new Action(() => { ViewModel.AccountReview.FeeScheduleReview.Edit().ConfigureAwait(false); }));
+        builder.AddAttribute(15, "OnEdit", new Action(async () => { await ViewModel.AccountReview.FeeScheduleReview.Edit(); StateHasChanged(); }));
         builder.CloseComponent();
 
         builder.CloseElement();
