@@ -219,7 +219,7 @@ namespace LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.ViewModels
                 _accountId = accountId;
             }
 
-            var account = await _accountService.GetAsync(accountId.Value);
+            var account = await _accountService.GetAsync(_accountId.Value);
 
             DepartmentId = account.DepartmentId;
             AccountName = account.AccountName;
