@@ -29,6 +29,7 @@ public abstract class TaxableAcreageAddOrEditViewModel : INotifyPropertyChanged
     private readonly FarmService _farmService;
     private int _accountId;
     private string _zipCode;
+    private Task _farmsLoad;
 
     protected TaxableAcreageAddOrEditViewModel(TaxableAcreageService taxableAcreageService, NamedPartyService namedPartyService, FarmService farmService)
     {
@@ -62,7 +63,8 @@ public abstract class TaxableAcreageAddOrEditViewModel : INotifyPropertyChanged
             {
                 _accountId = value;
                 FarmId = default;
-                LoadFarmsAsync();
+                _farmsLoad = LoadFarmsAsync();
+                _farmsLoad.ContinueWith(t => Console.Error.WriteLine(t.Exception), TaskContinuationOptions.OnlyOnFaulted);
             }
         }
     }
@@ -126,10 +128,11 @@ public abstract class TaxableAcreageAddOrEditViewModel : INotifyPropertyChanged
     public async Task LoadAsync(AccountOutDto account = null)
     {
         Account = account;
+        _farmsLoad = null;
         AccountId = account?.Id ?? 0;
         // Awaited here so Farms is complete before SetDefaultValues checks its count; with no
         // account, AccountId is 0 and Farms ends empty.
-        await LoadFarmsAsync();
+        await (_farmsLoad ?? LoadFarmsAsync());
 
         SetDefaultValues();
     }
