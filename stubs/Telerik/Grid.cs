@@ -132,7 +132,16 @@ namespace Telerik.Blazor.Components
             set { _page = value; Rebind(); }
         }
 
-        public GridState<TItem> GetState() => new() { FilterDescriptors = _activeFilters };
+        public GridState<TItem> GetState() => new() { FilterDescriptors = _activeFilters.ToList() };
+
+        public Task SetStateAsync(GridState<TItem> state) => ChangeAsync(() =>
+        {
+            _activeFilters.Clear();
+            _activeFilters.AddRange(state.FilterDescriptors);
+            foreach (var column in _columnFilters.Where(f => !_activeFilters.Contains(f.Value)).Select(f => f.Key).ToList())
+                _columnFilters.Remove(column);
+            _page = 1;
+        });
 
         public void Rebind() => _ = InvokeAsync(LoadAsync);
 

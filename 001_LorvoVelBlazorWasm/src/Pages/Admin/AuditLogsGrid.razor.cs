@@ -90,14 +90,17 @@ public partial class AuditLogsGrid
         OnAuditLogDetailsVisibleChanged(true);
     }
 
-    private void ClearAllFilters()
+    private async void ClearAllFilters()
     {
-        foreach (var statefilterDescriptor in Grid.GetState().FilterDescriptors)
+        var state = Grid.GetState();
+        foreach (var statefilterDescriptor in state.FilterDescriptors)
         {
             (statefilterDescriptor as CompositeFilterDescriptor)
                 ?.FilterDescriptors
                 .Clear();
         }
+        state.FilterDescriptors.Clear();
+        await Grid.SetStateAsync(state);
 
         Grid.Rebind();
     }
