@@ -99,12 +99,15 @@ namespace LorvoVel.BlazorWasm.Pages.Admin
         }
 
         // Clear all filters and sorting
-        private void ClearAllFilters()
+        private async void ClearAllFilters()
         {
             // Clear filter descriptors
-            foreach (var descriptor in Grid!.GetState().FilterDescriptors)
+            var state = Grid!.GetState();
+            foreach (var descriptor in state.FilterDescriptors)
                 if (descriptor is CompositeFilterDescriptor compositeFilterDescriptor)
                     compositeFilterDescriptor.FilterDescriptors.Clear();
+            state.FilterDescriptors.Clear();
+            await Grid!.SetStateAsync(state);
 
             // Rebind the grid to refresh the data
             Grid!.Rebind();
