@@ -604,16 +604,18 @@ public partial class Parties : INotifyPropertyChanged
     /// the end instead of once per filter. Each column filter is emptied in place, leaving its
     /// descriptor in the grid state.
     /// </summary>
-    private void ClearAllFilters()
+    private async void ClearAllFilters()
     {
-        _departmentId = 0;
+        _departmentId = null;
         _projectId = 0;
-        _officerId = 0;
+        _officerId = null;
         _accountId = 0;
-        foreach (var filter in Grid.GetState().FilterDescriptors)
+        var state = Grid.GetState();
+        foreach (var filter in state.FilterDescriptors)
         {
             (filter as CompositeFilterDescriptor)!.FilterDescriptors.Clear();
         }
+        await Grid.SetStateAsync(state);
 
         Rebind();
     }
