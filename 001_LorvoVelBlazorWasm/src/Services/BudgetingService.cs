@@ -72,6 +72,8 @@ public class BudgetingService : EntityFeatureService<BudgetOutDto, CalculateBudg
     public async Task GenerateBudgets(CalculateBudgetDto budgetRequest)
     {
         _loader.Show("Calculating budgets...");
+        try
+        {
         var response = await HttpClient.PostAsJsonAsync("/api/v1/budgeting/budget", budgetRequest);
 
         if (!response.IsSuccessStatusCode)
@@ -128,8 +130,11 @@ public class BudgetingService : EntityFeatureService<BudgetOutDto, CalculateBudg
                 ErrorHandler?.ShowErrorMessage("Failed generating budgets");
             }
         }
-
-        _loader.Hide();
+        }
+        finally
+        {
+            _loader.Hide();
+        }
     }
 
     public async Task CreateOrUpdateBudgets(UpdateBudgetsDto budgetUpdates)
