@@ -22,7 +22,7 @@ namespace LorvoVel.BlazorWasm.Services
 
         public async Task<DepartmentBalancingDto> GetTodayBalancing(int departmentId)
         {
-            var response = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/{departmentId}/today-balancing");
+            using var response = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/{departmentId}/today-balancing");
             var apiRepsonse = await response.Content.ReadFromJsonAsync<ApiResponse<DepartmentBalancingDto>>();
 
             if (apiRepsonse.Code != ApiResponseCode.Success)
@@ -35,6 +35,11 @@ namespace LorvoVel.BlazorWasm.Services
 
         public async Task SaveBalancing(int departmentId, DepartmentBalancingDto request)
         {
+            await TrySaveBalancing(departmentId, request);
+        }
+
+        private async Task<bool> TrySaveBalancing(int departmentId, DepartmentBalancingDto request)
+        {
             HttpMethod? httpMethod = await DetermineHttpMethod(departmentId, request);
 
             if (httpMethod != null)
@@ -42,12 +47,18 @@ namespace LorvoVel.BlazorWasm.Services
                 using var requestMessage = CreateSaveRequest(departmentId, request, httpMethod);
                 using var response = await HttpClient.SendAsync(requestMessage);
                 await HandleErrorAsync(response);
+                return response.IsSuccessStatusCode;
             }
+
+            return false;
         }
 
         public async Task SubmitBalancing(int departmentId, DepartmentBalancingDto request)
         {
-            await SaveBalancing(departmentId, request);
+            if (!await TrySaveBalancing(departmentId, request))
+            {
+                return;
+            }
             var apiPath = $"{ApiPathPrefix}/{EntityEndpoint}/{departmentId}/balancing/submit";
             using var response = await HttpClient.PostAsync(apiPath, null);
 
@@ -63,7 +74,7 @@ namespace LorvoVel.BlazorWasm.Services
 
         public async Task<DepartmentChecksStatusDto> GetChecksStatus(int departmentId)
         {
-            var response = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/{departmentId}/checks-status");
+            using var response = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/{departmentId}/checks-status");
             var apiRepsonse = await response.Content.ReadFromJsonAsync<ApiResponse<DepartmentChecksStatusDto>>();
 
             if (apiRepsonse.Code != ApiResponseCode.Success)
@@ -92,6 +103,11 @@ namespace LorvoVel.BlazorWasm.Services
             {
                 var httpMethod = HttpMethod.Post;
                 var todayBalancing = await GetTodayBalancing(departmentId);
+
+                if (todayBalancing == null)
+                {
+                    return null;
+                }
 
                 if (todayBalancing.Id != 0)
                 {
