@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net.Http;
 using System.Net.Http.Json;
 using System.Threading.Tasks;
@@ -49,10 +50,12 @@ public class MoneyMarketService : ApiService
     public async Task<MoneyMarketInterestDto> GetMoneyMarketInterestAsync(int securityId, DateOnly dateFrom,
         DateOnly dateTo, decimal? actualInterest)
     {
-        var uri = $"{BaseUrl}/interest?securityId={securityId}&dateFrom={dateFrom}&dateTo={dateTo}";
+        var uri = $"{BaseUrl}/interest?securityId={securityId}" +
+                  $"&dateFrom={Uri.EscapeDataString(dateFrom.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture))}" +
+                  $"&dateTo={Uri.EscapeDataString(dateTo.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture))}";
         if (actualInterest != null)
         {
-            uri += $"&actualInterest={actualInterest}";
+            uri += $"&actualInterest={Uri.EscapeDataString(actualInterest.Value.ToString(CultureInfo.InvariantCulture))}";
         }
 
         var response = await HttpClient.GetAsync(uri);
