@@ -70,7 +70,8 @@ public class NamedPartyService : EntityFeatureService<PartyOutDto, PartyCreateDt
         {
             if (apiResult.Code == ApiResponseCode.OFACBlockedAccount)
             {
-                var data = JsonSerializer.Deserialize<OFACAccountInfoOutDto>(apiResult.Data.ToString());
+                var data = JsonSerializer.Deserialize<OFACAccountInfoOutDto>(apiResult.Data.ToString(),
+                    new JsonSerializerOptions(JsonSerializerDefaults.Web));
                 return (false, data);
             }
             else
