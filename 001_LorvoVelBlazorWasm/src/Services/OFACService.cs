@@ -123,7 +123,7 @@ public class OFACService : ApiService
         }
         catch (Exception)
         {
-            return new List<OFACAccountInfoOutDto>();
+            throw;
         }
     }
 
