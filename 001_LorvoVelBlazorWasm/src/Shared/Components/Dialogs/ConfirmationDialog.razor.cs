@@ -27,6 +27,7 @@ namespace LorvoVel.BlazorWasm.Shared.Components.Dialogs
             DeclineButtonText = declineButtonText;
             Visible = true;
             OnConfirm = onConfirm;
+            OnCancel = null;
             StateHasChanged();
         }
 
@@ -39,14 +40,14 @@ namespace LorvoVel.BlazorWasm.Shared.Components.Dialogs
                 CancelAsync();
         }
         /// <summary>
-        /// Only this overload sets OnCancel, so a later call to the shorter Show keeps the earlier
+        /// Only this overload sets OnCancel; a later call to the shorter Show clears the earlier
         /// cancel callback.
         /// </summary>
         public virtual void Show(string title, string text, Func<Task> onConfirm, Func<Task> onCancel,
             string confirmButtonText = "Delete", string declineButtonText = "Cancel")
         {
-            OnCancel = onCancel;
             Show(title, text, onConfirm, confirmButtonText, declineButtonText);
+            OnCancel = onCancel;
         }
         public async Task CancelAsync()
         {
