@@ -108,7 +108,11 @@ namespace LorvoVel.BlazorWasm.Shared.Components.Filters
             builder.AddAttribute(13, "FilterDescriptor", FilterDescriptor);
             // A new descriptor from the checkbox list is stored through the setter, and the next
             // read re-applies FilterField to it.
-            builder.AddAttribute(14, "FilterDescriptorChanged", new Action<CompositeFilterDescriptor>(value => FilterDescriptor = value));
+            builder.AddAttribute(14, "FilterDescriptorChanged", new Action<CompositeFilterDescriptor>(value =>
+            {
+                FilterDescriptor = value;
+                FilterDescriptorChanged?.Invoke(FilterDescriptor);
+            }));
             builder.CloseComponent();
         }
     }
