@@ -49,7 +49,7 @@ namespace LorvoVel.BlazorWasm.Shared
             }
             var selectedIds = (valueIds as List<int>)
                 .Select(id => (viewModel.GetPropertyValue(lookupName) as List<LookupWithEnableDto>)?.FirstOrDefault(x => x.Id == id))
-                .Where(x => x.Enabled)
+                .Where(x => x != null && x.Enabled)
                 .Select(x => x.Id)
                 .ToList();
             viewModel.SetNestedPropertyValue(valuePropertyPath, selectedIds);
