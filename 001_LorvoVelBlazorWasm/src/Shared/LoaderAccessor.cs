@@ -7,8 +7,14 @@ namespace LorvoVel.BlazorWasm.Shared
         public async Task WrapAsync(Func<Task> func)
         {
             Loader.Show("");
-            await func();
-            Loader.Hide();
+            try
+            {
+                await func();
+            }
+            finally
+            {
+                Loader.Hide();
+            }
         }
     }
 }
