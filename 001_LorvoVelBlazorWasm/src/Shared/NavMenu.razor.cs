@@ -394,7 +394,7 @@ namespace LorvoVel.BlazorWasm.Shared
                 ShowNavigation = false;
             }
 
-            if (!eventArgs.Location.Contains("/account/") && !ShowNavigation)
+            if (!eventArgs.Location.Contains("/account/") && !ShowNavigation && !IsUserCustomerPortal)
             {
                 ShowNavigation = true;
             }
