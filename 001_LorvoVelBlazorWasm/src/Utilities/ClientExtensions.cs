@@ -126,7 +126,13 @@ public static class ClientExtensions
             var queryFilter = new QueryFilter(filterName, op, utcValue);
             if (utcNext.HasValue)
             {
-                queryFilter.AndFilters.Add(new QueryFilter(filterName, "lte", utcNext.Value));
+                queryFilter.AndFilters.Add(new QueryFilter(filterName, filter.AndFilters[0].Operator, utcNext.Value));
+            }
+
+            foreach (var orFilter in filter.OrFilters)
+            {
+                queryFilter.OrFilters.Add(new QueryFilter(filterName, orFilter.Operator,
+                    ((DateTime)orFilter.Value).ToUtcDateTime()));
             }
 
             request.Filters!.Remove(filter);
