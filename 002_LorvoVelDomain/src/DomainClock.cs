@@ -54,7 +54,8 @@ namespace LorvoVel.Domain
 
         public static DateTime Get1stOfTheMonth()
         {
-            return new DateTime(GetLocal().Year, GetLocal().Month, 1);
+            var local = GetLocal();
+            return new DateTime(local.Year, local.Month, 1);
         }
 
         /// <summary>
