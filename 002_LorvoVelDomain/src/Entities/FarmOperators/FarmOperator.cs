@@ -28,9 +28,9 @@ public class FarmOperator : DomainEtlEntityBase, IHasInternalId, IHasFarmEntity,
         AutomaticRenewable = automaticRenewable;
         LeaseRenewalDate = leaseRenewalDate;
         Notes = notes;
-        // The constructor raises the delete event, and AddCreatedEvent is never called here, so
-        // handlers receive FarmOperatorDeletedEvent for a new operator.
-        AddDeleteEvent();
+        // The constructor raises the created event, so handlers receive
+        // FarmOperatorCreatedEvent for a new operator.
+        AddCreatedEvent();
         // A party-used event is raised only when a party is linked. Update always raises it,
         // because its partyId is not nullable.
         if (PartyId.HasValue)
