@@ -60,7 +60,7 @@ namespace LorvoVel.Domain.Extensions
                 // Nine-digit values become ZIP+4: 123456789 is formatted "012345-6789", and
                 // parsing each piece gives "12345-6789". A zero +4 part is dropped, so 123450000
                 // gives "12345".
-                return x < 100000 ? x.ToString() : x.ToString("000000-0000").SplitEx("-").Select(int.Parse).Where(p => p.HasValue()).Select(p => p.ToString("0000")).Concatenate("-");
+                return x < 100000 ? x.ToString("00000") : x.ToString("000000-0000").SplitEx("-").Select(int.Parse).Where(p => p.HasValue()).Select((p, i) => p.ToString(i == 0 ? "00000" : "0000")).Concatenate("-");
             }
 
             return source;
