@@ -16,7 +16,7 @@ namespace LorvoVel.Shared
 
         public string Format(string format, object arg, IFormatProvider formatProvider)
         {
-            format = format ?? DefaultFormat; //empty string then return whole numberstring
+            format = format ?? "(###) ###-####"; //empty string then return whole numberstring
 
             if (arg == null)
                 return string.Empty;
