@@ -16,10 +16,11 @@ namespace LorvoVel.Shared.Validation
             RuleFor(x => x.StateId).NotEmpty().WithMessage(ValidationMessages.RequiredFieldMessage("State"));
             RuleFor(x => x.County).NotEmpty().WithMessage(ValidationMessages.RequiredFieldMessage("County"));
 
-            RuleFor(x => x.TillableAcres).LessThanOrEqualTo(x => x.TotalAcres)
-                .WithMessage("Tillable acres can’t be bigger than Total acres");
-
-            When(x => x.TillableAcres.HasValue && x.TotalAcres.HasValue, () => { });
+            When(x => x.TillableAcres.HasValue && x.TotalAcres.HasValue, () =>
+            {
+                RuleFor(x => x.TillableAcres).LessThanOrEqualTo(x => x.TotalAcres)
+                    .WithMessage("Tillable acres can’t be bigger than Total acres");
+            });
 
             RuleFor(x => x.TotalAcres).NotEmpty().WithMessage(ValidationMessages.RequiredFieldMessage("Total Acres"));
             RuleFor(x => x.TillableAcres).NotEmpty().WithMessage(ValidationMessages.RequiredFieldMessage("Tillable Acres"));
