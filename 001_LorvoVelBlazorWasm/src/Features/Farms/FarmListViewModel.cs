@@ -22,6 +22,7 @@ public class FarmListViewModel
     private readonly FarmService _farmService;
     private readonly OrgService _orgService;
     private int _selectedDepartment;
+    private Task _officersUpdate = Task.CompletedTask;
     private UserOutDto? _currentUser;
 
     public IEnumerable<BankDto> Departments { get; private set; } = new List<BankDto>();
@@ -48,7 +49,7 @@ public class FarmListViewModel
         {
             SelectedOfficer = 0;
             _selectedDepartment = value;
-            UpdateOfficersList();
+            _officersUpdate = UpdateOfficersList();
         }
     }
 
@@ -71,6 +72,7 @@ public class FarmListViewModel
     {
         if (_currentUser == null)
             await InitializeGlobalFilters();
+        await _officersUpdate;
 
         if (!args.Request.Sorts.Any())
             args.Request.Sorts.Add(new() { Member = $"{nameof(FarmOutDto.Account)}.{nameof(FarmOutDto.Account.ShortName)}" });
@@ -114,7 +116,7 @@ public class FarmListViewModel
     {
         _currentUser = await _usersService.GetCurrentUser();
         SelectedDepartment = _currentUser.Department.Id;
-        await UpdateOfficersList();
+        await _officersUpdate;
 
         if (_currentUser.UserGroup.Name == "Manager")
             SelectedOfficer = _currentUser.Id;

@@ -188,7 +188,10 @@ public class CustomerPortalCashStatementSelectionCriteriaViewModel : ReportSelec
 
         // The full account supplies the tax year end month and open date, and is kept for
         // OnStartDateUpdate.
-        AccountOutDto = await _accountService.GetAsync(AccountId);
+        int accountId = AccountId;
+        AccountOutDto accountOutDto = await _accountService.GetAsync(accountId);
+        if (accountId != AccountId) return;
+        AccountOutDto = accountOutDto;
 
         // OpenDate must have a value here; the tax year bounds come from the end month, the open
         // date and the local clock.

@@ -121,14 +121,14 @@ public class AccountTransactionReportSelectionCriteriaViewModel : AccountBasedRe
     }
 
 
-    private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+    private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
     {
         switch (args.PropertyName)
         {
             case nameof(DepartmentId):
                 OfficerId = null;
                 AccountId = 0;
-                _ = OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                 break;
 
             case nameof(OfficerId):

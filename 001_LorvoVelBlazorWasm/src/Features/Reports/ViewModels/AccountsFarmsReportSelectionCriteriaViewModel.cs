@@ -138,7 +138,7 @@ public class AccountsFarmsReportSelectionCriteriaViewModel : AccountBasedReportS
         _parent.Cancel();
     }
 
-    private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+    private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
     {
         switch (args.PropertyName)
         {
@@ -147,7 +147,7 @@ public class AccountsFarmsReportSelectionCriteriaViewModel : AccountBasedReportS
                 AccountId = 0;
                 AccountType = null;
                 FarmId = null;
-                _ = OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                 break;
 
             case nameof(AccountId):

@@ -130,16 +130,17 @@ public class AccountsReportSelectionCriteriaViewModel : ReportSelectionCriteriaV
     {
         // The default start is the first day of the current month by the client's clock. For
         // example, on the 17th of a month it is the 1st of that month.
-        StartDate = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+        var today = DateTime.Today;
+        StartDate = new DateTime(today.Year, today.Month, 1);
         EndDate = CurrentProcessingDate;
         EditContext = new(this);
     }
 
-    private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+    private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
     {
         // Only a DepartmentId change matters here; events for any other property are ignored.
         if (args.PropertyName != nameof(DepartmentId)) return;
         OfficerId = null; // reset selected user whenever the Branch changes
-        OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+        await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
     }
 }

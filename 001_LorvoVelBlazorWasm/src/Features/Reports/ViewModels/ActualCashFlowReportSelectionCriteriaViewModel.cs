@@ -148,14 +148,14 @@ public class ActualCashFlowReportSelectionCriteriaViewModel : AccountBasedReport
         return string.Join('.', parameters);
     }
 
-    private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+    private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
     {
         switch (args.PropertyName)
         {
             case nameof(DepartmentId):
                 OfficerId = null;
                 AccountId = 0;
-                _ = OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                 break;
 
             case nameof(OfficerId):
@@ -177,7 +177,7 @@ public class ActualCashFlowReportSelectionCriteriaViewModel : AccountBasedReport
         FarmId = null;
 
         IsMonthly = false;
-        StartDate = new DateTime(DateTime.Today.Year, 1, 1);
+        StartDate = new DateTime(CurrentProcessingDate.Year, 1, 1);
         EndDate = CurrentProcessingDate;
 
         EditContext = new EditContext(this);

@@ -117,12 +117,12 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
         /// Only DepartmentId changes are handled. The officer is cleared before the list is
         /// reloaded, so a choice from the previous department is not kept.
         /// </summary>
-        private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+        private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
         {
             if (args.PropertyName == nameof(DepartmentId))
             {
                 OfficerId = null;
-                OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
             }
         }
 

@@ -119,14 +119,14 @@ public class CashStatementReportSelectionCriteriaViewModel : AccountBasedReportS
         });
     }
 
-    private void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
+    private async void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
     {
         switch (args.PropertyName)
         {
             case nameof(DepartmentId):
                 _officerId = null;
                 AccountId = 0;
-                OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                 break;
             case nameof(OfficerId):
                 AccountId = 0;

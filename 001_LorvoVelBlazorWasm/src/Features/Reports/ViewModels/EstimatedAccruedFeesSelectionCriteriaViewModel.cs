@@ -154,7 +154,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                 .Concatenate("."));
         }
 
-        private void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
+        private async void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
         {
             switch (args.PropertyName)
             {
@@ -162,8 +162,8 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                     // When an officer was set, clearing it re-enters this handler under OfficerId,
                     // so the rows are reset there as well as below.
                     OfficerId = null;
-                    OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                     ResetSecurityInput();
+                    await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                     break;
                 case nameof(OfficerId):
                     ResetSecurityInput();

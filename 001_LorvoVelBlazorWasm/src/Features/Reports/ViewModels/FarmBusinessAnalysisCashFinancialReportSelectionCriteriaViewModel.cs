@@ -109,21 +109,21 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
         /// </summary>
         /// <param name="sender">The object causing the event.</param>
         /// <param name="args">The event arguments.</param>
-        private void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
+        private async void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
         {
             switch (args.PropertyName)
             {
                 case "DepartmentId":
                     OfficerId = null;
                     AccountId = 0;
-                    OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                    await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                     break;
                 case "OfficerId":
                     AccountId = 0;
                     break;
                 case "AccountId":
                     FarmId = null;
-                    UpdateStartDateAsync();
+                    await UpdateStartDateAsync();
                     break;
             }
         }
@@ -141,15 +141,16 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
 
         /// <summary>
         /// Updates the StartDate property to the year for the specific account if an account is selected.
-        /// Otherwise sets it to the current year.
+        /// Otherwise sets it to the processing date's year.
         /// </summary>
         private async Task UpdateStartDateAsync()
         {
-            StartDate = new DateTime(DateTime.Today.Year, 1, 1); 
-            if (AccountId == 0) return;
+            StartDate = new DateTime(CurrentProcessingDate.Year, 1, 1); 
+            var accountId = AccountId;
+            if (accountId == 0) return;
 
-            var accountDto = await _accountService.GetAsync(AccountId);
-            if (accountDto is null) return;
+            var accountDto = await _accountService.GetAsync(accountId);
+            if (accountDto is null || accountId != AccountId) return;
             var fiscalYear = GetAccountFiscalYearStart(accountDto);
             StartDate = fiscalYear.StartDate;
             OnPropertyChanged("StartDate");

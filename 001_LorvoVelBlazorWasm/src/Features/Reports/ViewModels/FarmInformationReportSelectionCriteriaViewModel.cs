@@ -109,14 +109,14 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
         /// </summary>
         /// <param name="sender">The object causing the event.</param>
         /// <param name="args">The event arguments.</param>
-        private void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
+        private async void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
         {
             switch (args.PropertyName)
             {
                 case "DepartmentId":
                     OfficerId = null;
                     AccountId = 0;
-                    OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                    await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                     break;
                 case "OfficerId":
                     if (OfficerId is not null)

@@ -183,7 +183,8 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             // Start defaults to the first day of the current month on the local clock, and end to
             // the processing date, so CanRun is false when the processing date is not after that
             // day.
-            StartDate = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+            var today = DateTime.Today;
+            StartDate = new DateTime(today.Year, today.Month, 1);
             EndDate = CurrentProcessingDate;
             // A new EditContext over this instance makes the form track the reset values.
             EditContext = new EditContext(this);

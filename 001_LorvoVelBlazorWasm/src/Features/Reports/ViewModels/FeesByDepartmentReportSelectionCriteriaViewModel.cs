@@ -72,8 +72,9 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
 
         private void Reset()
         {
-            StartDate = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
-            EndDate = DateTime.SpecifyKind(DateTime.Today, DateTimeKind.Unspecified);
+            var today = DateTime.Today;
+            StartDate = new DateTime(today.Year, today.Month, 1);
+            EndDate = DateTime.SpecifyKind(today, DateTimeKind.Unspecified);
             EditContext = new EditContext(this);
         }
     }

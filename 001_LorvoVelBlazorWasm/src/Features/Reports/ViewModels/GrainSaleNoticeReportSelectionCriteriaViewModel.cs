@@ -125,7 +125,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             Reset();
         }
 
-        private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+        private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
         {
             switch (args.PropertyName)
             {
@@ -133,7 +133,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                 {
                     OfficerId = 0;
                     AccountId = 0;
-                    OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                    await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                     break;
                 }
 

@@ -193,18 +193,18 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             return string.Join('.', GetFileNameTokens().Where(s => !string.IsNullOrEmpty(s)));
         }
 
-        private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+        private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
         {
             switch (args.PropertyName)
             {
                 case nameof(DepartmentId):
                     // A department change invalidates both the officer list and the security
-                    // choice. The officer reset runs first, then SecurityId is cleared.
-                    ResetDataOnReportTypeSwitch();
+                    // choice. SecurityId is cleared first, then the officer reset runs.
                     LoadSecurities();
+                    await ResetDataOnReportTypeSwitch();
                     break;
                 case nameof(ReportType):
-                    ResetDataOnReportTypeSwitch();
+                    await ResetDataOnReportTypeSwitch();
                     break;
             }
         }

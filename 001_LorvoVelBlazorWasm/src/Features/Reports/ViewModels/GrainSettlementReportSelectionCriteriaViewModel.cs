@@ -143,7 +143,7 @@ public class GrainSettlementReportSelectionCriteriaViewModel : AccountBasedRepor
         return await _reportService.GetGrainSettlementReport(grainSettlementReport);
     }
 
-    private void PropertyChangedHandler(object? sender, System.ComponentModel.PropertyChangedEventArgs args)
+    private async void PropertyChangedHandler(object? sender, System.ComponentModel.PropertyChangedEventArgs args)
     {
         switch (args.PropertyName)
         {
@@ -152,8 +152,8 @@ public class GrainSettlementReportSelectionCriteriaViewModel : AccountBasedRepor
                 AccountId = 0;
                 FarmId = null;
                 OfficerId = null;
-                OfficerListHelper.UpdateOfficersList(this, _currentUser!, DepartmentId!, _usersService);
                 LoadCommitments();
+                await OfficerListHelper.UpdateOfficersList(this, _currentUser!, DepartmentId!, _usersService);
                 break;
             case nameof(SecurityId):
                 LoadCommitments();

@@ -162,7 +162,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             return await _reportService.GetInvestmentReturnAnalysisReport(invReport);
         }
 
-        private void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
+        private async void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
         {
             switch (args.PropertyName)
             {
@@ -171,7 +171,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                     AccountId = 0;
                     FarmId = null;
                     FarmClassId = null;
-                    _ = OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                    await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                     break;
                 case nameof(OfficerId):
                     AccountId = 0;

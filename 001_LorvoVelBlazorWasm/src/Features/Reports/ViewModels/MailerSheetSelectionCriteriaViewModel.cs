@@ -127,6 +127,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                     return;
                 }
 
+                AccountParties.Clear();
                 AccountParties.AddRange(x);
                 // The property name sent here is the method's name, so none of the cases in
                 // PropertyChangedHandler match it.

@@ -207,10 +207,9 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
         /// this handler. For example, a department change that clears a chosen account also runs
         /// the AccountId case, which clears the farm and resets the start date to 1 January. If an
         /// officer was set, it then runs the OfficerId case, where AccountId is already 0 and so
-        /// raises nothing. The officer refresh and UpdateStartDate are started here but not
-        /// awaited.
+        /// raises nothing. The officer refresh and UpdateStartDate are awaited.
         /// </summary>
-        private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+        private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
         {
             switch (args.PropertyName)
             {
@@ -219,7 +218,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                         AccountId = 0;
                         OfficerId = null;
 
-                        OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                        await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
 
 
                         break;
@@ -228,7 +227,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                 case (nameof(AccountId)):
                     {
                         FarmId = null;
-                        UpdateStartDate();
+                        await UpdateStartDate();
                         break;
                     }
 

@@ -160,7 +160,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             { Options = new ReportsOptions(format) });
         }
 
-        private void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
+        private async void PropertyChangedHandler(object? sender, PropertyChangedEventArgs args)
         {
             switch (args.PropertyName)
             {
@@ -169,7 +169,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                     OfficerId = null;
                     SecurityId = null;
                     FarmId = null;
-                    _ = OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                    await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                     break;
                 case nameof(AccountId):
                     FarmId = null;

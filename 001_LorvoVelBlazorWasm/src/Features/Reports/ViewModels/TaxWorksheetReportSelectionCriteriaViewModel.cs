@@ -183,7 +183,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                     // event in turn clears FarmId and resets StartDate.
                     AccountId = 0;
                     OfficerId = null;
-                    OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                    await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                     break;
                 case nameof(OfficerId):
                     AccountId = 0;

@@ -117,14 +117,14 @@ public class TotalAcresByCropReportSelectionCriteriaViewModel : AccountBasedRepo
         });
     }
 
-    private void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
+    private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
     {
         switch (args.PropertyName)
         {
             case nameof(DepartmentId):
                 OfficerId = null;
                 AccountId = 0;
-                OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
+                await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
                 break;
             case nameof(OfficerId):
                 AccountId = 0;
