@@ -80,15 +80,18 @@ namespace LorvoVel.BlazorWasm.Features.Components.Grids
             Grid?.Rebind();
         }
 
-        public virtual void ClearAllFilters()
+        public virtual async void ClearAllFilters()
         {
-            foreach (var filter in Grid.GetState().FilterDescriptors)
+            var state = Grid.GetState();
+            foreach (var filter in state.FilterDescriptors)
             {
                 if (filter is CompositeFilterDescriptor compositeFilterDescriptor)
                 {
                     compositeFilterDescriptor.FilterDescriptors.Clear();
                 }
             }
+            state.FilterDescriptors.Clear();
+            await Grid.SetStateAsync(state);
 
             Grid.Rebind();
         }
