@@ -230,7 +230,7 @@ namespace LorvoVel.BlazorWasm.Features.Accounts
             builder.AddAttribute(57, "HasEmptyStateTemplate", false);
             builder.AddAttribute(58, "OnReadItems", ViewModel.ReadItemsAction);
             builder.AddAttribute(59, "ExportColumns", ExportColumns);
-            builder.AddAttribute(60, "SpreadsheetExportFileName", "accounts-" + DateTime.Now.ToShortDateString());
+            builder.AddAttribute(60, "SpreadsheetExportFileName", "accounts-" + DateTime.Now.ToString("yyyy-MM-dd"));
             builder.AddAttribute(61, "Columns", (RenderFragment)(columns =>
             {
                 columns.OpenComponent<AccountsGridColumns>(62);

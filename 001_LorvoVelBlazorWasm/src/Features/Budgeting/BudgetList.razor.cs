@@ -142,7 +142,7 @@ public class BudgetList : ComponentBase
         __builder.AddAttribute(120, "OnUpdate", new System.Action<Telerik.Blazor.Components.GridCommandEventArgs>(ViewModel.OnItemEdit));
         __builder.AddAttribute(121, "ExportColumns", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Collections.Generic.IList<Telerik.Blazor.Common.Export.Excel.ExcelExportableColumn>>(this.ExportColumns));
         __builder.AddAttribute(122, "Sortable", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-        __builder.AddAttribute(123, "SpreadsheetExportFileName", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>((string)("budgets-" + System.DateTime.Now.ToShortDateString())));
+        __builder.AddAttribute(123, "SpreadsheetExportFileName", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>((string)("budgets-" + System.DateTime.Now.ToString("yyyy-MM-dd"))));
         __builder.AddAttribute(124, "Columns", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
             __builder2.OpenComponent<LorvoVel.BlazorWasm.Features.Budgeting.Components.BudgetListGridColumns>(125);
             __builder2.CloseComponent();

@@ -336,7 +336,7 @@ namespace LorvoVel.BlazorWasm.Features.Export1099
             builder.AddAttribute(84, "HasEmptyStateTemplate", false);
             builder.AddAttribute(85, "OnReadItems", ViewModel.ReadItemsAction);
             builder.AddAttribute(86, "ExportColumns", ExportColumns);
-            builder.AddAttribute(87, "SpreadsheetExportFileName", "1099-pro." + DateTime.Now.ToShortDateString());
+            builder.AddAttribute(87, "SpreadsheetExportFileName", "1099-pro." + DateTime.Now.ToString("yyyy-MM-dd"));
             builder.AddAttribute(88, "Columns", (RenderFragment)(columns =>
             {
                 columns.OpenComponent<Export1099GridColumns>(89);

@@ -157,7 +157,7 @@ namespace LorvoVel.BlazorWasm.Features.Farms
             builder.AddAttribute(48, "HasEmptyStateTemplate", false);
             builder.AddAttribute(49, "OnReadItems", ViewModel.ReadItemsAction);
             builder.AddAttribute(50, "ExportColumns", ExportColumns);
-            builder.AddAttribute(51, "SpreadsheetExportFileName", "farms_" + DateTime.Now.ToShortDateString());
+            builder.AddAttribute(51, "SpreadsheetExportFileName", "farms_" + DateTime.Now.ToString("yyyy-MM-dd"));
             builder.AddAttribute(52, "Columns", (RenderFragment)(columnsBuilder =>
             {
                 columnsBuilder.OpenComponent<FarmsGridColumns>(53);

@@ -154,7 +154,7 @@ public partial class GrainSaleList
         builder.AddAttribute(77, "OnReadItems",
             (Func<GridReadEventArgs, Task>)ViewModel.ReadGrainSaleItemsAsync);
         builder.AddAttribute(78, "ExportColumns", ExportColumns);
-        builder.AddAttribute(79, "SpreadsheetExportFileName", "grain-sales-" + DateTime.Now.ToShortDateString());
+        builder.AddAttribute(79, "SpreadsheetExportFileName", "grain-sales-" + DateTime.Now.ToString("yyyy-MM-dd"));
         builder.AddAttribute(80, "Columns", (RenderFragment)(columnsBuilder =>
         {
             columnsBuilder.OpenComponent<GrainSalesGridColumns>(0);

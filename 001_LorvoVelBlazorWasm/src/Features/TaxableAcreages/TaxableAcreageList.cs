@@ -219,7 +219,7 @@ namespace LorvoVel.BlazorWasm.Features.TaxableAcreages
             builder.AddAttribute(48, "HasEmptyStateTemplate", false);
             builder.AddAttribute(49, "OnReadItems", ViewModel.ReadItemsAction);
             builder.AddAttribute(50, "ExportColumns", ExportColumns);
-            builder.AddAttribute(51, "SpreadsheetExportFileName", $"taxable-acreages-{DateTime.Now.ToShortDateString()}");
+            builder.AddAttribute(51, "SpreadsheetExportFileName", $"taxable-acreages-{DateTime.Now.ToString("yyyy-MM-dd")}");
             builder.AddAttribute(52, "Columns", (RenderFragment)(columnsBuilder =>
             {
                 columnsBuilder.OpenComponent<TaxableAcreageGridColumns>(53);

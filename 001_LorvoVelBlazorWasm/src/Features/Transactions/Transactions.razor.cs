@@ -278,7 +278,7 @@ public class Transactions : ComponentBase, IParentListView, IDisposable
         builder.AddAttribute(75, "HasEmptyStateTemplate", false);
         builder.AddAttribute(76, "OnReadItems", new Func<GridReadEventArgs, Task>(_viewModel.ReadItems));
         builder.AddAttribute(77, "ExportColumns", ExportColumns);
-        builder.AddAttribute(78, "SpreadsheetExportFileName", "transactions_" + DateTime.Now.ToShortDateString());
+        builder.AddAttribute(78, "SpreadsheetExportFileName", "transactions_" + DateTime.Now.ToString("yyyy-MM-dd"));
         builder.AddAttribute(79, "Columns", (RenderFragment)(columnsBuilder =>
         {
             columnsBuilder.OpenComponent<TransactionGridColumns>(80);

@@ -110,7 +110,7 @@ public partial class Parties : INotifyPropertyChanged
 
     private int _projectId;
 
-    public string ExportFileName => $"named-parties_{DateTime.Now.ToShortDateString()}";
+    public string ExportFileName => $"named-parties_{DateTime.Now.ToString("yyyy-MM-dd")}";
 
     #endregion
 
