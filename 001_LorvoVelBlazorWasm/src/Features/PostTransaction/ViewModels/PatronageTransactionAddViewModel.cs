@@ -283,6 +283,10 @@ public class PatronageTransactionAddViewModel : TransactionAddViewModelBase
         }
 
         var dto = await _namedPartyService.GetAsync(vendorId!.Value);
+        if (vendorId != _vendorId)
+        {
+            return;
+        }
         var address = new Address(dto?.Address);
         VendorToolTip = string.IsNullOrEmpty(address.ToString()) ? _emptyVendorToolTip : address.ToString();
         StateHasChanged();

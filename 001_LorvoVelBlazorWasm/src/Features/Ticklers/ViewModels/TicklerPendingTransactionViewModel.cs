@@ -129,7 +129,9 @@ public class TicklerPendingTransactionViewModel
 
     private async Task UpdateVendorToolTipAsync()
     {
-        var vendor = VendorId is int vendorId ? await _namedPartyService.GetAsync(vendorId) : null;
+        var requested = VendorId;
+        var vendor = requested is int vendorId ? await _namedPartyService.GetAsync(vendorId) : null;
+        if (requested != VendorId) return;
         var address = vendor is null ? "" : new Address(vendor.Address).ToString();
         VendorToolTip = string.IsNullOrEmpty(address) ? "Vendor" : address;
         _view?.UpdateView();
