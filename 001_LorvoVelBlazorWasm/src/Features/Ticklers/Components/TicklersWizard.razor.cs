@@ -70,11 +70,7 @@ namespace LorvoVel.BlazorWasm.Features.Ticklers.Components
             DeleteConfirmationDialog.Show(
                 title: "Remove Tickler?",
                 text: $"Are you sure you want to Remove the tickler {tickler.Dto.Id}? This action cannot be undone.",
-                () =>
-                {
-                    ViewModel.OnItemDeleteAsync(tickler);
-                    return Task.CompletedTask;
-                }, confirmButtonText: "Delete", declineButtonText: "Cancel");
+                () => ViewModel.OnItemDeleteAsync(tickler), confirmButtonText: "Delete", declineButtonText: "Cancel");
         }
     }
 }

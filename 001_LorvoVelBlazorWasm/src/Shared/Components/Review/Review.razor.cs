@@ -14,10 +14,10 @@ namespace LorvoVel.BlazorWasm.Shared.Components.Review
         [Parameter] public EntityReview Entity { get; set; }
         [Parameter] public bool IsCollapsed { get; set; }
 
-        public void Edit()
+        public Task Edit()
         {
             // If the section has no Edit delegate, the link does nothing.
-            Entity.Edit?.Invoke();
+            return Entity.Edit?.Invoke() ?? Task.CompletedTask;
         }
         public IEnumerable<EntityReview> Details { get; set; }
         public IEnumerable<EntityReview> DetailsExpanded { get; set; }
