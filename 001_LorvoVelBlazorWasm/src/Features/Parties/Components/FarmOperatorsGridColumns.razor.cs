@@ -113,11 +113,11 @@ namespace LorvoVel.BlazorWasm.Features.Parties.Components
             {
                 var item = ((FarmOperatorItemViewModel)context).Dto;
                 __builder2.OpenElement(46, "span");
-                __builder2.AddContent(47, item.ArrangementCode.Name);
+                __builder2.AddContent(47, item.ArrangementCode?.Name);
                 __builder2.CloseElement();
                 __builder2.AddMarkupContent(48, "\n            <br>\n            ");
                 __builder2.OpenElement(49, "span");
-                __builder2.AddContent(50, item.ArrangementCode.Code);
+                __builder2.AddContent(50, item.ArrangementCode?.Code);
                 __builder2.CloseElement();
             }));
             __builder.CloseComponent();
