@@ -140,6 +140,8 @@ public class BudgetingService : EntityFeatureService<BudgetOutDto, CalculateBudg
     public async Task CreateOrUpdateBudgets(UpdateBudgetsDto budgetUpdates)
     {
         _loader.Show("Saving budgets...");
+        try
+        {
         var response = await HttpClient.PutAsJsonAsync($"/api/v1/budgeting/budget", budgetUpdates);
 
         if (!response.IsSuccessStatusCode)
@@ -158,13 +160,18 @@ public class BudgetingService : EntityFeatureService<BudgetOutDto, CalculateBudg
         {
             ErrorHandler?.ShowSuccessMessage("Budgets saved");
         }
-
-        _loader.Hide();
+        }
+        finally
+        {
+            _loader.Hide();
+        }
     }
 
     public async Task UpdateCropIncome(List<UpdateCropIncomeBudgetDto> budgetUpdates)
     {
         _loader.Show("Saving budgets...");
+        try
+        {
         var response = await HttpClient.PostAsJsonAsync($"/api/v1/budgeting/crop-income", budgetUpdates);
 
         if (!response.IsSuccessStatusCode)
@@ -183,8 +190,11 @@ public class BudgetingService : EntityFeatureService<BudgetOutDto, CalculateBudg
         {
             ErrorHandler?.ShowSuccessMessage("Budgets saved");
         }
-
-        _loader.Hide();
+        }
+        finally
+        {
+            _loader.Hide();
+        }
     }
 
     public async Task<List<CropIncomeInfoOutDto>> GetCropIncomeBudgetInfo(int accountId, int farmId, int budgetYear)

@@ -110,19 +110,25 @@ namespace LorvoVel.BlazorWasm.Features.DepartmentBalancing
         public async Task InitializeAsync(int? selectedDepartment)
         {
             _loaderAccessor.Loader.Show();
-            var deps = await _orgService.GetBanksAsync();
-            // A null result keeps the previous list instead of clearing it.
-            Departments = deps ?? Departments;
-            var currentUser = await _usersService.GetCurrentUser();
-            // A department id passed in wins; otherwise the current user's own department is used.
-            // This assignment starts LoadAsync from the async void handler without awaiting it, so
-            // this method can continue before the balancing has loaded.
-            ChosenDepartmentId = selectedDepartment ?? currentUser.Department.Id;
-            var processingDate = await _processingDateService.GetProcessingDateAsync();
-            // _isDayStarted is set only here, so CanVerifyAndSubmit uses the day's state as it was
-            // at initialization.
-            _isDayStarted = processingDate.IsCurrentDayStarted;
-            _loaderAccessor.Loader.Hide();
+            try
+            {
+                var deps = await _orgService.GetBanksAsync();
+                // A null result keeps the previous list instead of clearing it.
+                Departments = deps ?? Departments;
+                var currentUser = await _usersService.GetCurrentUser();
+                // A department id passed in wins; otherwise the current user's own department is used.
+                // This assignment starts LoadAsync from the async void handler without awaiting it, so
+                // this method can continue before the balancing has loaded.
+                ChosenDepartmentId = selectedDepartment ?? currentUser.Department.Id;
+                var processingDate = await _processingDateService.GetProcessingDateAsync();
+                // _isDayStarted is set only here, so CanVerifyAndSubmit uses the day's state as it was
+                // at initialization.
+                _isDayStarted = processingDate.IsCurrentDayStarted;
+            }
+            finally
+            {
+                _loaderAccessor.Loader.Hide();
+            }
         }
 
         public void Dispose()
@@ -138,8 +144,14 @@ namespace LorvoVel.BlazorWasm.Features.DepartmentBalancing
         private async Task HandleOnCheckPrinted()
         {
             _loaderAccessor.Loader.Show();
-            await LoadAsync();
-            _loaderAccessor.Loader.Hide();
+            try
+            {
+                await LoadAsync();
+            }
+            finally
+            {
+                _loaderAccessor.Loader.Hide();
+            }
             StateHasChanged?.Invoke();
         }
 
@@ -165,8 +177,14 @@ namespace LorvoVel.BlazorWasm.Features.DepartmentBalancing
             if (args.PropertyName == nameof(ChosenDepartmentId))
             {
                 _loaderAccessor.Loader.Show();
-                await LoadAsync();
-                _loaderAccessor.Loader.Hide();
+                try
+                {
+                    await LoadAsync();
+                }
+                finally
+                {
+                    _loaderAccessor.Loader.Hide();
+                }
             }
             StateHasChanged?.Invoke();
         }
@@ -184,43 +202,62 @@ namespace LorvoVel.BlazorWasm.Features.DepartmentBalancing
         public async Task SaveAsync()
         {
             _loaderAccessor.Loader.Show();
-            // This compares the LastModifiedDate the user loaded with the stored record. Any
-            // difference means another save happened in between, so nothing is written and the
-            // user's edits stay only on screen.
-            var mostRecentCopyTime = Balancing.LastModifiedDate;
-            var dbBalancing = await _departmentBalancingService.GetTodayBalancing(ChosenDepartmentId);
-            if (mostRecentCopyTime != dbBalancing.LastModifiedDate)
+            try
             {
-                _loaderAccessor.Loader.Hide();
-                _errorHandler.ShowErrorMessage("The data has been modified. Please refresh and re-enter your changes.");
+                // This compares the LastModifiedDate the user loaded with the stored record. Any
+                // difference means another save happened in between, so nothing is written and the
+                // user's edits stay only on screen.
+                var mostRecentCopyTime = Balancing.LastModifiedDate;
+                var dbBalancing = await _departmentBalancingService.GetTodayBalancing(ChosenDepartmentId);
+                if (mostRecentCopyTime != dbBalancing.LastModifiedDate)
+                {
+                    _loaderAccessor.Loader.Hide();
+                    _errorHandler.ShowErrorMessage("The data has been modified. Please refresh and re-enter your changes.");
+                }
+                else
+                {
+                    await _departmentBalancingService.SaveBalancing(ChosenDepartmentId, Balancing);
+                    await LoadAsync();
+                    _loaderAccessor.Loader.Hide();
+                    StateHasChanged?.Invoke();
+                }
             }
-            else
+            finally
             {
-                await _departmentBalancingService.SaveBalancing(ChosenDepartmentId, Balancing);
-                await LoadAsync();
                 _loaderAccessor.Loader.Hide();
-                StateHasChanged?.Invoke();
             }
         }
 
         public async Task SubmitCashBalance()
         {
             _loaderAccessor.Loader.Show();
-            await _departmentBalancingService.SubmitBalancing(ChosenDepartmentId, Balancing);
-            await LoadAsync();
-            // LoadAsync does not touch the unread notification count in the shared StateContainer,
-            // so it is refreshed separately after submitting.
-            await UpdateNotificationAmount();
-            _loaderAccessor.Loader.Hide();
+            try
+            {
+                await _departmentBalancingService.SubmitBalancing(ChosenDepartmentId, Balancing);
+                await LoadAsync();
+                // LoadAsync does not touch the unread notification count in the shared StateContainer,
+                // so it is refreshed separately after submitting.
+                await UpdateNotificationAmount();
+            }
+            finally
+            {
+                _loaderAccessor.Loader.Hide();
+            }
             StateHasChanged?.Invoke();
         }
 
         public async Task ReOpen()
         {
             _loaderAccessor.Loader.Show();
-            await _departmentBalancingService.ReOpen(Balancing.Id);
-            await LoadAsync();
-            _loaderAccessor.Loader.Hide();
+            try
+            {
+                await _departmentBalancingService.ReOpen(Balancing.Id);
+                await LoadAsync();
+            }
+            finally
+            {
+                _loaderAccessor.Loader.Hide();
+            }
             StateHasChanged?.Invoke();
         }
 

@@ -88,16 +88,21 @@ namespace LorvoVel.BlazorWasm.Features.DivisionBalancing
             IsLoading = true;
 
             LoaderAccessor.Loader.Show("");
-            this.IsUserHavePermission = await CheckPermissions();
-
-            if (this.IsUserHavePermission)
+            try
             {
-                await LoadAsync();
+                this.IsUserHavePermission = await CheckPermissions();
+
+                if (this.IsUserHavePermission)
+                {
+                    await LoadAsync();
+                }
+
+                IsLoading = false;
             }
-
-            IsLoading = false;
-
-            LoaderAccessor.Loader.Hide();
+            finally
+            {
+                LoaderAccessor.Loader.Hide();
+            }
         }
 
         public async Task<bool> CheckPermissions()
@@ -169,22 +174,34 @@ namespace LorvoVel.BlazorWasm.Features.DivisionBalancing
         private async Task Confirm()
         {
             LoaderAccessor.Loader.Show("");
-            if (!await Save())
+            try
+            {
+                if (!await Save())
+                {
+                    LoaderAccessor.Loader.Hide();
+                    return;
+                }
+                await DivisionBalancingService.ConfirmAsync();
+                await LoadAsync();
+            }
+            finally
             {
                 LoaderAccessor.Loader.Hide();
-                return;
             }
-            await DivisionBalancingService.ConfirmAsync();
-            await LoadAsync();
-            LoaderAccessor.Loader.Hide();
         }
 
         private async Task StartDay()
         {
             LoaderAccessor.Loader.Show("");
-            await ProcessingDateService.StartDayAsync();
-            await LoadAsync();
-            LoaderAccessor.Loader.Hide();
+            try
+            {
+                await ProcessingDateService.StartDayAsync();
+                await LoadAsync();
+            }
+            finally
+            {
+                LoaderAccessor.Loader.Hide();
+            }
         }
 
         private async Task LoadAsync()
@@ -213,9 +230,15 @@ namespace LorvoVel.BlazorWasm.Features.DivisionBalancing
         private async Task SaveChanges()
         {
             LoaderAccessor.Loader.Show("");
-            await Save();
-            await LoadAsync();
-            LoaderAccessor.Loader.Hide();
+            try
+            {
+                await Save();
+                await LoadAsync();
+            }
+            finally
+            {
+                LoaderAccessor.Loader.Hide();
+            }
         }
 
         private async Task<bool> Save()

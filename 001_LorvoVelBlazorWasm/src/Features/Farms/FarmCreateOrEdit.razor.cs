@@ -38,12 +38,23 @@ public partial class FarmCreateOrEdit
     public async Task SaveAndCloseAsync()
     {
         _loaderAccessor.Loader.Show(string.Empty);
-
-        if (_editContext.Validate())
+        try
         {
-            if (ViewModel.IsClosing)
+            if (_editContext.Validate())
             {
-                CloseFarmConfirmationDialog.Show(_closeFarmModalTitle, _closeFarmModalText, async () =>
+                if (ViewModel.IsClosing)
+                {
+                    CloseFarmConfirmationDialog.Show(_closeFarmModalTitle, _closeFarmModalText, async () =>
+                    {
+                        if (await ViewModel.SaveAsync())
+                        {
+                            OnSave?.Invoke();
+
+                            OnClose?.Invoke();
+                        }
+                    }, "Yes", "No");
+                }
+                else
                 {
                     if (await ViewModel.SaveAsync())
                     {
@@ -51,31 +62,39 @@ public partial class FarmCreateOrEdit
 
                         OnClose?.Invoke();
                     }
-                }, "Yes", "No");
-            }
-            else
-            {
-                if (await ViewModel.SaveAsync())
-                {
-                    OnSave?.Invoke();
-
-                    OnClose?.Invoke();
                 }
             }
         }
-
-        _loaderAccessor.Loader.Hide();
+        finally
+        {
+            _loaderAccessor.Loader.Hide();
+        }
     }
 
     public async Task SaveAndAnotherAsync()
     {
         _loaderAccessor.Loader.Show(string.Empty);
-
-        if (_editContext.Validate())
+        try
         {
-            if (ViewModel.IsClosing)
+            if (_editContext.Validate())
             {
-                CloseFarmConfirmationDialog.Show(_closeFarmModalTitle, _closeFarmModalText, async () =>
+                if (ViewModel.IsClosing)
+                {
+                    CloseFarmConfirmationDialog.Show(_closeFarmModalTitle, _closeFarmModalText, async () =>
+                    {
+                        if (await ViewModel.SaveAsync())
+                        {
+                            ViewModel.Reset(AccountId);
+
+                            _editContext = new EditContext(this.ViewModel);
+
+                            OnSave?.Invoke();
+
+                            StateHasChanged();
+                        }
+                    }, "Yes", "No");
+                }
+                else
                 {
                     if (await ViewModel.SaveAsync())
                     {
@@ -87,24 +106,13 @@ public partial class FarmCreateOrEdit
 
                         StateHasChanged();
                     }
-                }, "Yes", "No");
-            }
-            else
-            {
-                if (await ViewModel.SaveAsync())
-                {
-                    ViewModel.Reset(AccountId);
-
-                    _editContext = new EditContext(this.ViewModel);
-
-                    OnSave?.Invoke();
-
-                    StateHasChanged();
                 }
             }
         }
-
-        _loaderAccessor.Loader.Hide();
+        finally
+        {
+            _loaderAccessor.Loader.Hide();
+        }
     }
 
     protected override async Task OnInitializedAsync()

@@ -62,18 +62,22 @@ namespace LorvoVel.BlazorWasm.Features.Permissions
         private async Task OnNewUserGroupAdd()
         {
             LoaderAccessor.Loader.Show("");
-
-            if (ViewModel.EditContext.Validate())
+            try
             {
-                IsAddUserGroupVisible = false;
-                // Renders the closed dialog before awaiting the add, so it disappears without
-                // waiting for AddNewUserGroup.
-                StateHasChanged();
+                if (ViewModel.EditContext.Validate())
+                {
+                    IsAddUserGroupVisible = false;
+                    // Renders the closed dialog before awaiting the add, so it disappears without
+                    // waiting for AddNewUserGroup.
+                    StateHasChanged();
 
-                await ViewModel.AddNewUserGroup();
+                    await ViewModel.AddNewUserGroup();
+                }
             }
-
-            LoaderAccessor.Loader.Hide();
+            finally
+            {
+                LoaderAccessor.Loader.Hide();
+            }
         }
     }
 }

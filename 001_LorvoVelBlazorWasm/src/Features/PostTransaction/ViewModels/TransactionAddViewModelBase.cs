@@ -160,11 +160,17 @@ public abstract class TransactionAddViewModelBase
 		if (EditContext.Validate())
 		{
 			dmr.Loader.Show("");
-			if (await SaveAsync())
+			try
 			{
-				OnClose();
+				if (await SaveAsync())
+				{
+					OnClose();
+				}
 			}
-			dmr.Loader.Hide();
+			finally
+			{
+				dmr.Loader.Hide();
+			}
 		}
 	}
 
@@ -173,12 +179,18 @@ public abstract class TransactionAddViewModelBase
 		if (EditContext.Validate())
 		{
 			dmr.Loader.Show("");
-			if (await SaveAsync())
+			try
 			{
-				Reset();
-				await Refresh();
-			}	
-			dmr.Loader.Hide();
+				if (await SaveAsync())
+				{
+					Reset();
+					await Refresh();
+				}
+			}
+			finally
+			{
+				dmr.Loader.Hide();
+			}
 		}
 	}
 

@@ -66,17 +66,21 @@ public class ReverseTransactionViewModel
     public async Task ReverseAsync()
     {
         _loaderAccessor!.Loader.Show("Reversing transaction...");
-
-        if (await _transactionsService.ReverseTransaction(Sequence))
+        try
         {
-            if (_operationTypeId == 7)
-                _errorHandler!.ShowSuccessMessage($"Reversal for sequence number {Sequence} will run in the background. " +
-                                                  $"You will be notified when the reversal completes.");
-            else
-                _errorHandler!.ShowSuccessMessage($"Reversal for sequence number {Sequence} was successful");
+            if (await _transactionsService.ReverseTransaction(Sequence))
+            {
+                if (_operationTypeId == 7)
+                    _errorHandler!.ShowSuccessMessage($"Reversal for sequence number {Sequence} will run in the background. " +
+                                                      $"You will be notified when the reversal completes.");
+                else
+                    _errorHandler!.ShowSuccessMessage($"Reversal for sequence number {Sequence} was successful");
+            }
         }
-
-        _loaderAccessor!.Loader.Hide();
+        finally
+        {
+            _loaderAccessor!.Loader.Hide();
+        }
         _closeModalAndGridRebind();
     }
 }

@@ -63,23 +63,27 @@ public class SuppressTransactionViewModel
     public async Task SuppressUnSuppressAsync()
     {
         _loaderAccessor!.Loader.Show($"{SuppressCommandName} transaction...");
-
-        if (SuppressCommandName == @"Suppress")
+        try
         {
-            if (await _transactionsService.SuppressTransaction(Sequence))
-                _errorHandlerAccessor!.ErrorHandler.ShowSuccessMessage(
-                    $"Suppress for sequence number {Sequence} will run in the background. " +
-                    "You will be notified when the suppress completes.");
+            if (SuppressCommandName == @"Suppress")
+            {
+                if (await _transactionsService.SuppressTransaction(Sequence))
+                    _errorHandlerAccessor!.ErrorHandler.ShowSuccessMessage(
+                        $"Suppress for sequence number {Sequence} will run in the background. " +
+                        "You will be notified when the suppress completes.");
+            }
+            else if (SuppressCommandName == @"Unsuppress")
+            {
+                if (await _transactionsService.UnSuppressTransaction(Sequence))
+                    _errorHandlerAccessor!.ErrorHandler.ShowSuccessMessage(
+                        $"Unsuppress for sequence number {Sequence} will run in the background. " +
+                        "You will be notified when the unsuppress completes.");
+            }
         }
-        else if (SuppressCommandName == @"Unsuppress")
+        finally
         {
-            if (await _transactionsService.UnSuppressTransaction(Sequence))
-                _errorHandlerAccessor!.ErrorHandler.ShowSuccessMessage(
-                    $"Unsuppress for sequence number {Sequence} will run in the background. " +
-                    "You will be notified when the unsuppress completes.");
+            _loaderAccessor!.Loader.Hide();
         }
-
-        _loaderAccessor!.Loader.Hide();
         _closeModalAndGridRebind();
     }
 }

@@ -281,36 +281,41 @@ public class ManualCheckViewModel : INotifyPropertyChanged
         };
 
         _loaderAccessor.Loader.Show();
-        // The returned check number drives both PDFs and the later status update.
-        var checkNumber = await _checkService.AddManualCheck(ManualCheck);
-
-        var checkPdf = await _reportService.PrintChecks(new PrintChecksDto
+        try
         {
-            CheckNumbers = new[] { checkNumber }
-        });
+            // The returned check number drives both PDFs and the later status update.
+            var checkNumber = await _checkService.AddManualCheck(ManualCheck);
 
-        // The run date and time are stamped on the register.
-        var (runDate, runTime) = ReportTimeHelper.GetRunDateTime();
+            var checkPdf = await _reportService.PrintChecks(new PrintChecksDto
+            {
+                CheckNumbers = new[] { checkNumber }
+            });
 
-        var registerPdf = await _reportService.GetCheckRegister(new CheckRegisterDto
+            // The run date and time are stamped on the register.
+            var (runDate, runTime) = ReportTimeHelper.GetRunDateTime();
+
+            var registerPdf = await _reportService.GetCheckRegister(new CheckRegisterDto
+            {
+                CheckNumbers = new List<int> { checkNumber },
+                SystemDate = CurrentProcessingDate,
+                RunDate = runDate,
+                RunTime = runTime
+            });
+
+            // Both downloads run concurrently. A failure in one shows its error message and does not
+            // stop the other.
+            await Task.WhenAll(
+                DownloadPDF(checkPdf, _fileName),
+                DownloadPDF(registerPdf, _registerFileName));
+
+            // The check is marked printed only when the check PDF was produced; a failed register does
+            // not block it. If the check PDF fails, the check stays recorded but not printed.
+            if (checkPdf.Item1) await _checkService.SetStatusCheck(new[] { checkNumber }, LorvoVel.Shared.SharedConstants.CheckStatusIds.Written);
+        }
+        finally
         {
-            CheckNumbers = new List<int> { checkNumber },
-            SystemDate = CurrentProcessingDate,
-            RunDate = runDate,
-            RunTime = runTime
-        });
-
-        // Both downloads run concurrently. A failure in one shows its error message and does not
-        // stop the other.
-        await Task.WhenAll(
-            DownloadPDF(checkPdf, _fileName),
-            DownloadPDF(registerPdf, _registerFileName));
-
-        // The check is marked printed only when the check PDF was produced; a failed register does
-        // not block it. If the check PDF fails, the check stays recorded but not printed.
-        if (checkPdf.Item1) await _checkService.SetStatusCheck(new[] { checkNumber }, LorvoVel.Shared.SharedConstants.CheckStatusIds.Written);
-
-        _loaderAccessor.Loader.Hide();
+            _loaderAccessor.Loader.Hide();
+        }
         IsVisible = false;
         StateHasChanged?.Invoke();
     }

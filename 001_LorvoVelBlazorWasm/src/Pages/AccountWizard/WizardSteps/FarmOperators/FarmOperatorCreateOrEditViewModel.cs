@@ -324,19 +324,31 @@ public class FarmOperatorCreateOrEditViewModel {
 
         _loaderAccessor.Loader.Show();
 
-        var wasSaved = await SaveAsync();
-
-        if (wasSaved)
+        try
 
         {
 
-            await OnFarmOperatorAddedAsync();
+            var wasSaved = await SaveAsync();
 
-            _modalWindowActions.Close();
+            if (wasSaved)
+
+            {
+
+                await OnFarmOperatorAddedAsync();
+
+                _modalWindowActions.Close();
+
+            }
 
         }
 
-        _loaderAccessor.Loader.Hide();
+        finally
+
+        {
+
+            _loaderAccessor.Loader.Hide();
+
+        }
 
     }
 
@@ -350,21 +362,33 @@ public class FarmOperatorCreateOrEditViewModel {
 
         _loaderAccessor.Loader.Show();
 
-        var wasSaved = await SaveAsync();
+        try
 
-        if (wasSaved) {
+        {
 
-            Reset();
+            var wasSaved = await SaveAsync();
 
-            _editableView.CreateNewValidationContext(this);
+            if (wasSaved) {
 
-            await OnFarmOperatorAddedAsync();
+                Reset();
 
-            _modalWindowActions.UpdateParent();
+                _editableView.CreateNewValidationContext(this);
+
+                await OnFarmOperatorAddedAsync();
+
+                _modalWindowActions.UpdateParent();
+
+            }
 
         }
 
-        _loaderAccessor.Loader.Hide();
+        finally
+
+        {
+
+            _loaderAccessor.Loader.Hide();
+
+        }
 
     }
 

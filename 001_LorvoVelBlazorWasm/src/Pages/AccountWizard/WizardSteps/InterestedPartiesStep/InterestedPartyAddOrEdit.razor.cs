@@ -30,37 +30,45 @@ namespace LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.InterestedPartiesS
         public async Task SaveAndCloseAsync()
         {
             _loaderAccessor.Loader.Show(string.Empty);
-            
-            if (_editContext != null && _editContext.Validate())
+            try
             {
-                var saved = await InterestedParty.SaveAsync();
-                if (saved)
+                if (_editContext != null && _editContext.Validate())
                 {
-                    await OnSave.Invoke();
-                    OnClose?.Invoke();
-                    StateHasChanged();
+                    var saved = await InterestedParty.SaveAsync();
+                    if (saved)
+                    {
+                        await OnSave.Invoke();
+                        OnClose?.Invoke();
+                        StateHasChanged();
+                    }
                 }
             }
-
-            _loaderAccessor.Loader.Hide();    
+            finally
+            {
+                _loaderAccessor.Loader.Hide();
+            }
         }
 
         public async Task SaveAndAnotherAsync()
         {
             _loaderAccessor.Loader.Show(string.Empty);
-            
-            if (_editContext != null && _editContext.Validate())
+            try
             {
-                var saved = await InterestedParty.SaveAsync();
-                if (saved)
+                if (_editContext != null && _editContext.Validate())
                 {
-                    InterestedParty.Reset();
-                    await OnSave.Invoke();
-                    StateHasChanged();
+                    var saved = await InterestedParty.SaveAsync();
+                    if (saved)
+                    {
+                        InterestedParty.Reset();
+                        await OnSave.Invoke();
+                        StateHasChanged();
+                    }
                 }
             }
-
-            _loaderAccessor.Loader.Hide();    
+            finally
+            {
+                _loaderAccessor.Loader.Hide();
+            }
         }
 
         protected override void OnInitialized()

@@ -71,32 +71,44 @@ public partial class OwnerCreateOrEdit
     public async Task SaveAndCloseAsync()
     {
         LoaderAccessor.Loader.Show();
-        if (_editContext.Validate())
+        try
         {
-            var saved = await Owner.SaveAsync();
-            if (saved)
+            if (_editContext.Validate())
             {
-                OnSave();
-                OnClose();
+                var saved = await Owner.SaveAsync();
+                if (saved)
+                {
+                    OnSave();
+                    OnClose();
+                }
             }
         }
-        LoaderAccessor.Loader.Hide();
+        finally
+        {
+            LoaderAccessor.Loader.Hide();
+        }
     }
 
     public async Task SaveAndAnotherAsync()
     {
         LoaderAccessor.Loader.Show();
-        if (_editContext.Validate())
+        try
         {
-            var saved = await Owner.SaveAsync();
-            if (saved)
+            if (_editContext.Validate())
             {
-                Owner.Reset();
-                OnSave();
-                StateHasChanged();
+                var saved = await Owner.SaveAsync();
+                if (saved)
+                {
+                    Owner.Reset();
+                    OnSave();
+                    StateHasChanged();
+                }
             }
         }
-        LoaderAccessor.Loader.Hide();
+        finally
+        {
+            LoaderAccessor.Loader.Hide();
+        }
     }
 
     private async void OnAddPartyClicked()

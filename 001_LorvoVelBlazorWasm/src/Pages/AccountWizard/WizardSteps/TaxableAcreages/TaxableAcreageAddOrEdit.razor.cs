@@ -91,14 +91,20 @@ namespace LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.TaxableAcreages
 			if (_editContext.Validate())
 			{
 				_loaderAccessor.Loader.Show("");
-				var isSuccessful = await TaxableAcreage.SaveAsync();
-				if (isSuccessful)
+				try
 				{
-					await OnSave();
-					OnClose?.Invoke();
-					StateHasChanged();
+					var isSuccessful = await TaxableAcreage.SaveAsync();
+					if (isSuccessful)
+					{
+						await OnSave();
+						OnClose?.Invoke();
+						StateHasChanged();
+					}
 				}
-				_loaderAccessor.Loader.Hide();
+				finally
+				{
+					_loaderAccessor.Loader.Hide();
+				}
 			}
 		}
 
@@ -107,14 +113,20 @@ namespace LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.TaxableAcreages
 			if (_editContext.Validate())
 			{
 				_loaderAccessor.Loader.Show("");
-				var isSuccessful = await TaxableAcreage.SaveAsync();
-				if (isSuccessful)
+				try
 				{
-					TaxableAcreage.Reset();
-					await OnSave();
-					StateHasChanged();
+					var isSuccessful = await TaxableAcreage.SaveAsync();
+					if (isSuccessful)
+					{
+						TaxableAcreage.Reset();
+						await OnSave();
+						StateHasChanged();
+					}
 				}
-				_loaderAccessor.Loader.Hide();
+				finally
+				{
+					_loaderAccessor.Loader.Hide();
+				}
 			}
 		}
 
