@@ -11,9 +11,13 @@ public class PartiesTests : IClassFixture<BackendHost>
     public PartiesTests(BackendHost backend) => _backend = backend;
 
     [Fact]
-    public void Party_is_added_through_the_form_and_listed()
+    public async Task Party_is_added_through_the_form_and_listed()
     {
         var tag = Guid.NewGuid().ToString("N")[..4];
+        // An owner of an account of the user's department, listed again once every filter is cleared.
+        var owner = await Screen.AddAsync(_backend, "namedparty", new { firstName = "Olga", lastName = "Owned" + tag, statusId = 1, address = new { city = "Ames" } });
+        var account = await Screen.AddAsync(_backend, "account", new { shortName = "OWNED" + tag, departmentId = 1 });
+        await Screen.AddAsync(_backend, "owner", new { accountId = account, ownerPartyId = owner, ownership = 100 });
         using var ctx = new AppTestContext(_backend);
         var screen = Screen.Render<Parties>(ctx);
         screen.Click("Add Party");
@@ -40,5 +44,7 @@ public class PartiesTests : IClassFixture<BackendHost>
             screen.Click("Filter");
             screen.Wait(() => Assert.Single(screen.Page.FindAll(".k-grid tbody tr"), r => r.TextContent.Contains($"Quill{tag}, Rosa")));
         }
+        screen.Wait(() => screen.Page.FindAll("a").First(a => a.TextContent.Trim() == "Clear Filters").Click());
+        screen.Wait(() => Assert.Contains(screen.Page.FindAll(".k-grid tbody tr"), r => r.TextContent.Contains($"Owned{tag}, Olga")));
     }
 }
