@@ -139,7 +139,7 @@ public class AdminTests : IClassFixture<BackendHost>
     {
         using var api = _backend.CreateClient();
         api.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", await _backend.SignInAsync(AppTestContext.Admin));
-        var party = await (await api.PostAsJsonAsync("/api/v1/namedparty", new { firstName = "Ivo", lastName = "Brandt", m1099 = true, taxId = "123456789", taxFlagId = 2 }))
+        var party = await (await api.PostAsJsonAsync("/api/v1/namedparty", new { firstName = "Ivo", lastName = "Brandt", m1099 = true, taxId = "123456789", taxFlagId = 2, address = new { zipCode = "02139" } }))
             .Content.ReadFromJsonAsync<JsonObject>();
         await api.PostAsJsonAsync("/api/v1/transaction/post/debit-credit", new { vendorId = (int)party!["data"]!["id"]!, departmentId = 1, amount = 1250.5m, effectiveDate = DateTime.Today });
         var reversed = await (await api.PostAsJsonAsync("/api/v1/transaction/post/debit-credit", new { vendorId = (int)party["data"]!["id"]!, departmentId = 1, amount = 461.78m, effectiveDate = DateTime.Today }))
@@ -156,6 +156,7 @@ public class AdminTests : IClassFixture<BackendHost>
         var csv = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String((string)file.VerifyInvoke("saveFile").Arguments[1]!));
         Assert.Contains("Brandt, Ivo", csv);
         Assert.Contains("1250.5", csv);
+        Assert.Contains("02139", csv);
     }
 
     [Fact]
