@@ -120,6 +120,8 @@ public class ReportsTests : IClassFixture<BackendHost>
         Assert.True(downloads.Count >= reports.Count);
         Assert.All(downloads, d => Assert.StartsWith("%PDF", Encoding.ASCII.GetString(d.Bytes, 0, 4)));
         Assert.Contains(downloads, d => d.Name == "CASH BALANCES REPORT.pdf" && Encoding.ASCII.GetString(d.Bytes).Contains("Report: cash-balance"));
+        // The investment return analysis runs for the user's own department, as its criteria show it.
+        Assert.Contains(downloads, d => Encoding.ASCII.GetString(d.Bytes) is var pdf && pdf.Contains("Report: investment-return-analysis") && pdf.Contains("\"departmentId\": 1"));
     }
 
     [Fact]
@@ -182,6 +184,13 @@ public class ReportsTests : IClassFixture<BackendHost>
         Pick(page, "security", "Coop " + tag);
         page.WaitForAssertion(() => page.Find("input#estimatedPrice").Change("12.5"), Wait);
         RunAndDownload(page, module);
+        page.WaitForAssertion(() => Button(page, "Cancel").Click(), Wait);
+
+        // Transaction report: with its end date cleared it runs with no end.
+        Open(page, "Transaction Report");
+        page.WaitForAssertion(() => page.Find("input#endDate").Change(""), Wait);
+        RunAndDownload(page, module);
+        Assert.Contains("\"endDate\": null", Encoding.ASCII.GetString(Downloads(module).Last().Bytes));
         page.WaitForAssertion(() => Button(page, "Cancel").Click(), Wait);
 
         // End-of-Month statements: run once an officer (a user of the Manager group) is chosen; the officer is notified.
