@@ -80,7 +80,14 @@ public class GrainTests : IClassFixture<BackendHost>
         // One window: the copy inside the menu's Add Sales Commits window stays hidden.
         Assert.Single(menu.Page.FindAll(".k-window"));
         menu.Wait(() => Assert.Contains("1,000", menu.Row($"Bin {data.Tag}").TextContent));
-        menu.Wait(() => menu.Row($"Bin {data.Tag}").QuerySelector("input[inputmode=decimal]")!.Change("-100"));
+        // A preview cancelled and then confirmed adjusts once, and the window stays open for the next.
+        menu.Wait(() => menu.Row($"Bin {data.Tag}").QuerySelector("input[inputmode=decimal]")!.Change("-50"));
+        menu.Click("Adjust and Add Another");
+        menu.Wait(() => menu.Page.FindAll(".k-dialog a").First(a => a.TextContent.Trim() == "Cancel").Click());
+        menu.Click("Adjust and Add Another");
+        menu.Wait(() => menu.Page.FindAll(".k-dialog button").Last(b => b.TextContent.Trim() == "Adjust").Click());
+        menu.Wait(() => Assert.Contains("950", menu.Row($"Bin {data.Tag}").TextContent));
+        menu.Wait(() => menu.Row($"Bin {data.Tag}").QuerySelector("input[inputmode=decimal]")!.Change("-50"));
         menu.Click("Adjust");
         menu.Wait(() => Assert.Contains("900", menu.Text(".k-dialog")));
         menu.Wait(() => menu.Page.FindAll(".k-dialog button").Last(b => b.TextContent.Trim() == "Adjust").Click());
