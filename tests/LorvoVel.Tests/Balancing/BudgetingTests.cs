@@ -41,6 +41,15 @@ public class BudgetingTests : IClassFixture<BackendHost>
         screen.Wait(() => screen.Page.Find(".k-window-actions button").Click());
         screen.Click("Modify Existing Budget - Crop Income");
         screen.Wait(() => Assert.Contains("5.2500", screen.Text(".k-window .k-grid")));
+
+        // An edit not saved yet stays with its year: the next year shows its own price.
+        screen.Wait(() => screen.Page.FindAll(".k-window .k-grid td").First(td => td.TextContent.Contains("5.2500")).Click());
+        screen.Set(".k-window .k-grid .k-numerictextbox", "6.75");
+        screen.Wait(() => screen.Page.FindAll(".k-window .k-grid td").First(td => td.QuerySelector("input") != null).FocusOut());
+        screen.Wait(() => Assert.Contains("6.7500", screen.Text(".k-window .k-grid")));
+        screen.Set(".k-window input#budgetYear", (year + 1).ToString());
+        screen.Wait(() => Assert.Contains("4.5000", screen.Text(".k-window .k-grid")));
+        Assert.DoesNotContain("6.7500", screen.Text(".k-window .k-grid"));
     }
 
     // An edited line is updated and a line of a GL account without a budget (List All GLs, here one with no statement line) is added.
