@@ -19,10 +19,12 @@ namespace Telerik.Blazor.Components
         private EditContext _context;
 
         protected override void OnParametersSet() =>
-            _context = EditContext ?? (_context?.Model == Model ? _context : new EditContext(Model));
+            _context = EditContext ?? (Model == null || _context?.Model == Model ? _context : new EditContext(Model));
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
+            // A form whose owner has not made its EditContext yet (DepartmentsModal while it loads) shows nothing.
+            if (_context == null) return;
             b.OpenComponent<EditForm>(0);
             b.AddAttribute(1, "EditContext", _context);
             b.AddAttribute(2, "class", "k-form");

@@ -108,6 +108,22 @@ public class AdminTests : IClassFixture<BackendHost>
     }
 
     [Fact]
+    public void Department_is_added_in_system_tables_and_listed()
+    {
+        var name = "Dept " + Guid.NewGuid().ToString("N")[..6];
+        using var ctx = new AppTestContext(_backend);
+        var page = Render<SystemTables>(ctx);
+        page.WaitForAssertion(() => page.FindAll("a").Last(a => a.TextContent == "Department").Click());
+        page.WaitForAssertion(() => page.Find(".k-window #name").Change(name));
+        Click(page, "Add");
+        Click(page, "Add");   // the confirmation
+        page.WaitForAssertion(() => Assert.Contains("Values Added", page.Markup));
+
+        page.WaitForAssertion(() => page.FindAll("a").Last(a => a.TextContent == "Department").Click());
+        page.WaitForAssertion(() => Assert.Contains(name, page.Find(".k-window #type").TextContent));
+    }
+
+    [Fact]
     public void Holiday_is_added_from_the_menu_listed_and_removed()
     {
         using var ctx = new AppTestContext(_backend);
