@@ -57,8 +57,8 @@ public abstract class EntityFeatureService<TOutDto, TCreateDto, TUpdateDto>
 
         if (response.StatusCode == System.Net.HttpStatusCode.BadRequest)
         {
-            var apiResponse2 = await response.Content.ReadFromJsonAsync<ApiResponse<string>>();
-            ErrorHandler?.ShowErrorMessage(apiResponse2?.Data);
+            var errorResponse = await response.Content.ReadFromJsonAsync<ApiResponse<string>>();
+            ErrorHandler?.ShowErrorMessage(errorResponse?.Data);
             return default;
         }
 

@@ -30,11 +30,11 @@ namespace LorvoVel.BlazorWasm.ViewModels.Parties
 
         public override async Task<bool> SaveAsync()
         {
-            var court = new PartyCreateDto();
+            var party = new PartyCreateDto();
 
-            UpdateTo(court);
+            UpdateTo(party);
 
-            return await NamedPartyService.CreateAsync(court) is not null;
+            return await NamedPartyService.CreateAsync(party) is not null;
         }
 
         public override void Reset()

@@ -49,7 +49,7 @@ namespace LorvoVel.BlazorWasm.Features.Permissions.ViewModels
         public async Task GetPermissionsData()
         {
             var userGroups = await _userGroupService.GetUserGroups();
-            var LstperWithgp = new List<PermissionWithUserGroupView>();
+            var permissionsWithGroups = new List<PermissionWithUserGroupView>();
             UserGroups = userGroups.Select(dto => dto).ToList();
 
             foreach (var permission in this.Permissions)
@@ -66,7 +66,7 @@ namespace LorvoVel.BlazorWasm.Features.Permissions.ViewModels
                     });
                 }
 
-                LstperWithgp.Add(new PermissionWithUserGroupView()
+                permissionsWithGroups.Add(new PermissionWithUserGroupView()
                 {
                     Id = permission.Id,
                     Farm = permission.Code,
@@ -75,7 +75,7 @@ namespace LorvoVel.BlazorWasm.Features.Permissions.ViewModels
                 });
             }
 
-            PermissionWithUserGroup = LstperWithgp;
+            PermissionWithUserGroup = permissionsWithGroups;
             FillNewUserGroupPermissionsList();
         }
 

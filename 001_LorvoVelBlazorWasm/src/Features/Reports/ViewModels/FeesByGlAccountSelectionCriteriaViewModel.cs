@@ -107,8 +107,8 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             await base.InitializeAsync();
             RefreshReportType();
             await this.UpdateOfficersList(_currentUser, DepartmentId,_usersService);
-            var rr = await SearchGls();
-            GlAccounts = rr?.Items ?? GlAccounts;
+            var glSearch = await SearchGls();
+            GlAccounts = glSearch?.Items ?? GlAccounts;
             IsLoading = false;
             Reset();
         }

@@ -13,10 +13,10 @@ public partial class CapacityCodesModal : BasicLookupModal
     
     public CapacityCodesModal()
     {
-        PropertyChanged += PropertyChanged2;
+        PropertyChanged += OnSelectedLookupChanged;
     }
     
-    private void PropertyChanged2(object? sender, PropertyChangedEventArgs args)
+    private void OnSelectedLookupChanged(object? sender, PropertyChangedEventArgs args)
     {
         if (args.PropertyName == "SelectedLookup")
         {

@@ -83,9 +83,9 @@ public partial class DepartmentsModal
         {
             if (ActionName == ActionNameEdit)
             {
-                var resulted = await DepartmentService.UpdateAsync(SelectedDepartment.Id, SelectedDepartment);
+                var updated = await DepartmentService.UpdateAsync(SelectedDepartment.Id, SelectedDepartment);
 
-                if (resulted)
+                if (updated)
                 {
                     ErrorHandlerAccessor.ErrorHandler?.ShowSuccessMessage("Values Updated");
                     result = true;
@@ -93,9 +93,9 @@ public partial class DepartmentsModal
             }
             else
             {
-                var resulted = await DepartmentService.CreateAsync(SelectedDepartment);
+                var created = await DepartmentService.CreateAsync(SelectedDepartment);
 
-                if (resulted is not null)
+                if (created is not null)
                 {
                     ErrorHandlerAccessor.ErrorHandler?.ShowSuccessMessage("Values Added");
                     result = true;

@@ -213,11 +213,11 @@ public class ManualCheckViewModel : INotifyPropertyChanged
     private async Task LoadDepartments()
     {
         // If the service returns null, the existing list is kept unchanged.
-        var teamDepartment = await _organizationService.GetBanksAsync();
-        if (teamDepartment != null)
+        var departments = await _organizationService.GetBanksAsync();
+        if (departments != null)
         {
             Departments.Clear();
-            Departments.AddRange(teamDepartment);
+            Departments.AddRange(departments);
         }
     }
 

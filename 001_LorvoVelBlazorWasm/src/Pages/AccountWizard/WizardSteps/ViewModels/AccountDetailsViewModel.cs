@@ -191,10 +191,10 @@ namespace LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.ViewModels
                 if (!_accountId.HasValue)
                 {
                     var createModel = _mapper.Map<AccountCreateDto>(this);
-                    var categoryOut = await _accountService.CreateAsync(createModel);
-                    if(categoryOut != null)
+                    var createdAccount = await _accountService.CreateAsync(createModel);
+                    if(createdAccount != null)
                     {
-                        _accountId = (int?)categoryOut.Id;
+                        _accountId = (int?)createdAccount.Id;
                         return true;
                     }
                     return false;
