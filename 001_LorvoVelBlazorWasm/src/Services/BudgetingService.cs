@@ -17,7 +17,7 @@ public class BudgetingService : EntityFeatureService<BudgetOutDto, CalculateBudg
         _loader = loaderAccessor.Loader;
     }
 
-    public async Task<BudgetFactorDto> UpdateBudgetFactoryAsync(BudgetFactorDto factor)
+    public async Task<BudgetFactorDto> UpdateBudgetFactorAsync(BudgetFactorDto factor)
     {
         var response = await HttpClient.PostAsJsonAsync("/api/v1/budgeting/budget-factors", factor);
 

@@ -82,7 +82,7 @@ namespace LorvoVel.BlazorWasm.Services
             return apiRepsonse.Data;
         }
 
-        public async Task<IList<CommitmentOutDto>> CreateButchAsync(IList<CommitmentCreateDto> entity)
+        public async Task<IList<CommitmentOutDto>> CreateBatchAsync(IList<CommitmentCreateDto> entity)
         {
             var httpResponse = await HttpClient.PostAsJsonAsync("/api/v1/" + EntityEndpoint, entity);
             var apiResponse = await httpResponse.Content.ReadFromJsonAsync<ApiResponse<IList<CommitmentOutDto>>>();

@@ -181,14 +181,14 @@ public class UpdateBudgetFactorsViewModel: INotifyPropertyChanged
                     $"Proceeding with this update will overwrite budget factors for all the Officers in {Departments.FirstOrDefault(d => d.Id == DepartmentId)?.Name ?? string.Empty}",
                     async () =>
                     {
-                        await _budgetingService.UpdateBudgetFactoryAsync(dto);
+                        await _budgetingService.UpdateBudgetFactorAsync(dto);
                         OnPropertyChanged($"{nameof(UpdateAsync)}");
                     },
                     "Update", "Cancel");
             }
             else
             {
-                await _budgetingService.UpdateBudgetFactoryAsync(dto);
+                await _budgetingService.UpdateBudgetFactorAsync(dto);
             }
         }
     }

@@ -21,7 +21,7 @@ public abstract class TransactionAddViewModelBase
 	protected DateTime? _postDate;
 	protected int? _postingCodeId;
 	protected int? _transactionStatusId;
-	protected ILoaderAccessor dmr;
+	protected ILoaderAccessor LoaderAccessor;
 	protected IErrorHandlerAccessor _errorHandlerAccessor;
 	public readonly JSHelper JSHelper;
 	private bool _reversed;
@@ -137,7 +137,7 @@ public abstract class TransactionAddViewModelBase
 		};
 
 		this.JSHelper = JSHelper;
-		dmr = loaderAccessor;
+		LoaderAccessor = loaderAccessor;
 	}
 
 	public void RefreshContext()
@@ -159,7 +159,7 @@ public abstract class TransactionAddViewModelBase
 	{
 		if (EditContext.Validate())
 		{
-			dmr.Loader.Show("");
+			LoaderAccessor.Loader.Show("");
 			try
 			{
 				if (await SaveAsync())
@@ -169,7 +169,7 @@ public abstract class TransactionAddViewModelBase
 			}
 			finally
 			{
-				dmr.Loader.Hide();
+				LoaderAccessor.Loader.Hide();
 			}
 		}
 	}
@@ -178,7 +178,7 @@ public abstract class TransactionAddViewModelBase
 	{
 		if (EditContext.Validate())
 		{
-			dmr.Loader.Show("");
+			LoaderAccessor.Loader.Show("");
 			try
 			{
 				if (await SaveAsync())
@@ -189,7 +189,7 @@ public abstract class TransactionAddViewModelBase
 			}
 			finally
 			{
-				dmr.Loader.Hide();
+				LoaderAccessor.Loader.Hide();
 			}
 		}
 	}
@@ -286,7 +286,7 @@ public abstract class TransactionAddViewModelBase
 				_reversed = true;
 				TransactionsMediator.NotifyStateChanged();
 				OnReverseTransactionModalVisibleChanged(false);
-			}, dmr, _errorHandlerAccessor
+			}, LoaderAccessor, _errorHandlerAccessor
 		);
 		IsReverseTransactionModalVisible = true;
 	}	

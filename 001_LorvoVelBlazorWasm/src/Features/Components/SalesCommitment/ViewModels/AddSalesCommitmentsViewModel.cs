@@ -245,7 +245,7 @@ public class AddSalesCommitmentsViewModel : ViewModelBase
     {
         if (CommitmentsList.Count == 0) return;
 
-        var created = await _commitmentService.CreateButchAsync(CommitmentsList);
+        var created = await _commitmentService.CreateBatchAsync(CommitmentsList);
         if (created == null) return;
 
         _errorHandlerAccessor.ErrorHandler?.ShowSuccessMessage("Commitments Added");
