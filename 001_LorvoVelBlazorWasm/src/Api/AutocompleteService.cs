@@ -64,7 +64,7 @@ namespace LorvoVel.BlazorWasm.Api
             var response = await HttpClient.GetAsync(url);
             var apiResponse = await response.Content.ReadFromJsonAsync<ApiResponse<ListResultDto<AutocompleteItemDto>>>();
 
-            if (apiResponse.Code != 1)
+            if (apiResponse.Code != ApiResponseCode.Success)
                 ErrorHandler?.ProcessApiError(apiResponse);
 
             return apiResponse.Data;

@@ -26,7 +26,7 @@ public abstract class EntityFeatureService<TOutDto, TCreateDto, TUpdateDto>
         var response = await HttpClient.PostAsJsonAsync($"{ApiPathPrefix}/{EntityEndpoint}/search", request);
         var apiResponse = await response.Content.ReadFromJsonAsync<ApiResponse<ListResultDto<TOutDto>>>();
 
-        if (apiResponse != null && apiResponse.Code != 1)
+        if (apiResponse != null && apiResponse.Code != ApiResponseCode.Success)
             ErrorHandler?.ProcessApiError(apiResponse);
         return apiResponse?.Data;
     }
@@ -64,7 +64,7 @@ public abstract class EntityFeatureService<TOutDto, TCreateDto, TUpdateDto>
 
         var apiResponse = await response.Content.ReadFromJsonAsync<ApiResponse<TOutDto>>();
 
-        if (!response.IsSuccessStatusCode || apiResponse.Code != 1)
+        if (!response.IsSuccessStatusCode || apiResponse.Code != ApiResponseCode.Success)
             ErrorHandler?.ProcessApiError(apiResponse);
 
         return apiResponse.Data;
@@ -89,7 +89,7 @@ public abstract class EntityFeatureService<TOutDto, TCreateDto, TUpdateDto>
         var response = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/{id}");
         var apiResponse = await response.Content.ReadFromJsonAsync<ApiResponse<TOutDto>>();
 
-        if (apiResponse.Code != 1)
+        if (apiResponse.Code != ApiResponseCode.Success)
             ErrorHandler?.ProcessApiError(apiResponse);
 
         return apiResponse.Data;

@@ -42,7 +42,7 @@ namespace LorvoVel.BlazorWasm.Services
             }
 
             var content = await response.Content.ReadFromJsonAsync<ApiResponse<AccountOutDto>>();
-            if (!response.IsSuccessStatusCode || content.Code != 1)
+            if (!response.IsSuccessStatusCode || content.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(content);
             }
@@ -91,7 +91,7 @@ namespace LorvoVel.BlazorWasm.Services
         {
             var response = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/{accountId}/getAccountInterestedPartiesOwners");
             var content = await response.Content.ReadFromJsonAsync<ApiResponse<List<AutocompleteItemDto>>>();
-            if (content != null && content.Code != 1)
+            if (content != null && content.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(content);
             }
@@ -107,7 +107,7 @@ namespace LorvoVel.BlazorWasm.Services
             var response = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/{accountId}/cash-balance");
             var content = await response.Content.ReadFromJsonAsync<ApiResponse<decimal>>();
 
-            if (content != null && content.Code != 1)
+            if (content != null && content.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(content);
             }
@@ -122,7 +122,7 @@ namespace LorvoVel.BlazorWasm.Services
         {
             var response = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/{accountId}/name");
             var content = await response.Content.ReadFromJsonAsync<ApiResponse<string>>();
-            if (content != null && content.Code != 1)
+            if (content != null && content.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(content);
             }
@@ -137,7 +137,7 @@ namespace LorvoVel.BlazorWasm.Services
         {
             var response = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/userAccounts");
             var content = await response.Content.ReadFromJsonAsync<ApiResponse<ListResultDto<AccountOutDto>>>();
-            if (content != null && content.Code != 1)
+            if (content != null && content.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(content);
             }

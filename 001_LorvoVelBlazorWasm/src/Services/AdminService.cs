@@ -18,7 +18,7 @@ namespace LorvoVel.BlazorWasm.Services
         {
             var response = await (await HttpClient.PostAsJsonAsync($"/api/v1/admin/audit-logs/search", request)).Content.ReadFromJsonAsync<ApiResponse<ListResultDto<AuditLogDto>>>();
 
-            if (response != null && response.Code != 1)
+            if (response != null && response.Code != ApiResponseCode.Success)
                 ErrorHandler?.ProcessApiError(response);
 
             return response?.Data;
@@ -28,7 +28,7 @@ namespace LorvoVel.BlazorWasm.Services
         {
             var response = await (await HttpClient.PostAsJsonAsync($"/api/v1/admin/ofac-audit-logs/search", request)).Content.ReadFromJsonAsync<ApiResponse<ListResultDto<OfacAuditLogDto>>>();
 
-            if (response != null && response.Code != 1)
+            if (response != null && response.Code != ApiResponseCode.Success)
                 ErrorHandler?.ProcessApiError(response);
 
             return response?.Data;

@@ -38,7 +38,7 @@ public class BudgetingService : EntityFeatureService<BudgetOutDto, CalculateBudg
 
         var budgetFactoryResult = await response.Content.ReadFromJsonAsync<ApiResponse<BudgetFactorDto>>();
 
-        if (budgetFactoryResult != null && budgetFactoryResult.Code != 1)
+        if (budgetFactoryResult != null && budgetFactoryResult.Code != ApiResponseCode.Success)
             ErrorHandler?.ProcessApiError(budgetFactoryResult);
 
         if (budgetFactoryResult?.Data != null)
@@ -63,7 +63,7 @@ public class BudgetingService : EntityFeatureService<BudgetOutDto, CalculateBudg
         var budgetFactorResponse = await HttpClient.GetAsync($"/api/v1/budgeting/budget-factors?{queryString}");
         var budgetFactorResult = await budgetFactorResponse.Content.ReadFromJsonAsync<ApiResponse<BudgetFactorDto>>();
 
-        if (budgetFactorResult!.Code != 1)
+        if (budgetFactorResult!.Code != ApiResponseCode.Success)
             ErrorHandler?.ProcessApiError(budgetFactorResult);
 
         return budgetFactorResult.Data ?? new BudgetFactorDto();
@@ -206,7 +206,7 @@ public class BudgetingService : EntityFeatureService<BudgetOutDto, CalculateBudg
         var result = await HttpClient.GetAsync($"/api/v1/budgeting/crop-income-info?{queryString}");
         var apiResult = await result.Content.ReadFromJsonAsync<ApiResponse<List<CropIncomeInfoOutDto>>>();
 
-        if (apiResult!.Code != 1)
+        if (apiResult!.Code != ApiResponseCode.Success)
             ErrorHandler?.ProcessApiError(apiResult);
 
         return apiResult.Data ?? new List<CropIncomeInfoOutDto>();
@@ -223,7 +223,7 @@ public class BudgetingService : EntityFeatureService<BudgetOutDto, CalculateBudg
 
         var apiResult = await result.Content.ReadFromJsonAsync<ApiResponse<EndOfDayStateDto>>();
 
-        if (apiResult != null && apiResult.Code != 1)
+        if (apiResult != null && apiResult.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResult);
             return null;

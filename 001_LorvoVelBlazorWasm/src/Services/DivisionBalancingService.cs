@@ -18,7 +18,7 @@ public class DivisionBalancingService : ApiService
     {
         using HttpResponseMessage response = await HttpClient.GetAsync(BaseUrl);
         ApiResponse<IEnumerable<DivisionBalanceDto>>? apiResult = await response.Content.ReadFromJsonAsync<ApiResponse<IEnumerable<DivisionBalanceDto>>>();
-        if (apiResult.Code != 1)
+        if (apiResult.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResult);
         }
@@ -29,7 +29,7 @@ public class DivisionBalancingService : ApiService
     {
         using HttpResponseMessage response = await HttpClient.GetAsync("/api/v1/divisions/bank-balances");
         ApiResponse<IEnumerable<DivisionBankBalanceDto>>? apiResult = await response.Content.ReadFromJsonAsync<ApiResponse<IEnumerable<DivisionBankBalanceDto>>>();
-        if (apiResult.Code != 1)
+        if (apiResult.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResult);
         }

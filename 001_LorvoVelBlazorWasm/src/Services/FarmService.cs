@@ -15,7 +15,7 @@ public class FarmService : EntityFeatureService<FarmOutDto, FarmCreateDto, FarmU
         var response = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/{id}/farms/count");
 
         var apiResult = await response.Content.ReadFromJsonAsync<ApiResponse<int>>();
-        if (apiResult.Code != 1)
+        if (apiResult.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResult);
         }
@@ -26,7 +26,7 @@ public class FarmService : EntityFeatureService<FarmOutDto, FarmCreateDto, FarmU
     {
         var response = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/{accountId}/account/farms");
         var       apiResult = await response.Content.ReadFromJsonAsync<ApiResponse<ICollection<FarmOutDto>>>();
-        if (apiResult.Code != 1)
+        if (apiResult.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResult);
         }
@@ -40,7 +40,7 @@ public class FarmService : EntityFeatureService<FarmOutDto, FarmCreateDto, FarmU
         var response = await HttpClient.GetAsync(queryString);
         var result = await response.Content.ReadFromJsonAsync<ApiResponse<IList<FarmWithYieldDto>>>();
 
-        if (result.Code != 1)
+        if (result.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(result);
         }

@@ -14,7 +14,7 @@ public class GLAccountService : EntityFeatureService<GLAccountOutDto, GLAccountC
     {
         var          response  = await HttpClient.PostAsJsonAsync($"{"/api/v1/"}{EntityEndpoint}{"/find/by-number"}", numbers);
         var          apiResult = await response.Content.ReadFromJsonAsync<ApiResponse<IEnumerable<GLAccountOutDto>>>();
-        if (apiResult != null && apiResult.Code != 1)
+        if (apiResult != null && apiResult.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResult);
         }

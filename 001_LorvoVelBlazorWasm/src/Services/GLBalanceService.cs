@@ -28,7 +28,7 @@ public class GLBalanceService : EntityFeatureService<GLBalanceOutDto, GLBalanceC
     {
         var response = await HttpClient.PostAsJsonAsync($"{"/api/v1/"}{EntityEndpoint}{"/review"}", feeScheduleGlBalanceDto);
         var apiResult = await response.Content.ReadFromJsonAsync<ApiResponse<ICollection<GLBalanceOutDto>>>();
-        if (apiResult != null && apiResult.Code != 1)
+        if (apiResult != null && apiResult.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResult);
         }

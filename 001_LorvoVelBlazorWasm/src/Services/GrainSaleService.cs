@@ -15,7 +15,7 @@ public class GrainSaleService : EntityFeatureService<GrainSaleOutDto, GrainSaleC
     {
         var response = await HttpClient.PostAsJsonAsync($"{"/api/v1/"}{EntityEndpoint}{"/summary"}", request);
         var apiResult = await response.Content.ReadFromJsonAsync<ApiResponse<SummaryModelDto>>();
-        if (apiResult != null && apiResult.Code != 1)
+        if (apiResult != null && apiResult.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResult);
         }

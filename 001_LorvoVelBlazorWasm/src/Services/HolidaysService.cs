@@ -19,7 +19,7 @@ public class HolidaysService : ApiService
     {
         using var response  = await HttpClient.PostAsJsonAsync($"{BaseUrl}/search", request);
         var       apiResult = await response.Content.ReadFromJsonAsync<ApiResponse<ListResultDto<HolidayDto>>>();
-        if (apiResult != null && apiResult.Code != 1)
+        if (apiResult != null && apiResult.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResult);
         }
@@ -31,7 +31,7 @@ public class HolidaysService : ApiService
     {
         using var response      = await HttpClient.PostAsJsonAsync($"{BaseUrl}", holidays);
         var       apiResult = await response.Content.ReadFromJsonAsync<ApiResponse>();
-        if (apiResult != null && apiResult.Code != 1)
+        if (apiResult != null && apiResult.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResult);
         }

@@ -14,7 +14,7 @@ public class InterestRateService : EntityFeatureService<InterestRateOutDto, Inte
     {
         var        response = await HttpClient.PostAsJsonAsync($"{"/api/v1/"}{EntityEndpoint}", interestRateDtos);
         var        result   = await response.Content.ReadFromJsonAsync<ApiResponse<List<InterestRateOutDto>>>(); 
-        if (result != null && result.Code != 1)
+        if (result != null && result.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(result);
         }

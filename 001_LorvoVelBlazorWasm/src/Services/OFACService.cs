@@ -114,7 +114,7 @@ public class OFACService : ApiService
             var request = new OFACAccountInfoRequest(ids);
             var result = await HttpClient.PostAsJsonAsync($"{OfacEndpoint}/named-party/get", request);
             var apiResponse = await result.Content.ReadFromJsonAsync<ApiResponse<List<OFACAccountInfoOutDto>>>();
-            if (apiResponse != null && apiResponse.Code != 1)
+            if (apiResponse != null && apiResponse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiResponse);
             }
@@ -132,7 +132,7 @@ public class OFACService : ApiService
         var request = new OFACAccountInfoRequest(ids);
         var result = await HttpClient.PostAsJsonAsync($"{OfacEndpoint}/account/{accountId}/owners/get", request);
         var apiResponse = await result.Content.ReadFromJsonAsync<ApiResponse<List<OFACAccountInfoOutDto>>>();
-        if (apiResponse != null && apiResponse.Code != 1)
+        if (apiResponse != null && apiResponse.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResponse);
         }
@@ -145,7 +145,7 @@ public class OFACService : ApiService
         var request = new OFACAccountInfoRequest(ids);
         var result = await HttpClient.PostAsJsonAsync($"{OfacEndpoint}/account/{accountId}/operators/get", request);
         var apiResponse = await result.Content.ReadFromJsonAsync<ApiResponse<List<OFACAccountInfoOutDto>>>();
-        if (apiResponse != null && apiResponse.Code != 1)
+        if (apiResponse != null && apiResponse.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResponse);
         }
@@ -158,7 +158,7 @@ public class OFACService : ApiService
         var request = new OFACAccountInfoRequest(Enumerable.Empty<int>().ToArray()) { DepartmentId = departmentId };
         var result = await HttpClient.PostAsJsonAsync($"{OfacEndpoint}/checks/get", request);
         var apiResponse = await result.Content.ReadFromJsonAsync<ApiResponse<List<OFACAccountInfoOutDto>>>();
-        if (apiResponse != null && apiResponse.Code != 1)
+        if (apiResponse != null && apiResponse.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResponse);
         }

@@ -17,7 +17,7 @@ public class OrgService : ApiService
     {
         var result = await HttpClient.GetAsync($"/api/v1/banks");
         var apiResponse = await result.Content.ReadFromJsonAsync<ApiResponse<IEnumerable<BankDto>>>();
-        if (apiResponse.Code != 1)
+        if (apiResponse.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResponse);
         }

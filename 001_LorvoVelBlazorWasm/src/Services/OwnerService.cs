@@ -20,7 +20,7 @@ public class OwnerService : EntityFeatureService<OwnerOutDto,OwnerCreateDto,  Ow
     {
         var ownersResult = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/owner-party-ids/{accountId}");
         var ownersResponse = await ownersResult.Content.ReadFromJsonAsync<ApiResponse<Dictionary<int, string>>>();
-        if (ownersResponse.Code != 1)
+        if (ownersResponse.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(ownersResponse);
         }
@@ -36,7 +36,7 @@ public class OwnerService : EntityFeatureService<OwnerOutDto,OwnerCreateDto,  Ow
         }
         var ownersResult = await HttpClient.GetAsync(endpoint);
         var ownersResponse = await ownersResult.Content.ReadFromJsonAsync<ApiResponse<ICollection<OwnerOutDto>>>();
-        if (ownersResponse.Code != 1)
+        if (ownersResponse.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(ownersResponse);
         }
@@ -49,7 +49,7 @@ public class OwnerService : EntityFeatureService<OwnerOutDto,OwnerCreateDto,  Ow
     {
         var result = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/valid-owners/{accountId}");
         var response = await result.Content.ReadFromJsonAsync<ApiResponse<ICollection<OwnerOutDto>>>();
-        if (response != null && response.Code != 1)
+        if (response != null && response.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(response);
         }

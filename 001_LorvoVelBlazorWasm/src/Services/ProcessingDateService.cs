@@ -20,7 +20,7 @@ public class ProcessingDateService : ApiService
     public virtual async Task<ProcessingDateDto> GetProcessingDateAsync()
     {
         var apiResponse = await HttpClient.GetFromJsonAsync<ApiResponse<ProcessingDateDto>>("/api/v1/processing-date");
-        if (apiResponse is not null && apiResponse.Code != 1)
+        if (apiResponse is not null && apiResponse.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResponse);
         }
@@ -31,7 +31,7 @@ public class ProcessingDateService : ApiService
     public virtual async Task<EndOfFiscalYearDto?> GetPreviousEndOfFiscalYear(int accountId, int? year)
     {
         var apiResponse = await HttpClient.GetFromJsonAsync<ApiResponse<EndOfFiscalYearDto?>>($"{ApiPathPrefix}/previous-fiscal-year?accountId={accountId}&year={year}");
-        if (apiResponse is not null && apiResponse.Code != 1)
+        if (apiResponse is not null && apiResponse.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResponse);
         }
@@ -46,7 +46,7 @@ public class ProcessingDateService : ApiService
         if (res.StatusCode != System.Net.HttpStatusCode.NoContent)
         {
             var apiResponse = await res.Content.ReadFromJsonAsync<ApiResponse<string>>();
-            if (apiResponse is not null && apiResponse.Code != 1)
+            if (apiResponse is not null && apiResponse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiResponse);
             }
@@ -65,7 +65,7 @@ public class ProcessingDateService : ApiService
         }
 
         var apiResponse = await httpRes.Content.ReadFromJsonAsync<ApiResponse<EndOfDayStateDto>>();
-        if (apiResponse is not null && apiResponse.Code != 1)
+        if (apiResponse is not null && apiResponse.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResponse);
             return null;
@@ -83,7 +83,7 @@ public class ProcessingDateService : ApiService
         }
 
         var apiResponse = await httpRes.Content.ReadFromJsonAsync<ApiResponse<EndOfDayStateDto>>();
-        if (apiResponse is not null && apiResponse.Code != 1)
+        if (apiResponse is not null && apiResponse.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResponse);
             return null;
@@ -99,7 +99,7 @@ public class ProcessingDateService : ApiService
         if (res.StatusCode != System.Net.HttpStatusCode.NoContent)
         {
             var apiResponse = await res.Content.ReadFromJsonAsync<ApiResponse<string>>();
-            if (apiResponse is not null && apiResponse.Code != 1)
+            if (apiResponse is not null && apiResponse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiResponse);
             }
@@ -115,7 +115,7 @@ public class ProcessingDateService : ApiService
         if (res.StatusCode != System.Net.HttpStatusCode.NoContent)
         {
             var apiResponse = await res.Content.ReadFromJsonAsync<ApiResponse>();
-            if (apiResponse is not null && apiResponse.Code != 1)
+            if (apiResponse is not null && apiResponse.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(apiResponse);
             }

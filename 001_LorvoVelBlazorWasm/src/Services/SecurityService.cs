@@ -19,7 +19,7 @@ public class SecurityService : EntityFeatureService<SecurityOutDto, SecurityCrea
         string url = $"{ApiPathPrefix}/{EntityEndpoint}/type/{securityTypeId}";
         var httpRes = await HttpClient.GetAsync(url);
         var apiResponse = await httpRes.Content.ReadFromJsonAsync<ApiResponse<ICollection<SecurityOutDto>>>();
-        if (apiResponse.Code != 1)
+        if (apiResponse.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResponse);
         }

@@ -19,7 +19,7 @@ public class TaxableAcreageService : EntityFeatureService<TaxableAcreageOutDto, 
     {
         var httpRes = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/{id}/count");
         var apiResponse = await httpRes.Content.ReadFromJsonAsync<ApiResponse<int>>();
-        if (apiResponse.Code != 1)
+        if (apiResponse.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResponse);
         }
@@ -31,7 +31,7 @@ public class TaxableAcreageService : EntityFeatureService<TaxableAcreageOutDto, 
     {
         var httpRes = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/{accountId.GetValueOrDefault()}/states");
         var apiResponse = await httpRes.Content.ReadFromJsonAsync<ApiResponse<List<LookupDto>>>();
-        if (apiResponse.Code != 1)
+        if (apiResponse.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResponse);
         }

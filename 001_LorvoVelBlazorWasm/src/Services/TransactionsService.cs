@@ -27,7 +27,7 @@ namespace LorvoVel.BlazorWasm.Services
 
             var result = await response.Content.ReadFromJsonAsync<ApiResponse<TransactionDetailsDto>>();
 
-            if (result != null && result.Code != 1)
+            if (result != null && result.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(result);
             }
@@ -132,7 +132,7 @@ namespace LorvoVel.BlazorWasm.Services
 
             var result = await response.Content.ReadFromJsonAsync<ApiResponse<int>>();
 
-            if (result != null && result.Code != 1)
+            if (result != null && result.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(result);
             }
@@ -146,7 +146,7 @@ namespace LorvoVel.BlazorWasm.Services
 
             var result = await response.Content.ReadFromJsonAsync<ApiResponse<ListResultDto<TransactionOutDto>>>();
 
-            if (result != null && result.Code != 1)
+            if (result != null && result.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(result);
             }
@@ -160,7 +160,7 @@ namespace LorvoVel.BlazorWasm.Services
 
             var result = await response.Content.ReadFromJsonAsync<ApiResponse<ListResultDto<TransactionOutDto>>>();
 
-            if (result != null && result.Code != 1)
+            if (result != null && result.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(result);
             }
@@ -174,7 +174,7 @@ namespace LorvoVel.BlazorWasm.Services
 
             var result = await response.Content.ReadFromJsonAsync<ApiResponse<ListResultDto<OwnerDistributionsTransactionDto>>>();
 
-            if (result != null && result.Code != 1)
+            if (result != null && result.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(result);
             }
@@ -188,7 +188,7 @@ namespace LorvoVel.BlazorWasm.Services
 
             var result = await response.Content.ReadFromJsonAsync<ApiResponse<ListResultDto<OwnerDistributionsTransactionDto>>>();
 
-            if (result != null && result.Code != 1)
+            if (result != null && result.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(result);
             }
@@ -202,7 +202,7 @@ namespace LorvoVel.BlazorWasm.Services
 
             var result = await response.Content.ReadFromJsonAsync<ApiResponse<ListResultDto<TransactionOutDto>>>();
 
-            if (result != null && result.Code != 1)
+            if (result != null && result.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(result);
             }
@@ -216,7 +216,7 @@ namespace LorvoVel.BlazorWasm.Services
 
             var result = await response.Content.ReadFromJsonAsync<ApiResponse<ListResultDto<PatronageTransactionDto>>>();
 
-            if (result != null && result.Code != 1)
+            if (result != null && result.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(result);
             }
@@ -231,7 +231,7 @@ namespace LorvoVel.BlazorWasm.Services
 
             var result = await response.Content.ReadFromJsonAsync<ApiResponse<ListResultDto<TransactionOutDto>>>();
 
-            if (result != null && result.Code != 1)
+            if (result != null && result.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(result);
             }
@@ -245,7 +245,7 @@ namespace LorvoVel.BlazorWasm.Services
 
             var result = await response.Content.ReadFromJsonAsync<ApiResponse<ListResultDto<TransactionOutDto>>>();
 
-            if (result != null && result.Code != 1)
+            if (result != null && result.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(result);
             }
@@ -259,7 +259,7 @@ namespace LorvoVel.BlazorWasm.Services
 
             var result = await response.Content.ReadFromJsonAsync<ApiResponse<ListResultDto<TransactionOutDto>>>();
 
-            if (result != null && result.Code != 1)
+            if (result != null && result.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(result);
             }
@@ -273,7 +273,7 @@ namespace LorvoVel.BlazorWasm.Services
 
             var result = await response.Content.ReadFromJsonAsync<ApiResponse<ListResultDto<TransactionOutDto>>>();
 
-            if (result != null && result.Code != 1)
+            if (result != null && result.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(result);
             }
@@ -291,7 +291,7 @@ namespace LorvoVel.BlazorWasm.Services
 
             var result = await response.Content.ReadFromJsonAsync<ApiResponse<ListResultDto<TransactionOutDto>>>();
 
-            if (result != null && result.Code != 1)
+            if (result != null && result.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(result);
             }

@@ -50,7 +50,7 @@ namespace LorvoVel.BlazorWasm.Features.Ticklers.Services
             var response = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/{ticklerId}/getPendingTransactionsData");
             var jsonResult = await response.Content.ReadFromJsonAsync<ApiResponse<List<TransactionOutDto>>>();
 
-            if (jsonResult.Code != 1)
+            if (jsonResult.Code != ApiResponseCode.Success)
             {
                 ErrorHandler?.ProcessApiError(jsonResult);
             }

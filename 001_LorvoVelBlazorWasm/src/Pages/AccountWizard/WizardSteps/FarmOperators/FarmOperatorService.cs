@@ -32,7 +32,7 @@ public class FarmOperatorService : EntityFeatureService<FarmOperatorOutDto, Farm
     {
         var response = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/{accountId}/farmOperators/count");
         var apiResponse = await response.Content.ReadFromJsonAsync<ApiResponse<int>>();
-        if (apiResponse!.Code != 1)
+        if (apiResponse!.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResponse);
         }
@@ -44,7 +44,7 @@ public class FarmOperatorService : EntityFeatureService<FarmOperatorOutDto, Farm
     {
         var response = await HttpClient.GetAsync($"{ApiPathPrefix}/{EntityEndpoint}/{accountId}/farmOperators");
         var apiResponse = await response.Content.ReadFromJsonAsync<ApiResponse<List<FarmOperatorOutDto>>>();
-        if (apiResponse!.Code != 1)
+        if (apiResponse!.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResponse);
         }
@@ -63,7 +63,7 @@ public class FarmOperatorService : EntityFeatureService<FarmOperatorOutDto, Farm
 
         var apiResponse = await httpResponse.Content.ReadFromJsonAsync<ApiResponse<FarmOperatorOutDto>>();
 
-        if (apiResponse!.Code != 1)
+        if (apiResponse!.Code != ApiResponseCode.Success)
         {
             ErrorHandler?.ProcessApiError(apiResponse);
         }
