@@ -303,7 +303,7 @@ namespace LorvoVel.BlazorWasm.Services
         {
             if (dto.ReversalFlag.Id != 1) return false;
 
-            if (dto.OperationTypeId == 7)
+            if (dto.OperationTypeId == (int)OperationTypeCode.MoneyMarketInterest)
             {
                 return false;
             }

@@ -49,7 +49,7 @@ public class ReverseTransactionViewModel
         DebitTotal = _transactions.Where(t => t.TransactionType?.Id == 1).Sum(t => t.Amount);
         CreditTotal = _transactions.Where(t => t.TransactionType?.Id == 2).Sum(t => t.Amount);
         NumberOfTransactions = _transactions.Count;
-        if (_operationTypeId == 7)
+        if (_operationTypeId == (int)OperationTypeCode.MoneyMarketInterest)
         {
             var departments = _transactions.Select(t => t.Account?.Department?.Name).Distinct().ToList();
             Department = departments.Count == 1 ? departments.First() : "All";
@@ -70,7 +70,7 @@ public class ReverseTransactionViewModel
         {
             if (await _transactionsService.ReverseTransaction(Sequence))
             {
-                if (_operationTypeId == 7)
+                if (_operationTypeId == (int)OperationTypeCode.MoneyMarketInterest)
                     _errorHandler!.ShowSuccessMessage($"Reversal for sequence number {Sequence} will run in the background. " +
                                                       $"You will be notified when the reversal completes.");
                 else

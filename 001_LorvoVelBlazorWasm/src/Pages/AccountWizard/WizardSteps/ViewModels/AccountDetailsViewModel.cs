@@ -194,7 +194,7 @@ namespace LorvoVel.BlazorWasm.Pages.AccountWizard.WizardSteps.ViewModels
                     var createdAccount = await _accountService.CreateAsync(createModel);
                     if(createdAccount != null)
                     {
-                        _accountId = (int?)createdAccount.Id;
+                        _accountId = createdAccount.Id;
                         return true;
                     }
                     return false;
