@@ -74,62 +74,62 @@ public class BudgetingService : EntityFeatureService<BudgetOutDto, CalculateBudg
         _loader.Show("Calculating budgets...");
         try
         {
-        var response = await HttpClient.PostAsJsonAsync("/api/v1/budgeting/budget", budgetRequest);
+            var response = await HttpClient.PostAsJsonAsync("/api/v1/budgeting/budget", budgetRequest);
 
-        if (!response.IsSuccessStatusCode)
-        {
-            try
+            if (!response.IsSuccessStatusCode)
             {
-                var apiResponse = await response.Content.ReadFromJsonAsync<ApiResponse<object>>();
-                ErrorHandler?.ProcessApiError(apiResponse!);
-            }
-            catch (Exception)
-            {
-                ErrorHandler?.ShowErrorMessage("Internal Server Error Occurred");
-            }
-        }
-        else
-        {
-            var runIdResult = await response.Content.ReadFromJsonAsync<ApiResponse<string>>();
-            var runId = runIdResult!.Data;
-
-            var retries = 10;
-            var currentCount = 0;
-            var interval = (int)TimeSpan.FromSeconds(1).TotalMilliseconds;
-            EndOfDayStateDto? budgetingState;
-            do
-            {
-                while (true)
+                try
                 {
-                    budgetingState = await GetBudgetingStatus(runId!);
-
-                    if (budgetingState is not null || currentCount >= retries)
-                        break;
-
-                    currentCount++;
-                    await Task.Delay(interval);
+                    var apiResponse = await response.Content.ReadFromJsonAsync<ApiResponse<object>>();
+                    ErrorHandler?.ProcessApiError(apiResponse!);
                 }
-
-                if (budgetingState is null)
-                    break;
-
-                if (!string.IsNullOrEmpty(budgetingState.LastExecutedStepName))
+                catch (Exception)
                 {
-                    _loader.UpdateMessage(budgetingState.LastExecutedStepName);
+                    ErrorHandler?.ShowErrorMessage("Internal Server Error Occurred");
                 }
-
-                await Task.Delay(interval);
-            } while (budgetingState is not null && budgetingState.Status == LorvoVel.Shared.WorkflowStatus.Running);
-
-            if (budgetingState is not null && budgetingState.Status == LorvoVel.Shared.WorkflowStatus.Completed)
-            {
-                ErrorHandler?.ShowSuccessMessage("Budgets generated");
             }
             else
             {
-                ErrorHandler?.ShowErrorMessage("Failed generating budgets");
+                var runIdResult = await response.Content.ReadFromJsonAsync<ApiResponse<string>>();
+                var runId = runIdResult!.Data;
+
+                var retries = 10;
+                var currentCount = 0;
+                var interval = (int)TimeSpan.FromSeconds(1).TotalMilliseconds;
+                EndOfDayStateDto? budgetingState;
+                do
+                {
+                    while (true)
+                    {
+                        budgetingState = await GetBudgetingStatus(runId!);
+
+                        if (budgetingState is not null || currentCount >= retries)
+                            break;
+
+                        currentCount++;
+                        await Task.Delay(interval);
+                    }
+
+                    if (budgetingState is null)
+                        break;
+
+                    if (!string.IsNullOrEmpty(budgetingState.LastExecutedStepName))
+                    {
+                        _loader.UpdateMessage(budgetingState.LastExecutedStepName);
+                    }
+
+                    await Task.Delay(interval);
+                } while (budgetingState is not null && budgetingState.Status == LorvoVel.Shared.WorkflowStatus.Running);
+
+                if (budgetingState is not null && budgetingState.Status == LorvoVel.Shared.WorkflowStatus.Completed)
+                {
+                    ErrorHandler?.ShowSuccessMessage("Budgets generated");
+                }
+                else
+                {
+                    ErrorHandler?.ShowErrorMessage("Failed generating budgets");
+                }
             }
-        }
         }
         finally
         {
@@ -142,24 +142,24 @@ public class BudgetingService : EntityFeatureService<BudgetOutDto, CalculateBudg
         _loader.Show("Saving budgets...");
         try
         {
-        var response = await HttpClient.PutAsJsonAsync($"/api/v1/budgeting/budget", budgetUpdates);
+            var response = await HttpClient.PutAsJsonAsync($"/api/v1/budgeting/budget", budgetUpdates);
 
-        if (!response.IsSuccessStatusCode)
-        {
-            try
+            if (!response.IsSuccessStatusCode)
             {
-                var apiResponse = await response.Content.ReadFromJsonAsync<ApiResponse<object>>();
-                ErrorHandler?.ProcessApiError(apiResponse!);
+                try
+                {
+                    var apiResponse = await response.Content.ReadFromJsonAsync<ApiResponse<object>>();
+                    ErrorHandler?.ProcessApiError(apiResponse!);
+                }
+                catch (Exception)
+                {
+                    ErrorHandler?.ShowErrorMessage("Internal Server Error Occurred");
+                }
             }
-            catch (Exception)
+            else
             {
-                ErrorHandler?.ShowErrorMessage("Internal Server Error Occurred");
+                ErrorHandler?.ShowSuccessMessage("Budgets saved");
             }
-        }
-        else
-        {
-            ErrorHandler?.ShowSuccessMessage("Budgets saved");
-        }
         }
         finally
         {
@@ -172,24 +172,24 @@ public class BudgetingService : EntityFeatureService<BudgetOutDto, CalculateBudg
         _loader.Show("Saving budgets...");
         try
         {
-        var response = await HttpClient.PostAsJsonAsync($"/api/v1/budgeting/crop-income", budgetUpdates);
+            var response = await HttpClient.PostAsJsonAsync($"/api/v1/budgeting/crop-income", budgetUpdates);
 
-        if (!response.IsSuccessStatusCode)
-        {
-            try
+            if (!response.IsSuccessStatusCode)
             {
-                var apiResponse = await response.Content.ReadFromJsonAsync<ApiResponse<object>>();
-                ErrorHandler?.ProcessApiError(apiResponse!);
+                try
+                {
+                    var apiResponse = await response.Content.ReadFromJsonAsync<ApiResponse<object>>();
+                    ErrorHandler?.ProcessApiError(apiResponse!);
+                }
+                catch (Exception)
+                {
+                    ErrorHandler?.ShowErrorMessage("Internal Server Error Occurred");
+                }
             }
-            catch (Exception)
+            else
             {
-                ErrorHandler?.ShowErrorMessage("Internal Server Error Occurred");
+                ErrorHandler?.ShowSuccessMessage("Budgets saved");
             }
-        }
-        else
-        {
-            ErrorHandler?.ShowSuccessMessage("Budgets saved");
-        }
         }
         finally
         {

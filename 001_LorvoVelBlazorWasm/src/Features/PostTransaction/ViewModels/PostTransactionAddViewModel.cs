@@ -300,30 +300,30 @@ namespace LorvoVel.BlazorWasm.Features.PostTransaction.ViewModels
             IsLoading = true;
             try
             {
-            if (OperationTypeId == DebitCreditTransactionAddViewModel.OperationTypeId)
-            {
-                await DebitCreditTransactionAddViewModel.InitializeAsync(_currentUser, ModalMode.Add);
-            }
-            else if (OperationTypeId == PatronageTransactionAddViewModel.OperationTypeId)
-            {
-                await PatronageTransactionAddViewModel.InitializeAsync(_currentUser, ModalMode.Add);
-            }
-            else if (OperationTypeId == OwnerDistributionsTransactionAddViewModel.OperationTypeId)
-            {
-                await OwnerDistributionsTransactionAddViewModel.InitializeAsync(_currentUser, ModalMode.Add);
-            }
-            else if (OperationTypeId == TaxBillPaymentTransactionViewModel.OperationTypeId)
-            {
-                await TaxBillPaymentTransactionViewModel.InitializeAsync(_currentUser, ModalMode.Add);
-            }
-            else if (OperationTypeId == GrainSaleSettlementTransactionViewModel.OperationTypeId)
-            {
-                await GrainSaleSettlementTransactionViewModel.InitializeAsync(ModalMode.Add);
-            }
-            else if (OperationTypeId == MoneyMarketInterestTransactionViewModel.OperationTypeId)
-            {
-                await MoneyMarketInterestTransactionViewModel.InitializeAsync();
-            }
+                if (OperationTypeId == DebitCreditTransactionAddViewModel.OperationTypeId)
+                {
+                    await DebitCreditTransactionAddViewModel.InitializeAsync(_currentUser, ModalMode.Add);
+                }
+                else if (OperationTypeId == PatronageTransactionAddViewModel.OperationTypeId)
+                {
+                    await PatronageTransactionAddViewModel.InitializeAsync(_currentUser, ModalMode.Add);
+                }
+                else if (OperationTypeId == OwnerDistributionsTransactionAddViewModel.OperationTypeId)
+                {
+                    await OwnerDistributionsTransactionAddViewModel.InitializeAsync(_currentUser, ModalMode.Add);
+                }
+                else if (OperationTypeId == TaxBillPaymentTransactionViewModel.OperationTypeId)
+                {
+                    await TaxBillPaymentTransactionViewModel.InitializeAsync(_currentUser, ModalMode.Add);
+                }
+                else if (OperationTypeId == GrainSaleSettlementTransactionViewModel.OperationTypeId)
+                {
+                    await GrainSaleSettlementTransactionViewModel.InitializeAsync(ModalMode.Add);
+                }
+                else if (OperationTypeId == MoneyMarketInterestTransactionViewModel.OperationTypeId)
+                {
+                    await MoneyMarketInterestTransactionViewModel.InitializeAsync();
+                }
             }
             catch (Exception ex)
             {
