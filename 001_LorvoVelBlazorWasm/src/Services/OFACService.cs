@@ -109,22 +109,15 @@ public class OFACService : ApiService
 
     public async Task<List<OFACAccountInfoOutDto>> LoadNamedPartiesAsync(int[] ids)
     {
-        try
+        var request = new OFACAccountInfoRequest(ids);
+        var result = await HttpClient.PostAsJsonAsync($"{OfacEndpoint}/named-party/get", request);
+        var apiResponse = await result.Content.ReadFromJsonAsync<ApiResponse<List<OFACAccountInfoOutDto>>>();
+        if (apiResponse != null && apiResponse.Code != ApiResponseCode.Success)
         {
-            var request = new OFACAccountInfoRequest(ids);
-            var result = await HttpClient.PostAsJsonAsync($"{OfacEndpoint}/named-party/get", request);
-            var apiResponse = await result.Content.ReadFromJsonAsync<ApiResponse<List<OFACAccountInfoOutDto>>>();
-            if (apiResponse != null && apiResponse.Code != ApiResponseCode.Success)
-            {
-                ErrorHandler?.ProcessApiError(apiResponse);
-            }
+            ErrorHandler?.ProcessApiError(apiResponse);
+        }
 
-            return apiResponse?.Data ?? new List<OFACAccountInfoOutDto>();
-        }
-        catch (Exception)
-        {
-            throw;
-        }
+        return apiResponse?.Data ?? new List<OFACAccountInfoOutDto>();
     }
 
     public async Task<List<OFACAccountInfoOutDto>> LoadOwnersInfoAsync(int accountId, int[] ids)

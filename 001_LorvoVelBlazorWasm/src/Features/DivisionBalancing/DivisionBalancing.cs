@@ -178,7 +178,6 @@ namespace LorvoVel.BlazorWasm.Features.DivisionBalancing
             {
                 if (!await Save())
                 {
-                    LoaderAccessor.Loader.Hide();
                     return;
                 }
                 await DivisionBalancingService.ConfirmAsync();
