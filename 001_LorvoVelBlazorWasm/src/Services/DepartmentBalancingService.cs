@@ -33,12 +33,7 @@ namespace LorvoVel.BlazorWasm.Services
             return apiRepsonse.Data;
         }
 
-        public async Task SaveBalancing(int departmentId, DepartmentBalancingDto request)
-        {
-            await TrySaveBalancing(departmentId, request);
-        }
-
-        private async Task<bool> TrySaveBalancing(int departmentId, DepartmentBalancingDto request)
+        public async Task<bool> SaveBalancing(int departmentId, DepartmentBalancingDto request)
         {
             HttpMethod? httpMethod = await DetermineHttpMethod(departmentId, request);
 
@@ -55,7 +50,7 @@ namespace LorvoVel.BlazorWasm.Services
 
         public async Task SubmitBalancing(int departmentId, DepartmentBalancingDto request)
         {
-            if (!await TrySaveBalancing(departmentId, request))
+            if (!await SaveBalancing(departmentId, request))
             {
                 return;
             }

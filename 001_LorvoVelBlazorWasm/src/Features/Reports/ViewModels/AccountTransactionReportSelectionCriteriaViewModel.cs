@@ -136,7 +136,7 @@ public class AccountTransactionReportSelectionCriteriaViewModel : AccountBasedRe
                 break;
             case nameof(AccountId):
                 FarmId = null;
-                RunUpdateStartDate();
+                await UpdateStartDate();
                 break;
         }
     }
@@ -160,11 +160,6 @@ public class AccountTransactionReportSelectionCriteriaViewModel : AccountBasedRe
         var result = await _reportService.GetAccountTransactionReport(rpt);
 
         return result;
-    }
-
-    private async void RunUpdateStartDate()
-    {
-        await UpdateStartDate();
     }
 
     private async Task UpdateStartDate()

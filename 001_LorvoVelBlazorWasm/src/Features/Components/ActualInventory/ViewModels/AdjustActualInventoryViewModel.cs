@@ -216,15 +216,10 @@ public class AdjustActualInventoryViewModel : INotifyPropertyChanged
         await AutoCompleteRef.OnChanged(null);
     }
 
-    public async Task AdjustInventory()
+    public async Task<bool> AdjustInventory()
     {
-        // Only the success message depends on the result; a false result leaves the rows and
-        // selections unchanged.
-        await SubmitAdjustments();
-    }
-
-    private async Task<bool> SubmitAdjustments()
-    {
+        // The result is shown only as the success message and handed back; a false result leaves
+        // the rows and selections unchanged.
         var result = await _inventoryService.AdjustBatchAsync(InventoryAdjustments);
         if (result)
         {
@@ -274,7 +269,7 @@ public class AdjustActualInventoryViewModel : INotifyPropertyChanged
         // sent and, if it succeeds, the parent is notified, the modal is hidden and all selections reset.
         AdjustmentPreviewDialog!.Show(GenerateInventoryToConfirm(), async () =>
         {
-            if (!await SubmitAdjustments())
+            if (!await AdjustInventory())
             {
                 return;
             }
@@ -292,7 +287,7 @@ public class AdjustActualInventoryViewModel : INotifyPropertyChanged
         // reloads the rows so the grid shows the updated quantities with blank adjustments.
         AdjustmentPreviewDialog!.Show(GenerateInventoryToConfirm(), async () =>
         {
-            if (!await SubmitAdjustments())
+            if (!await AdjustInventory())
             {
                 return;
             }
