@@ -15,6 +15,10 @@ public static class OfficerListHelper
             ? await usersService.GetUsersAsync("Manager", false)
             : await usersService.GetUsersAsync(departmentId.Value, "Manager", false);
 
+        // A reply for a department no longer chosen is dropped; the reload for the chosen one fills the list.
+        if (departmentId != model.DepartmentId)
+            return;
+
         model.Officers.Clear();
         model.Officers.AddRange(officers);
         

@@ -42,7 +42,6 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
         private DateTime _endDate;
         private int? _userWhoMadeChange;
         private int? _farmId;
-        private Task _departmentListsReload = Task.CompletedTask;
 
         /// <summary>
         /// Each list is replaced as a whole through its setter and joined with commas when the
@@ -158,6 +157,10 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             var allowedRoutineUsers = departmentId == null || departmentId == -1 || departmentId == 0
                     ? await usersService.GetUsersAsync(null, true) 
                     : await usersService.GetUsersAsync(departmentId.Value, null, true);
+
+            // A reply for a department no longer chosen is dropped, as the officer list does.
+            if (departmentId != DepartmentId)
+                return;
 
             var securityEnabledUsers = allowedRoutineUsers.Where(x => x.UserGroup.Id is 1 or 2 or 3 or 4);
 
@@ -381,10 +384,11 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                 case nameof(DepartmentId):
                     this.OfficerId = default(int?);
                     this.UserWhoMadeChange = default(int?);
-                    var reload = _departmentListsReload = ReloadDepartmentListsAsync(_departmentListsReload, DepartmentId);
+                    var officersReload = OfficerListHelper.UpdateOfficersList<AuditLogReportSelectionCriteriaViewModel>(this, _currentUser, DepartmentId, _usersService);
+                    var usersReload = UpdateUsersWhoMakeChangesList(_currentUser, DepartmentId, _usersService);
                     this.AccountId = default(int);
                     this.FarmId = default(int?);
-                    await reload;
+                    await Task.WhenAll(officersReload, usersReload);
                     break;
                 // A new officer invalidates the chosen account and farm.
                 case nameof(OfficerId):
@@ -396,24 +400,6 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                     this.FarmId = default(int?);
                     break;
             }
-        }
-
-        // Reloads run one after another; a reload whose department is no longer selected is skipped.
-        private async Task ReloadDepartmentListsAsync(Task previous, int? departmentId)
-        {
-            try
-            {
-                await previous;
-            }
-            catch (Exception)
-            {
-                // The earlier reload's failure is raised by its own handler.
-            }
-
-            if (departmentId != DepartmentId) return;
-
-            await OfficerListHelper.UpdateOfficersList<AuditLogReportSelectionCriteriaViewModel>(this, _currentUser, departmentId, _usersService);
-            await UpdateUsersWhoMakeChangesList(_currentUser, departmentId, _usersService);
         }
 
         #endregion Property Changes

@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using System.Threading;
 using System.Threading.Tasks;
 using Blazored.FluentValidation;
 using BlazorDownloadFile;
@@ -41,7 +40,6 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
         private readonly IReportingDashboardViewModel _parent;
         private int? _departmentId;
         private int? _officerId;
-        private readonly SemaphoreSlim _officersReloadLock = new SemaphoreSlim(1, 1);
 
         /// <summary>
         /// Filled by OfficerListHelper through the IHaveOfficers interface, and reloaded on every
@@ -112,7 +110,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             await base.InitializeAsync(null);
             // Officers load for whatever DepartmentId holds at this point, and Reset runs only
             // afterwards.
-            await ReloadOfficersAsync();
+            await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
             IsLoading = false;
             Reset();
         }
@@ -154,19 +152,6 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             yield return OfficerId.ReturnN(id => $"Ofc-{id}")!;
         }
 
-        private async Task ReloadOfficersAsync()
-        {
-            await _officersReloadLock.WaitAsync();
-            try
-            {
-                await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
-            }
-            finally
-            {
-                _officersReloadLock.Release();
-            }
-        }
-
         private async void PropertyChangedHandler(object sender, PropertyChangedEventArgs args)
         {
             if (args.PropertyName == nameof(DepartmentId))
@@ -174,7 +159,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                 // Clears an officer that may not belong to the new department; this raises an
                 // OfficerId event, which the check above ignores.
                 OfficerId = null;
-                await ReloadOfficersAsync();
+                await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
             }
         }
 

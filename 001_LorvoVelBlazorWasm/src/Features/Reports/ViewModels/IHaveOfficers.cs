@@ -1,5 +1,6 @@
 /*
- * A view model with an officer list and a chosen officer, filled by OfficerListHelper.
+ * A view model with a chosen department, an officer list and a chosen officer, filled by
+ * OfficerListHelper.
  */
 using System.Collections.ObjectModel;
 using LorvoVel.Shared.Dtos.User;
@@ -8,6 +9,8 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels;
 
 public interface IHaveOfficers
 {
+    int? DepartmentId { get; }
+
     ObservableCollection<UserOutDto> Officers { get; }
 
     int? OfficerId { get; set; }

@@ -44,7 +44,6 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
 
         private int? _departmentId;
         private int? _officerId;
-        private Task _officersUpdate = Task.CompletedTask;
 
         /// <summary>
         /// The equality check stops PropertyChanged from firing when the same department is set
@@ -106,22 +105,7 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
             // The officer is cleared before the helper is called for the new department, so no
             // officer from the previous selection stays set.
             OfficerId = null;
-            _officersUpdate = UpdateOfficersAfterAsync(_officersUpdate, DepartmentId);
-            await _officersUpdate;
-        }
-
-        private async Task UpdateOfficersAfterAsync(Task previous, int? departmentId)
-        {
-            try
-            {
-                await previous;
-            }
-            catch
-            {
-                // The earlier update reports its own failure where it is awaited.
-            }
-
-            await OfficerListHelper.UpdateOfficersList(this, _currentUser, departmentId, _usersService);
+            await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
         }
 
         [NotifyPropertyChangedInvocator]

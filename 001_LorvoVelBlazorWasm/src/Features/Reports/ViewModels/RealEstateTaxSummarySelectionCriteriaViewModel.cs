@@ -66,7 +66,6 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
 
         private int? _departmentId;
         private int? _officerId;
-        private Task _officerListUpdate = Task.CompletedTask;
 
         public override int? DepartmentId
         {
@@ -155,22 +154,6 @@ namespace LorvoVel.BlazorWasm.Features.Reports.ViewModels
                 return;
 
             OfficerId = null;
-            var update = UpdateOfficersAfterAsync(_officerListUpdate);
-            _officerListUpdate = update;
-            await update;
-        }
-
-        private async Task UpdateOfficersAfterAsync(Task previous)
-        {
-            try
-            {
-                await previous;
-            }
-            catch
-            {
-                // The earlier handler awaits its own update and surfaces its error.
-            }
-
             await OfficerListHelper.UpdateOfficersList(this, _currentUser, DepartmentId, _usersService);
         }
 
