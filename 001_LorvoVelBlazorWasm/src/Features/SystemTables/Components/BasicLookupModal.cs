@@ -168,8 +168,7 @@ public class BasicLookupModal : ComponentBase, System.ComponentModel.INotifyProp
         if (result)
         {
             // The form is hidden and cleared first, and only then is the parent told, with false.
-            OnVisibleChange(false);
-            await LookupChanged.InvokeAsync(false);
+            await OnVisibleChange(false);
         }
     }
 
@@ -189,12 +188,8 @@ public class BasicLookupModal : ComponentBase, System.ComponentModel.INotifyProp
         builder.AddAttribute(7, "Height", "450px");
         builder.AddAttribute(8, "Visible", IsModalVisible);
         // The window's close action and overlay click arrive here through OnVisibleChange, which
-        // also clears the form; the parent is then told through LookupChanged.
-        builder.AddAttribute(9, "VisibleChanged", EventCallback.Factory.Create<bool>(this, async visible =>
-        {
-            OnVisibleChange(visible);
-            await LookupChanged.InvokeAsync(visible);
-        }));
+        // also clears the form and tells the parent.
+        builder.AddAttribute(9, "VisibleChanged", EventCallback.Factory.Create<bool>(this, OnVisibleChange));
         builder.AddAttribute(10, "WindowTitle", (RenderFragment)(title => title.AddMarkupContent(11, "System Table")));
         builder.AddAttribute(12, "WindowActions", (RenderFragment)(actions =>
         {
@@ -272,11 +267,7 @@ public class BasicLookupModal : ComponentBase, System.ComponentModel.INotifyProp
 
         // Cancel goes to OnClose, which resets and hides the form, and then invokes LookupChanged.
         content.OpenComponent<NavLink>(63);
-        content.AddAttribute(64, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, async () =>
-        {
-            OnClose();
-            await LookupChanged.InvokeAsync(false);
-        }));
+        content.AddAttribute(64, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, OnClose));
         content.AddAttribute(65, "class", "btn btn-link primary-link");
         content.AddAttribute(66, "ChildContent", (RenderFragment)(link => link.AddContent(67, "Cancel")));
         content.CloseComponent();
@@ -299,24 +290,25 @@ public class BasicLookupModal : ComponentBase, System.ComponentModel.INotifyProp
     }
 
     /// <summary>
-    /// Cancel path: the fields return to their reset state and the window hides; the Cancel link
-    /// and the window's close then tell the parent through LookupChanged.
+    /// Cancel path: the fields return to their reset state and the window hides; OnVisibleChange
+    /// then tells the parent through LookupChanged.
     /// </summary>
-    public void OnClose()
+    public async Task OnClose()
     {
         SetDefault();
-        OnVisibleChange(false);
+        await OnVisibleChange(false);
     }
 
     /// <summary>
     /// Serves both the window's VisibleChanged and the component's own calls. Any visibility
-    /// change, including to true, clears the form, and StateHasChanged re-renders so the window
-    /// receives the new Visible value.
+    /// change, including to true, clears the form, StateHasChanged re-renders so the window
+    /// receives the new Visible value, and the parent is told through LookupChanged.
     /// </summary>
-    public void OnVisibleChange(bool visible)
+    public async Task OnVisibleChange(bool visible)
     {
         IsModalVisible = visible;
         SetDefault();
         StateHasChanged();
+        await LookupChanged.InvokeAsync(visible);
     }
 }

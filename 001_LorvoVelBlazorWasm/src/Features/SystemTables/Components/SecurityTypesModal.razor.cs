@@ -83,16 +83,17 @@ public partial class SecurityTypesModal : BasicLookupModal
         await LoadLookupsAsync();
     }
 
-    public void OnClose()
+    public async Task OnClose()
     {
         SetDefault();
-        OnVisibleChange(false);
+        await OnVisibleChange(false);
     }
 
-    private void OnVisibleChange(bool visible)
+    private async Task OnVisibleChange(bool visible)
     {
         IsModalVisible = visible;
         SetDefault();
         StateHasChanged();
+        await LookupChanged.InvokeAsync(visible);
     }
 }
