@@ -18,7 +18,7 @@ public class OwnerCreateOrEditValidator : AbstractValidator<OwnerAddOrEditViewMo
         RuleFor(x => x).Cascade(CascadeMode.Stop).Must(x => x.OwnershipPercentage != 0).WithName("OwnershipPercentage").WithMessage("Owner cannot have 0% Ownership")
             // Check that Total Ownership Pct is <= 100
             .MustAsync(async (model, _) => {
-                var request = new SearchRequest(0, 10, null, new List<QueryFilter> {
+                var request = new SearchRequest(0, 0, null, new List<QueryFilter> {
                         new("AccountId", "eq", model.AccountId)
                    });
                 var queryResult = await ownerService.SearchAsync(request);

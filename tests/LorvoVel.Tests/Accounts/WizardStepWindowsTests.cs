@@ -113,6 +113,11 @@ public class WizardStepWindowsTests : IClassFixture<BackendHost>
         Assert.Equal("Total Ownership across Owners of Account must not be more than 100.00000%", await Errors(new OwnerAddViewModel(owners), 50));
         Assert.Equal("", await Errors(new OwnerAddViewModel(owners), 40));
         Assert.Equal("", await Errors(new OwnerEditViewModel(owners) { Id = first }, 100));
+
+        // Every owner counts, not only the first ten: 60% and ten of 3% leave room for 10%, not 12%.
+        for (var i = 0; i < 10; i++)
+            await Screen.AddAsync(_backend, "owner", new { accountId = account.Id, ownerPartyId = 1, ownership = 3m, typeId = 1, managementCapacityId = 1 });
+        Assert.Equal("Total Ownership across Owners of Account must not be more than 100.00000%", await Errors(new OwnerAddViewModel(owners), 12));
     }
 
     [Fact]

@@ -103,7 +103,7 @@ public abstract class InterestedPartyAddOrEditViewModel
             new("AccountId", "eq", AccountId)
         };
 
-        var searchRequest = new SearchRequest(0, 10, null, filter);
+        var searchRequest = new SearchRequest(0, 0, null, filter);
         var listResult = await _ownerService.SearchAsync(searchRequest);
         AccountOwners = listResult.Items.Select(i =>
                 new AccountOwner(i.Id,
