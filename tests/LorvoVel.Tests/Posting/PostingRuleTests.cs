@@ -43,4 +43,22 @@ public class PostingRuleTests
         otherDepartment.DepartmentId = 2;
         Assert.Empty(Errors(otherDepartment));
     }
+
+    [Fact]
+    public void Tax_bill_payment_is_kept_out_of_a_submitted_day_only()
+    {
+        var payment = new TaxBillPaymentTransactionViewModel(null, null, null, null, null, null, null, null, null, null)
+        {
+            CurrentProcessingDate = Today, DepartmentId = 1,
+            DepartmentBalancingStatuses = new Dictionary<int, DepartmentBalancingStatusDto> { [1] = new() { DepartmentId = 1, IsSubmitted = true } }
+        };
+        IEnumerable<string> Errors(DateTime effectiveDate)
+        {
+            payment.EffectiveDate = effectiveDate;
+            return new TaxBillPaymentValidator().Validate(payment).Errors.Select(e => e.ErrorMessage);
+        }
+
+        Assert.Equal(["Department Balancing is submitted for today. Posting transaction is disabled."], Errors(Today));
+        Assert.Empty(Errors(Today.AddDays(1)));
+    }
 }

@@ -11,7 +11,7 @@ namespace LorvoVel.BlazorWasm.Features.PostTransaction.Validation
             RuleFor(x => x.EffectiveDate)
               .NotEmpty().WithMessage(ValidationMessages.RequiredFieldMessage("Post Transaction Effective Date"));
 
-            RuleFor(model => model.DepartmentId).SetValidator(model => new DepartmentBalancingValidator(model.DepartmentBalancingStatuses));
+            RuleFor(model => model.DepartmentId).SetValidator(model => new DepartmentBalancingValidator(model.DepartmentBalancingStatuses)).When(model => model.EffectiveDate.Date == model.CurrentProcessingDate.Date);
         }
     }
 }
