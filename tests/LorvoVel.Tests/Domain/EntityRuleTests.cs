@@ -1,6 +1,7 @@
 using LorvoVel.Domain.Entities.Accounts;
 using LorvoVel.Domain.Entities.Farms;
 using LorvoVel.Domain.Entities.Lookups;
+using LorvoVel.Domain.Entities.NamedParties;
 using LorvoVel.Domain.Entities.Transactions;
 using LorvoVel.Domain.Events.Accounts;
 using LorvoVel.Domain.Events.Farms;
@@ -44,6 +45,19 @@ public class EntityRuleTests
         Update("NF2");
         Assert.Equal("NF2", Assert.Single(farm.DomainEvents.OfType<FarmShortNameChangedEvent>()).NewName);
         Assert.Equal("NF", farm.DomainEvents.OfType<FarmUpdatedEvent>().Last().Original.ShortName);
+    }
+
+    [Fact]
+    public void Clearing_a_party_s_vendors_keeps_its_other_roles()
+    {
+        var party = new NamedParty();
+        party.AddPartyType(PartyType.Owner);
+        party.AddVendorType(new VendorType(2, "Elevator Storage"));
+        Assert.Equal(3, party.PartyTypes.Count);
+
+        party.ClearVendors();
+        Assert.Empty(party.VendorTypes);
+        Assert.Equal(PartyType.Owner.Id, Assert.Single(party.PartyTypes).PartyTypeId);
     }
 
     [Fact]

@@ -239,9 +239,9 @@ public class NamedParty : DomainEtlEntityBase, IHasInternalId, IAuditableEntity
     public void ClearVendors()
     {
         _vendorTypes.Clear();
-        // Removes every party type, not only vendor-related ones, so Owner, Operator and similar
-        // roles are cleared as well.
-        foreach (var pt in LookupEntityBase.GetAllStatic<PartyType>())
+        // Removes the vendor-related party types only; Owner, Interested Party and Operator follow
+        // their own collections.
+        foreach (var pt in LookupEntityBase.GetAllStatic<PartyType>().Except(new[] { PartyType.Owner, PartyType.InterestedParty, PartyType.Operator }))
         {
             _partyTypes.RemoveIfExists(x => x.PartyTypeId == pt.Id);
         }
