@@ -1,3 +1,4 @@
+using Bunit;
 using FluentValidation;
 using LorvoVel.BlazorWasm.Features.Holidays.Components;
 using LorvoVel.BlazorWasm.Features.Holidays.Validation;
@@ -41,6 +42,11 @@ public class AdminRuleTests : IClassFixture<BackendHost>
         form.Date = wednesday.AddDays(1);
         form.TypeId = 2;
         Assert.Equal(new[] { "Security is required." }, Errors(validator, form));
+
+        // Once the processing date is known, the form's date picker keeps weekends out.
+        using var ctx = new AppTestContext(_backend);
+        var added = Screen.Render<AddHolidayForm>(ctx, p => p.Add(x => x.DisabledHolidaysDates, Array.Empty<DateTime>())).Page.FindComponent<AddHolidayForm>();
+        added.WaitForAssertion(() => Assert.Contains(added.Instance.DisabledDates, d => d.DayOfWeek == DayOfWeek.Saturday));
     }
 
     [Fact]

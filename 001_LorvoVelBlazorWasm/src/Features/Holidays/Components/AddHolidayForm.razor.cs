@@ -52,7 +52,7 @@ public partial class AddHolidayForm
     public DateTime MinDate { get; private set; }
     public DateTime MaxDate { get; private set; }
 
-    protected override async void OnInitialized()
+    protected override async Task OnInitializedAsync()
     {
         EditContext = new EditContext(this); // the form renders while the processing date loads
         var processingDate = (await ProcessingDateService.GetProcessingDateAsync()).Current
@@ -60,6 +60,7 @@ public partial class AddHolidayForm
         
         MinDate = processingDate.Date;
         MaxDate = MinDate.AddYears(3);
+        DisabledHolidaysDates = _disabledHolidaysDates; // the weekends now that the bounds are known
         
         EditContext = new EditContext(this);
         PropertyChanged();
