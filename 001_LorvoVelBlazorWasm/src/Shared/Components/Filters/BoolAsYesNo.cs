@@ -9,5 +9,7 @@ public class BoolAsYesNo
 
     public bool? Value { get; set; }
 
+    public string Text => ToString();
+
     public override string ToString() => Value == true ? "Yes" : "No";
 }

@@ -84,7 +84,7 @@ namespace LorvoVel.BlazorWasm.Shared.Components.Filters
             builder.AddAttribute(1, "Data", Data);
             builder.AddAttribute(2, "Filterable", false);
             builder.AddAttribute(3, "DefaultText", "(All)");
-            builder.AddAttribute(4, "TextField", "Value.ToString()");
+            builder.AddAttribute(4, "TextField", "Text");
             builder.AddAttribute(5, "ValueField", "Value");
             builder.AddAttribute(6, "Value", CurrentValue);
             // Each pick goes through the CurrentValue setter, so the descriptor holds the new

@@ -1,7 +1,7 @@
 /*
  * Builds the column set of a Telerik grid of farm operator rows in code inside BuildRenderTree,
- * not in markup. OnInitializedAsync loads the arrangement code lookups, builds the yes/no filter
- * options and creates the context menu items from the callback parameters. BuildRenderTree reads
+ * not in markup. OnInitializedAsync builds the yes/no filter options, creates the context menu
+ * items from the callback parameters and then loads the arrangement code lookups. BuildRenderTree reads
  * those fields later, when column filters and action menus render. Each row is cast to
  * FarmOperatorItemViewModel, and its OFAC account info decides both the status icon in the farm
  * cell and which extra menu entries appear. Filter menus hand the grid's filter descriptor to
@@ -71,9 +71,6 @@ public class FarmOperatorsGridColumns : ComponentBase
 
     protected override async Task OnInitializedAsync()
     {
-        // Blazor can render once while this await is pending and renders again after the method
-        // completes. Until then the arrangement filter sees the empty list.
-        ArrangementCodes = (await LookupService.GetLookupsAsync()).ArrangementCodes;
         BoolAsYesNos = new List<BoolAsYesNo>()
         {
             new BoolAsYesNo(true),
@@ -89,6 +86,11 @@ public class FarmOperatorsGridColumns : ComponentBase
             new ContextMenuItem() { Text = "Edit", Action = OnItemEdit },
             new ContextMenuItem() { Text = "Remove", Action = OnItemDeleteAsync }
         };
+
+        // Blazor can render once while this await is pending and renders again after the method
+        // completes. Until then the arrangement filter sees the empty list, while the rows already
+        // have their menu items.
+        ArrangementCodes = (await LookupService.GetLookupsAsync()).ArrangementCodes;
     }
 
     /// <summary>
