@@ -12,7 +12,7 @@ public class InterestedPartyService : EntityFeatureService<InterestedPartyOutDto
 
     public Task<ListResultDto<InterestedPartyOutDto>> SearchAsync(SearchRequest request, int accountId)
     {
-        request = new SearchRequest(filters: new List<QueryFilter>{new QueryFilter("Account.Id", "eq", accountId)});
+        request.Filters.Add(new QueryFilter("Account.Id", "eq", accountId));
         return SearchAsync(request);
     }
 }

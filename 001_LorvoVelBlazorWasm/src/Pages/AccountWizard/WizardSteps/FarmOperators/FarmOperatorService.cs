@@ -19,10 +19,7 @@ public class FarmOperatorService : EntityFeatureService<FarmOperatorOutDto, Farm
 
     public Task<ListResultDto<FarmOperatorOutDto>> SearchAsync(SearchRequest request, int accountId)
     {
-        request = new SearchRequest(0, 10, null, new List<QueryFilter>()
-            {
-                new("Farm.Account.Id", "eq", accountId)
-            });
+        request.Filters.Add(new("Farm.Account.Id", "eq", accountId));
 
         return SearchAsync(request);
     }
