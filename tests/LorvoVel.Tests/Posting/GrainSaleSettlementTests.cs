@@ -22,8 +22,10 @@ public class GrainSaleSettlementTests : IClassFixture<BackendHost>
             await Screen.ApiAsync(_backend, "commitment", new[] { new { farmId = farm, securityId = security, elevatorId = party, locationId = party,
                 deliveryLocationId = party, bushels, price = 4.5m, saleDate = DateTime.Today, deliveryMonth = DateTime.Today, payDate = DateTime.Today } });
         }
+        var gl = new Dictionary<int, int>();
         foreach (var (number, name) in new[] { (10000, "Cash"), (40000, "Grain Sales"), (60000, "Grain Expenses") })
-            await Screen.AddAsync(_backend, "glAccount", new { number, name, typeId = 1, nonFarmLevelId = 1 });
+            gl[number] = await Screen.AddAsync(_backend, "glAccount", new { number, name, typeId = 1, nonFarmLevelId = 1 });
+        await Screen.ApiAsync(_backend, "transaction/post/debit-credit", new { departmentId = 1, accountId = account, debitGLAccountId = gl[10000], creditGLAccountId = gl[40000], amount = 125m });
         using var ctx = new AppTestContext(_backend);
         var screen = Screen.Render<Transactions>(ctx);
 
@@ -31,6 +33,9 @@ public class GrainSaleSettlementTests : IClassFixture<BackendHost>
         screen.Choose("#type", "Grain Sale Settlement");
         screen.Pick("SecurityId", "Yellow Corn");
         screen.Pick("AccountId", "Brandt Grain");
+        // The account's balance arrives on a background task that then clears the farm, a task whose redraw the test
+        // renderer refuses: choose the same department again to redraw, until the balance shows, before picking the farm.
+        screen.Poll(() => { screen.Choose("#department", "Ames"); Assert.Contains("$125.00", screen.Text("label.post-transaction-note")); });
         screen.Pick("farm", "Brandt South");
         // Today's settlement is posted now, as the other kinds are.
         Assert.DoesNotContain("Transaction will be posted in the future", screen.Page.Markup);
